@@ -1,0 +1,8 @@
+namespace dorsalin.db {
+	/// <summary>
+	/// Notified with the object once its commit has finished.
+	/// </summary>
+	public interface DBCommitCallback {
+		void commitDone(AppDBObject obj);
+	}
+}

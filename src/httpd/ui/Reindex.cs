@@ -1,0 +1,24 @@
+using System.Collections;
+using dorsalin.db;
+using dorsalin.log;
+using dorsalin.util;
+using dorsalin.net;
+using dorsalin.proxy;
+using dorsalin.framework;
+using dorsalin.proxy.archive;
+
+namespace dorsalin.httpd.ui
+{
+public class Reindex: LookupCapability, HttpdURIHandler, Redirectable
+{
+    public void processRequest( string uri,
+                                string request,
+                                string user, // login user
+                                Hashtable param, // request params
+                                Connection output )
+    {
+        cIndexer().reindex();
+        throw new RedirectException("/?tpl=search");
+	}
+}
+}

@@ -1,0 +1,32 @@
+using System.Collections;
+using dorsalin.db;
+using dorsalin.log;
+using dorsalin.util;
+using dorsalin.net;
+using dorsalin.proxy;
+using dorsalin.framework;
+using dorsalin.proxy.archive;
+
+namespace dorsalin.httpd.ui
+{
+public class RemoveAcctFromPeriodicReport: LogCapability, HttpdURIHandler, Redirectable
+{
+    public void processRequest( string uri,
+                                string request,
+                                string user, // login user
+                                Hashtable param, // request params
+                                Connection output )
+    {
+        int id = Helper.toInt((string)param["id"]);
+        IMArchiveDB db = new IMArchiveDBImpl(false);
+        try {
+            DBPeriodicReportNotifUser dbrnu = db.getPeriodicReportNotifUser(id);
+            db.remove( dbrnu.getID() );
+        }
+        finally {
+            db.close();
+        }
+        throw new RedirectException("/?tpl=admin_periodicreport");
+	}
+}
+}

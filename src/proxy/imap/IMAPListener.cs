@@ -1,0 +1,11 @@
+using dorsalin.proxy.core;
+
+namespace dorsalin.proxy.imap
+{
+    public class IMAPListener : ListenerImpl
+    {
+        public IMAPListener() : base(new IMAPProxyFactoryCreator())
+        {
+        }
+    }
+}
