@@ -25,4 +25,6 @@ using System.Runtime.CompilerServices;
 [assembly: AssemblyVersion("1.1.*")]
 [assembly: AssemblyDelaySign(false)]
 [assembly: AssemblyKeyFile("")]
+#if KEY_CONTAINER_SIGNING // key-container signing is Windows-only (CS7028 here)
 [assembly: AssemblyKeyName("cctKey")]
+#endif

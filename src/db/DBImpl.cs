@@ -202,11 +202,11 @@ namespace dorsalin.db
 				size += linkCount;
 				
 				// A structure that is not full is the last one in its chain.
-				if (linkCount < DBConstants.LONGLIMIT)
+				if (linkCount < DBConstants.LONGSTRUCTURE_MAXCOUNT)
 					break;
 				
 				// next structure
-				structId = pbuf.position(structId + 1 + 4 + 4 + 1 + (DBConstants.LONGLIMIT * 5)).getInt();
+				structId = pbuf.position(structId + 1 + 4 + 4 + 1 + (DBConstants.LONGSTRUCTURE_MAXCOUNT * 5)).getInt();
 			}
 			while (structId != 0);
 			
@@ -227,11 +227,11 @@ namespace dorsalin.db
 					linktypes[size++] = pbuf.position(structId + 1 + 4 + 4 + 1 + (5 * i)).get();
 				}
 				
-				if (linkCount < DBConstants.LONGLIMIT)
+				if (linkCount < DBConstants.LONGSTRUCTURE_MAXCOUNT)
 					break;
 				
 				// next structure
-				structId = pbuf.position(structId + 1 + 4 + 4 + 1 + (DBConstants.LONGLIMIT * 5)).getInt();
+				structId = pbuf.position(structId + 1 + 4 + 4 + 1 + (DBConstants.LONGSTRUCTURE_MAXCOUNT * 5)).getInt();
 			}
 			while (structId != 0);
 			
@@ -260,11 +260,11 @@ namespace dorsalin.db
 					}
 				}
 				
-				if (linkCount < DBConstants.SHORTLIMIT)
+				if (linkCount < DBConstants.SHORTSTRUCTURE_MAXCOUNT)
 					return ;
 				
 				// next structure
-				structId = pbuf.position(structId + 1 + 1 + (DBConstants.SHORTLIMIT * 4)).getInt();
+				structId = pbuf.position(structId + 1 + 1 + (DBConstants.SHORTSTRUCTURE_MAXCOUNT * 4)).getInt();
 			}
 			while (structId != 0);
 			return ;
@@ -283,11 +283,11 @@ namespace dorsalin.db
 				int linkCount = (0xff & pbuf.position(structId + 1).get());
 				size += linkCount;
 				
-				if (linkCount < DBConstants.SHORTLIMIT)
+				if (linkCount < DBConstants.SHORTSTRUCTURE_MAXCOUNT)
 					break;
 				
 				// next structure
-				structId = pbuf.position(structId + 1 + 1 + (DBConstants.SHORTLIMIT * 4)).getInt();
+				structId = pbuf.position(structId + 1 + 1 + (DBConstants.SHORTSTRUCTURE_MAXCOUNT * 4)).getInt();
 			}
 			while (structId != 0);
 			
@@ -316,11 +316,11 @@ namespace dorsalin.db
 					}
 				}
 				
-				if (linkCount < DBConstants.SHORTLIMIT)
+				if (linkCount < DBConstants.SHORTSTRUCTURE_MAXCOUNT)
 					break;
 				
 				// next structure
-				structId = pbuf.position(structId + 1 + 1 + (DBConstants.SHORTLIMIT * 4)).getInt();
+				structId = pbuf.position(structId + 1 + 1 + (DBConstants.SHORTSTRUCTURE_MAXCOUNT * 4)).getInt();
 			}
 			while (structId != 0);
 			
@@ -359,7 +359,7 @@ namespace dorsalin.db
 				pbuf.position(pbuf.position() + 4);
 			}
 			
-			if (linkCount == DBConstants.LONGLIMIT)
+			if (linkCount == DBConstants.LONGSTRUCTURE_MAXCOUNT)
 			{
 				int structId = pbuf.getInt();
 				if (structId != 0)
@@ -389,7 +389,7 @@ namespace dorsalin.db
 		}
 		
 		/// <summary>
-		/// Layout: flag, self id, data pointer, count, LONGLIMIT 5-byte type and pointer pairs,
+		/// Layout: flag, self id, data pointer, count, LONGSTRUCTURE_MAXCOUNT 5-byte type and pointer pairs,
 		/// next pointer, padding.
 		/// </summary>
 		private int createLongStructure(int previousLinkListNode)
@@ -399,7 +399,7 @@ namespace dorsalin.db
 			pbuf.position(id);
 			
 			// flag
-			pbuf.put(DBConstants.LONGSTRUCT);
+			pbuf.put((byte)DBConstants.LONGSTRUCTURE_FLAG);
 			
 			// points to self
 			if (previousLinkListNode == 0)
@@ -413,7 +413,7 @@ namespace dorsalin.db
 			pbuf.put((byte) 0);
 			
 			// 10 bytes
-			pbuf.putBytes(new byte[DBConstants.LONGLIMIT * 5]);
+			pbuf.putBytes(new byte[DBConstants.LONGSTRUCTURE_MAXCOUNT * 5]);
 			
 			// next struct
 			pbuf.putInt(0);
@@ -433,7 +433,7 @@ namespace dorsalin.db
 			pbuf.position(id);
 			
 			// flag
-			pbuf.put(DBConstants.SHORTSTRUCT);
+			pbuf.put((byte)DBConstants.SHORTSTRUCTURE_FLAG);
 			
 			// array size
 			pbuf.put((byte) 0);
@@ -456,7 +456,7 @@ namespace dorsalin.db
 			// Reads the count byte just after the flag read by assertStruct.
 			int linkCount = (0xff & pbuf.get());
 			
-			if (linkCount < DBConstants.SHORTLIMIT)
+			if (linkCount < DBConstants.SHORTSTRUCTURE_MAXCOUNT)
 			{
 				// insert at end
 				pbuf.position(ptr + 1 + 1 + (linkCount * 4)).putInt(refval);
@@ -466,7 +466,7 @@ namespace dorsalin.db
 				return ;
 			}
 			
-			// Fixed 72 assumes SHORTLIMIT times 4 equals 72, as the readers use SHORTLIMIT.
+			// Fixed 72 assumes SHORTSTRUCTURE_MAXCOUNT times 4 equals 72, as the readers use SHORTSTRUCTURE_MAXCOUNT.
 			int nextStructPtrSpot = ptr + 1 + 1 + 72;
 			
 			// try next struct 
@@ -488,7 +488,7 @@ namespace dorsalin.db
 			
 			int linkCount = (0xff & pbuf.position(ptr + 1 + 4 + 4).get());
 			
-			if (linkCount < DBConstants.LONGLIMIT)
+			if (linkCount < DBConstants.LONGSTRUCTURE_MAXCOUNT)
 			{
 				// insert at end
 				pbuf.position(ptr + 1 + 4 + 4 + 1 + (linkCount * 5)).put(type);
@@ -500,7 +500,7 @@ namespace dorsalin.db
 				return ;
 			}
 			
-			int nextStructPtrSpot = ptr + 1 + 4 + 4 + 1 + (5 * DBConstants.LONGLIMIT);
+			int nextStructPtrSpot = ptr + 1 + 4 + 4 + 1 + (5 * DBConstants.LONGSTRUCTURE_MAXCOUNT);
 			
 			// try next struct 
 			int nextStructPtr = pbuf.position(nextStructPtrSpot).getInt();
@@ -564,11 +564,11 @@ namespace dorsalin.db
 
             if (longStruct)
             {
-                dorsalin.util.Helper.affirm(pbuf.get() == DBConstants.LONGSTRUCT, "LongStruct expected in ptrdb at=" + id + ", " + id);
+                dorsalin.util.Helper.affirm(pbuf.get() == DBConstants.LONGSTRUCTURE_FLAG, "LongStruct expected in ptrdb at=" + id + ", " + id);
             }
             else
             {
-                dorsalin.util.Helper.affirm(pbuf.get() == DBConstants.SHORTSTRUCT, "ShortStruct expected in ptrdb at=" + id + ", " + id);
+                dorsalin.util.Helper.affirm(pbuf.get() == DBConstants.SHORTSTRUCTURE_FLAG, "ShortStruct expected in ptrdb at=" + id + ", " + id);
             }
 		}
 		

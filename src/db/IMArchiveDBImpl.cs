@@ -239,6 +239,7 @@ namespace dorsalin.db
 				case DBLinkConst.t_DBPresenceEnabled: return new DBPresenceEnabled(null,wo,ptr,cb);
 				case DBLinkConst.t_DBSocialNetworkEnabled: return new DBSocialNetworkEnabled(null,wo,ptr,cb);
 				case DBLinkConst.t_DBLocalIPLockEnabled: return new DBLocalIPLockEnabled(null,wo,ptr,cb);
+				case DBLinkConst.t_DBSniffEnabled: return new DBSniffEnabled(null,wo,ptr,cb);
 				case DBLinkConst.t_DBNameSuffixEnabled: return new DBNameSuffixEnabled(null,wo,ptr,cb);
 				case DBLinkConst.t_DBPeerNameSuffixEnabled: return new DBPeerNameSuffixEnabled(null,wo,ptr,cb);
 				case DBLinkConst.t_DBFTPServerEnabled: return new DBFTPServerEnabled(null,wo,ptr,cb);
@@ -289,6 +290,7 @@ namespace dorsalin.db
 				case DBLinkConst.t_DBPresenceEnabled: return new DBPresenceEnabled(ro,wo,ptr,null);
 				case DBLinkConst.t_DBSocialNetworkEnabled: return new DBSocialNetworkEnabled(ro,wo,ptr,null);
 				case DBLinkConst.t_DBLocalIPLockEnabled: return new DBLocalIPLockEnabled(ro,wo,ptr,null);
+				case DBLinkConst.t_DBSniffEnabled: return new DBSniffEnabled(ro,wo,ptr,null);
 				case DBLinkConst.t_DBNameSuffixEnabled: return new DBNameSuffixEnabled(ro,wo,ptr,null);
 				case DBLinkConst.t_DBPeerNameSuffixEnabled: return new DBPeerNameSuffixEnabled(ro,wo,ptr,null);
 				case DBLinkConst.t_DBFTPServerEnabled: return new DBFTPServerEnabled(ro,wo,ptr,null);

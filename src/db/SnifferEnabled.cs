@@ -8,10 +8,10 @@ namespace dorsalin.db{
 	public class DBSniffConfigImpl : DBFeatureConfigImpl {
 		
 		/// <summary>
-		/// Feature configuration stored under type code 70. Unlike the other features it defaults
-		/// to disabled.
+		/// Feature configuration stored under DBSniffEnabled's type code. Unlike the other features
+		/// it defaults to disabled.
 		/// </summary>
-		public DBSniffConfigImpl() : base((byte)70) {}
+		public DBSniffConfigImpl() : base(DBSniffEnabled.TYPE) {}
 		
 		protected override bool getEnabledDefault() { return false; }
 	}
@@ -19,7 +19,7 @@ namespace dorsalin.db{
 	public class DBSniffEnabled : LogCapability, DBIFeatureEnabled, AppDBObject {
 		private const int FIELDCOUNT = 1;
 
-		public const byte TYPE = 70;
+		public const byte TYPE = 82;
 		private DBRObject reader;
 		private DBWObject writer;
 		private int id;
@@ -41,8 +41,8 @@ namespace dorsalin.db{
 		}
 		
     public int getID() { return id;}
-    public byte getType() { return 70;}
-    public byte getTypeCode() { return 70; }
+    public byte getType() { return TYPE;}
+    public byte getTypeCode() { return TYPE; }
     public bool isEnabled() { return getEnabled();}
 		public bool getEnabled() { if(fieldsRead.Get(0)) return enabled; fieldsRead.Set(0, true); enabled = reader.getBoolean(0); return enabled;}
 		public DBIFeatureEnabled setEnabled(bool enabled) {

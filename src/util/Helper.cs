@@ -320,7 +320,7 @@ private static void add(ArrayList list, string line, bool ignoreEmpty, bool trim
         /// Two passes: total length first so the result is allocated once, then each part is copied
         /// in order.
         /// </summary>
-        public static byte[] cat(byte[][] ba)
+        public static byte[] cat(params byte[][] ba)
 	{
 		int tlen=0;
 		for (int i=0;i<ba.Length;i++)

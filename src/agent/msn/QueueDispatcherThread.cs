@@ -96,7 +96,7 @@ namespace dorsalin.agent.msn
                return sendrecv(pdu, new ExpectedTypePDUFilter(expectedType));
           }
 
-          public PDU sendrecv(PDU pdu, string[] expectedType) {
+          public PDU sendrecv(PDU pdu, params string[] expectedType) {
                return sendrecv(pdu, new ExpectedTypePDUFilter(expectedType));
           }
 

@@ -1,6 +1,7 @@
 using System;
 
 using dorsalin.util;
+using dorsalin.framework;
 using dorsalin.net;
 using dorsalin.proxy;
 

@@ -77,11 +77,11 @@ namespace dorsalin.httpd.ui
          ConfigurationMap cFull = new ConfigurationMap(param); 
 
          DBFeatureConfig aim 
-            = (DBFeatureConfig)(ComponentRegistry.get("aim-enabled"));
+            = (DBFeatureConfig)(ComponentRegistry.get("aimallow-config"));
          DBFeatureConfig yim 
-            = (DBFeatureConfig)(ComponentRegistry.get("yim-enabled"));
+            = (DBFeatureConfig)(ComponentRegistry.get("yimallow-config"));
          DBFeatureConfig msn 
-            = (DBFeatureConfig)(ComponentRegistry.get("msn-enabled"));
+            = (DBFeatureConfig)(ComponentRegistry.get("msnallow-config"));
 
          // "CHECKED" is appended inside each checkbox tag, so an enabled protocol's box shows up
          // ticked.

@@ -583,7 +583,7 @@ namespace dorsalin.httpd.ui
 		public void exportContentNotif(ConfigurationImpl conf, IMArchiveDB db)
 		{
 			DBEmailNotif obj = db.getEmailNotif();
-			int freqqual = obj.getFreqqual();
+			string freqqual = obj.getFreqqual();
 			Buffer buf = Buffer.wrap( Helper.getBytes(obj.getRules()) );
 
 			ContentNotifRuleColl ruliarray = new ContentNotifRuleColl();

@@ -266,7 +266,7 @@ public class AIMPacketFactory : BasePacketFactory {
             newaddr = new SockAddress(contents);
         }
 
-        ProxyConf pconf = cProxyConf();
+        dorsalin.db.DBFeatureConfig pconf = cProxyConf();
         // When the proxy is disabled, the session is only tagged for the sniffer and the TLV is
         // left as is.
         if (!pconf.isEnabled()) {

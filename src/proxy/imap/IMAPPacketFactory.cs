@@ -7,6 +7,7 @@ using dorsalin.proxy.security;
 using dorsalin.proxy.pdu;
 using dorsalin.proxy.kd;
 using dorsalin.proxy.core;
+using Buffer = dorsalin.util.Buffer;
 
 namespace dorsalin.proxy.imap
 {

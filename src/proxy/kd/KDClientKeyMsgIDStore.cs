@@ -7,6 +7,7 @@ using dorsalin.log;
 using dorsalin.framework;
 using dorsalin.proxy.pdu;
 using dorsalin.proxy.pdu.secpdu;
+using Buffer = dorsalin.util.Buffer;
 
 namespace dorsalin.proxy.kd
 {

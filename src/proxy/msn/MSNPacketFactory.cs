@@ -11,6 +11,7 @@ using dorsalin.proxy.pdu.msnpdu;
 using dorsalin.proxy.security;
 using dorsalin.util;
 using Buffer = dorsalin.util.Buffer;
+using Constants = dorsalin.proxy.core.Constants;
 
 namespace dorsalin.proxy.msn
 {

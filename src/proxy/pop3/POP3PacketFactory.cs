@@ -2,6 +2,7 @@ using System;
 
 using dorsalin.net;
 using dorsalin.util;
+using dorsalin.framework;
 using dorsalin.proxy.core;
 using dorsalin.proxy.protocol;
 using dorsalin.proxy.security;

@@ -1,0 +1,10 @@
+// SKELETON(issue 7)
+using System;
+using dorsalin.util;
+using dorsalin.proxy.core;
+
+namespace dorsalin.proxy.smtp {
+	public class SMTPListener : ListenerImpl {
+		public SMTPListener() : base((FactoryCreator)null) { throw new NotImplementedException("SKELETON(issue 7)"); }
+	}
+}
