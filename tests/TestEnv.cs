@@ -1,0 +1,148 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using dorsalin.framework;
+using dorsalin.util;
+using Xunit;
+
+// ComponentRegistry, the database lock and the log switches are process-wide, so the tests run
+// one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SecureIM.Tests
+{
+    /// <summary>
+    /// One location (a temporary folder) for every in-process test: ComponentRegistry keeps the
+    /// first location it is given, and the two-file database lives there. Tests share that
+    /// database, so each uses names of its own.
+    /// </summary>
+    public static class TestEnv
+    {
+        public static readonly string Location;
+
+        static TestEnv()
+        {
+            Location = Path.Combine(Path.GetTempPath(), "secureim-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Location);
+            ComponentRegistry.setLocation(Location);
+            ComponentRegistry.add("time-offset", new TimeOffset());
+            new dorsalin.db.DBImpl(false).create();
+        }
+
+        public static void Init()
+        {
+        }
+
+        public static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public static string NewFolder(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "secureim-" + name + "-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+    }
+
+    /// <summary>
+    /// The built program started as a user starts it: mono SecureIM.exe location [mode], stopped by
+    /// closing its input.
+    /// </summary>
+    public class ProgramRun : IDisposable
+    {
+        public readonly string Location;
+        private Process m_process;
+        private StringWriterSync m_output = new StringWriterSync();
+
+        public static string ProgramPath
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SecureIM.exe"); }
+        }
+
+        /// <summary>
+        /// Starts the program in a new location holding the given &lt;mode&gt;config.xml, and waits
+        /// until it says it has started.
+        /// </summary>
+        public ProgramRun(string mode, string configXml)
+        {
+            Location = TestEnv.NewFolder("run");
+            foreach (string f in new[] { "webui", "favicon.ico" })
+                copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f), Path.Combine(Location, f));
+            if (configXml != null)
+                File.WriteAllText(Path.Combine(Location, mode + "config.xml"), configXml);
+
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + ProgramPath + "\" \"" + Location + "\" " + mode);
+            psi.UseShellExecute = false;
+            psi.RedirectStandardInput = true;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            m_process = Process.Start(psi);
+            m_process.OutputDataReceived += (s, e) => { if (e.Data != null) m_output.WriteLine(e.Data); };
+            m_process.ErrorDataReceived += (s, e) => { if (e.Data != null) m_output.WriteLine(e.Data); };
+            m_process.BeginOutputReadLine();
+            m_process.BeginErrorReadLine();
+            if (!WaitFor("started", 60000))
+                throw new Exception("program did not start:\n" + Output);
+        }
+
+        public string Output { get { return m_output.ToString(); } }
+
+        public bool WaitFor(string text, int millis)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(millis);
+            while (DateTime.Now < end)
+            {
+                if (Output.Contains(text))
+                    return true;
+                if (m_process.HasExited)
+                    return Output.Contains(text);
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        public bool HasExited { get { return m_process.HasExited; } }
+
+        /// <summary>Closes the program's input, as a user ends it, and waits for it to exit.</summary>
+        public bool Stop(int millis = 30000)
+        {
+            try { m_process.StandardInput.Close(); } catch (Exception) { }
+            return m_process.WaitForExit(millis);
+        }
+
+        public void Dispose()
+        {
+            if (!Stop())
+                try { m_process.Kill(); } catch (Exception) { }
+        }
+
+        private static void copy(string from, string to)
+        {
+            if (File.Exists(from))
+                File.Copy(from, to, true);
+            else if (Directory.Exists(from))
+            {
+                Directory.CreateDirectory(to);
+                foreach (string f in Directory.GetFiles(from))
+                    File.Copy(f, Path.Combine(to, Path.GetFileName(f)), true);
+            }
+        }
+
+        private class StringWriterSync
+        {
+            private System.Text.StringBuilder m_buf = new System.Text.StringBuilder();
+            public void WriteLine(string s) { lock (m_buf) m_buf.AppendLine(s); }
+            public override string ToString() { lock (m_buf) return m_buf.ToString(); }
+        }
+    }
+}
