@@ -115,6 +115,10 @@ namespace dorsalin.proxy.core {
 			return true;
 		}
 
+		public FactoryCreator getFactoryCreator(){
+			return m_createFactory;
+		}
+
 		public virtual bool isServerGreetingOnConnect(){
 			return serverGreetingOnConnect;
 		}
