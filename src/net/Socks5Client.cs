@@ -66,7 +66,7 @@ namespace dorsalin.net
 
 			public void writeBuffer(Buffer buf)
 			{
-				buf.putByte(5);
+				buf.putByte(1); // username/password subnegotiation version
 				buf.putString(m_userid);
 				buf.putString(m_password);
 			}
@@ -77,7 +77,7 @@ namespace dorsalin.net
 			public bool readBuffer(Buffer buf)
 			{
 				int ver = buf.getUByte();
-				if (ver != 5)
+				if (ver != 1)
 				{
 					log().warn("invalid version: " + ver);
 					return false;
