@@ -723,7 +723,7 @@ namespace dorsalin.httpd.ui
           buf.Append("<td>" + WebUtility.HtmlEncode(TypeConv.toString(ma.getIDOrFriendlyName(user_id))) + "</td>");
 	  // The protocol and user id are percent-encoded separately, so ids that contain & or = stay
 	  // within their own parameter.
-	  buf.Append("<td>" + TypeConv.toString(this.htmlbtn("Remove", "/confremoveloglist?protocol=" + urlParam(user_id.getProtocol()) + "&name=" + urlParam(user_id.getUserid()) + "&feature=archive&tpl=admin_logging")) + "</td>");
+	  buf.Append("<td>" + TypeConv.toString(this.htmlbtn("Remove", "/confremoveloglist?protocol=" + urlParam(user_id.getProtocol()) + "&name=" + urlParam(user_id.getUserid()) + "&feature=log&tpl=admin_logging")) + "</td>");
           buf.Append("</tr>");
         }
         buf.Append("</table>");

@@ -1,13 +1,47 @@
-// SKELETON(issue 4)
 using System;
 using System.Collections;
+using dorsalin.db;
 using dorsalin.net;
 using dorsalin.proxy;
+using dorsalin.framework;
 
 namespace dorsalin.httpd.ui
 {
-	public class ContentNotifEmailConfig : LookupCapability, HttpdURIHandler, Redirectable
-	{
-		public void processRequest(string uri, string request, string user, Hashtable param, Connection output) { throw new NotImplementedException("SKELETON(issue 4)"); }
+/// <summary>
+/// Stores how content notifications are mailed: server, from, to, subject and the frequency
+/// (freq in units of freqqual: m, h or d).
+/// </summary>
+public class ContentNotifEmailConfig: LookupCapability, HttpdURIHandler, Redirectable
+{
+    public void processRequest( string uri,
+                                string request,
+                                string user, // login user
+                                Hashtable param, // request params
+                                Connection output )
+    {
+        ConfigurationMap cm = new ConfigurationMap(param);
+        IMArchiveDB db = new IMArchiveDBImpl(false);
+        try {
+            DBEmailNotif email = db.getEmailNotif();
+            // A frequency that is not a number leaves the stored one.
+            int freq = email.getFreq();
+            try {
+                freq = cm.get("freq","").getInt();
+            }
+            catch( Exception ) {
+            }
+            email.setServer(cm.get("server","").getString())
+                 .setFrom(cm.get("from","").getString())
+                 .setTo(cm.get("to","").getString())
+                 .setSubject(cm.get("subject","").getString())
+                 .setFreq(freq)
+                 .setFreqqual(cm.get("freqqual","m").getString())
+                 .commit();
+        }
+        finally {
+            db.close();
+        }
+        throw new RedirectException("/?tpl=admin_contentnotif");
 	}
+}
 }

@@ -467,6 +467,7 @@ namespace dorsalin.httpd.ui
 						.setProtocol(protocol)
 						.setName(name)
 						.setValue(value)
+						.setGroup(group)
 						.commit();
 	
 					// Adding the key here also stops duplicates that occur within the imported
