@@ -50,7 +50,7 @@ namespace SecureIM.Tests
             "http:/contentblockrule ContentNotifBlockUpdate", "http:/contentnotifrule ContentNotifRuleUpdate",
             "http:/contentnotifemail ContentNotifEmailConfig", "http:/addfriendlyname AddFriendlyName",
             "http:/msnalias.ctt AdminAliasFormatCTTPage", "http:/policy.xml ExportPolicyPage", "http:/importpolicy AdminImportPolicyCmd",
-            "http:/setlicense SetLicense",
+            "http:/setlicense SetLicense", "http:/archive ArchivePage",
         };
 
         static UiServer()
@@ -215,6 +215,37 @@ namespace SecureIM.Tests
 
             UiServer.Get("/conflogstatus?status=False&feature=loginaccts&tpl=admin_deployment", Admin);
             Assert.Null(UiServer.Post("/logincmd", null, "userid", "uiviewer", "password", "pw1").Cookie);
+        }
+
+        [Fact]
+        public void LoginAccountSeesOnlyTheConversationsItsAccessListAllows()
+        {
+            IMArchiveDB db = new IMArchiveDBImpl(false);
+            try
+            {
+                db.newConversation().setProtocol("msn").setFrom("uiaclfrom").setTo("uiaclto").setMessageCount(3).commit();
+            }
+            finally
+            {
+                db.close();
+            }
+            UiServer.Get("/conflogstatus?status=True&feature=loginaccts&tpl=admin_deployment", Admin);
+            try
+            {
+                UiServer.Post("/adminaddacct", Admin, "userid", "uiacl", "password", "pw", "verifypwd", "pw");
+                string viewer = UiServer.Login("uiacl", "pw");
+                Assert.Contains("uiaclfrom", UiServer.Get("/?tpl=archive", Admin).Body);
+                Assert.DoesNotContain("uiaclfrom", UiServer.Get("/?tpl=archive", viewer).Body);
+
+                UiServer.Reply r = UiServer.Get("/confaddloglist?feature=adminacctacl&user=uiacl&tpl=admin_useracl"
+                    + "&protocol=msn&alias=false&participant=uiaclto&always=true", Admin);
+                Assert.Equal("/?tpl=admin_useracl&user=uiacl", r.Location);
+                Assert.Contains("uiaclfrom", UiServer.Get("/?tpl=archive", viewer).Body);
+            }
+            finally
+            {
+                UiServer.Get("/conflogstatus?status=False&feature=loginaccts&tpl=admin_deployment", Admin);
+            }
         }
 
         [Fact]
