@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using dorsalin.db;
 using dorsalin.framework;
@@ -151,49 +152,54 @@ namespace SecureIM.Tests
         }
 
         [Fact]
-        public void LiveCaptureOnLoopbackArchivesAnMsnChat()
+        public void WithTheProxyOffAndLoopbackChosenOnTheDeploymentPageAnMsnChatIsArchived()
         {
             int port = RegisterMsnListener();
             string alice = "snl-a-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
             string bob = "snl-b-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            SnifferImpl sniffer = new SnifferImpl();
-            string[] adapters = sniffer.getAdapters();
-            int lo = Array.FindIndex(adapters, a => a == "lo" || a.StartsWith("lo "));
-            Assert.True(lo >= 0, "no loopback adapter among: " + string.Join(", ", adapters));
-
+            string admin = UiServer.Admin();
+            if (ComponentRegistry.get("sniffer") == null)
+                ComponentRegistry.add("sniffer", new SnifferImpl());
+            ComponentRegistry.add("http:/admin_deployment", new dorsalin.httpd.ui.AdminDeploymentPage());
+            ComponentRegistry.add("http:/setproperty", new dorsalin.httpd.ui.SetProperty());
+            SnifferImpl sniffer = (SnifferImpl)ComponentRegistry.get("sniffer");
             string idxName = Constants.SNIFFER_INTERFACE_IDX_NAME;
             string oldIdx = LookupCapability.cArchive().getProperty(idxName);
-            LookupCapability.cArchive().setProperty(idxName, lo + "");
+            sniffer.start();
             try
             {
-                WithProxyOff(() => {
-                    sniffer.start();
-                    Thread.Sleep(2000);
-                    TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-                    listener.Start();
-                    using (TcpClient cl = new TcpClient("127.0.0.1", port))
-                    using (TcpClient sv = listener.AcceptTcpClient())
-                    {
-                        NetworkStream cs = cl.GetStream(), ss = sv.GetStream();
-                        Action<NetworkStream, string> say = (st, text) => {
-                            byte[] b = Encoding.UTF8.GetBytes(text);
-                            st.Write(b, 0, b.Length);
-                            Thread.Sleep(50);
-                        };
-                        say(cs, "USR 1 " + alice + " 1234.5678\r\n");
-                        say(ss, "USR 1 OK " + alice + " Alice\r\n");
-                        say(cs, "CAL 2 " + bob + "\r\n");
-                        say(ss, "JOI " + bob + " Bob\r\n");
-                        say(cs, Msg("MSG 3 N", "hello over loopback"));
-                        say(ss, Msg("MSG " + bob + " Bob", "heard you"));
-                    }
-                    listener.Stop();
-                    for (int i = 0; i < 100 && Archived(alice, bob).Length < 2; i++)
-                        Thread.Sleep(100);
-                });
+                UiServer.Get("/conflogstatus?status=False&feature=proxy&tpl=admin_deployment", admin);
+                string page = UiServer.Get("/?tpl=admin_deployment", admin).Body;
+                Match lo = Regex.Match(page, "<option value=\"(\\d+)\"[^>]*>lo</option>");
+                Assert.True(lo.Success, "the deployment page lists no loopback adapter:\n" + page);
+                UiServer.Get("/setproperty?name=" + idxName + "&value=" + lo.Groups[1].Value + "&tpl=admin_deployment", admin);
+                Thread.Sleep(4000);     // the sniffer looks at the switch and the adapter every 3 s
+
+                TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+                listener.Start();
+                using (TcpClient cl = new TcpClient("127.0.0.1", port))
+                using (TcpClient sv = listener.AcceptTcpClient())
+                {
+                    NetworkStream cs = cl.GetStream(), ss = sv.GetStream();
+                    Action<NetworkStream, string> say = (st, text) => {
+                        byte[] b = Encoding.UTF8.GetBytes(text);
+                        st.Write(b, 0, b.Length);
+                        Thread.Sleep(50);
+                    };
+                    say(cs, "USR 1 " + alice + " 1234.5678\r\n");
+                    say(ss, "USR 1 OK " + alice + " Alice\r\n");
+                    say(cs, "CAL 2 " + bob + "\r\n");
+                    say(ss, "JOI " + bob + " Bob\r\n");
+                    say(cs, Msg("MSG 3 N", "hello over loopback"));
+                    say(ss, Msg("MSG " + bob + " Bob", "heard you"));
+                }
+                listener.Stop();
+                for (int i = 0; i < 100 && Archived(alice, bob).Length < 2; i++)
+                    Thread.Sleep(100);
             }
             finally
             {
+                UiServer.Get("/conflogstatus?status=True&feature=proxy&tpl=admin_deployment", admin);
                 sniffer.stop();
                 LookupCapability.cArchive().setProperty(idxName, oldIdx);
             }
