@@ -9,7 +9,9 @@ using System.Threading;
 using dorsalin.db;
 using dorsalin.framework;
 using dorsalin.proxy;
+using dorsalin.proxy.aim;
 using dorsalin.proxy.core;
+using dorsalin.proxy.kd;
 using dorsalin.proxy.msn;
 using dorsalin.proxy.sniff;
 using Xunit;
@@ -22,25 +24,17 @@ namespace SecureIM.Tests
     /// </summary>
     public class SniffTests
     {
+        // beside the full mode's configurations and archive that the UI tests register
         private static readonly string[] Components = {
-            "archive dorsalin.proxy.archive.DBMsgArchive", "log-config dorsalin.db.DBLogConfigImpl",
-            "permission-config dorsalin.db.DBPermissionConfigImpl", "presence-config dorsalin.db.DBPresenceConfigImpl",
-            "socialnetwork-config dorsalin.db.DBSocialNetworkConfigImpl", "contentpolicy-config dorsalin.db.DBContentPolicyConfigImpl",
-            "contentblock-config dorsalin.db.DBContentBlockConfigImpl", "txtreplace-config dorsalin.db.DBTxtReplaceConfigImpl",
-            "filetransfer-config dorsalin.db.DBFileTransferConfigImpl", "filetransferaudit-config dorsalin.db.DBFileTransferAuditingConfigImpl",
-            "notifsender-config dorsalin.db.DBNotifSenderConfigImpl", "notifrecipient-config dorsalin.db.DBNotifRecipientConfigImpl",
-            "security-config dorsalin.db.DBAlwaysSecureConfigImpl", "alwayscountmsgs-config dorsalin.db.DBAlwaysCountMsgsConfigImpl",
-            "indexer-config dorsalin.db.DBIndexerConfigImpl", "proxy-config dorsalin.db.DBProxyConfigImpl",
-            "sniff-config dorsalin.db.DBSniffConfigImpl", "msnallow-config dorsalin.db.DBMSNEnabledConfigImpl",
             "listenermgr dorsalin.proxy.core.Controller", "crypto-factory dorsalin.proxy.security.ProxyCryptoFactory",
-            "sniff-factory dorsalin.proxy.sniff.SniffFactory",
+            "sniff-factory dorsalin.proxy.sniff.SniffFactory", "flowmgr dorsalin.net.FlowMgr",
         };
 
         private static readonly LookupCapability Lookup = new LookupCapability();
 
         public SniffTests()
         {
-            TestEnv.Init();
+            UiServer.Admin();
             List<Startable> toStart = new List<Startable>();
             foreach (string entry in Components)
             {
@@ -52,19 +46,33 @@ namespace SecureIM.Tests
                 if (impl is Startable)
                     toStart.Add((Startable)impl);
             }
-            // the archive reads the feature configurations, so it starts after them
-            foreach (Startable s in toStart.OrderBy(s => s is dorsalin.proxy.archive.DBMsgArchive))
+            foreach (Startable s in toStart)
                 s.start();
+            if (ComponentRegistry.get("kd-clientstore") == null)
+            {
+                KDClientKeyMsgIDStore store = new KDClientKeyMsgIDStore();
+                store.configure(ConfigurationImpl.load("<kd-clientstore><poll-time>10</poll-time><poll-attempts>1</poll-attempts></kd-clientstore>"));
+                ComponentRegistry.add("kd-clientstore", store);
+                store.start();
+            }
+            PointKDClientAt(TestEnv.FreePort());
         }
 
-        /// <summary>MSN's listener as the program registers it, on a port of its own (not listening).</summary>
-        private static int RegisterMsnListener()
+        /// <summary>The KD client the sniffed accounts are announced through, to a port on loopback.</summary>
+        private static void PointKDClientAt(int port)
+        {
+            KDClientImpl kd = (KDClientImpl)Lookup.cKDClient();
+            kd.closeConnection();
+            kd.configure("127.0.0.1", port, 1, 10, false);
+        }
+
+        /// <summary>An IM listener as the program registers it, on a port of its own (not listening).</summary>
+        private static int RegisterListener(string name, ListenerImpl l)
         {
             int port = TestEnv.FreePort();
-            MSNListener l = new MSNListener();
-            l.configure(ConfigurationImpl.load("<proxy-msn><port>" + port + "</port><secure>false</secure>"
-                + "<enabled>false</enabled></proxy-msn>"));
-            ComponentRegistry.add("proxy-msn", l);
+            l.configure(ConfigurationImpl.load("<" + name + "><port>" + port + "</port><secure>false</secure>"
+                + "<enabled>false</enabled></" + name + ">"));
+            ComponentRegistry.add(name, l);
             return port;
         }
 
@@ -121,7 +129,7 @@ namespace SecureIM.Tests
         [Fact]
         public void CapturedSegmentsOfAnMsnChatAreDecodedAndArchivedOnce()
         {
-            int server = RegisterMsnListener(), client = TestEnv.FreePort();
+            int server = RegisterListener("proxy-msn", new MSNListener()), client = TestEnv.FreePort();
             string alice = "snf-a-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
             string bob = "snf-b-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
             string hello = Msg("MSG 3 N", "hello bob"), reply = Msg("MSG " + bob + " Bob", "hi alice");
@@ -152,9 +160,56 @@ namespace SecureIM.Tests
         }
 
         [Fact]
+        public void FlowToTheBOSServerOfASniffedAIMLoginBelongsToThatUserWhoIsAnnouncedToKD()
+        {
+            RegisterListener("proxy-aim", new AIMListener());
+            int bos = TestEnv.FreePort(), client = TestEnv.FreePort();
+            string user = "snfaim" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            TcpListener kd = new TcpListener(IPAddress.Loopback, 0);
+            kd.Start();
+            try
+            {
+                PointKDClientAt(((IPEndPoint)kd.LocalEndpoint).Port);
+                Lookup.cSniffFactory().setAIMSessionID(new dorsalin.util.SockAddress("127.0.0.1", bos), user);
+                // the client's FLAP sign-on frame to the BOS server
+                WithProxyOff(() => new SnifferImpl().handlePacket(
+                    Packet(client, bos, 1, "\x2a\x01\x00\x01\x00\x04\x00\x00\x00\x01"), 0));
+
+                Assert.True(kd.Pending(), "nothing was sent to KD");
+                byte[] expect = new byte[] { 0x12, 3 }.Concat(Encoding.ASCII.GetBytes("aim"))
+                    .Concat(new[] { (byte)user.Length }).Concat(Encoding.ASCII.GetBytes(user)).ToArray();
+                using (TcpClient conn = kd.AcceptTcpClient())
+                {
+                    conn.ReceiveTimeout = 5000;
+                    List<byte> got = new List<byte>();
+                    byte[] buf = new byte[4096];
+                    while (!Contains(got, expect))
+                    {
+                        int n = conn.GetStream().Read(buf, 0, buf.Length);
+                        Assert.True(n > 0, "KD got no SNIFFACCT for " + user);
+                        got.AddRange(buf.Take(n));
+                    }
+                }
+            }
+            finally
+            {
+                PointKDClientAt(TestEnv.FreePort());
+                kd.Stop();
+            }
+        }
+
+        private static bool Contains(List<byte> data, byte[] part)
+        {
+            for (int i = 0; i + part.Length <= data.Count; i++)
+                if (data.Skip(i).Take(part.Length).SequenceEqual(part))
+                    return true;
+            return false;
+        }
+
+        [Fact]
         public void WithTheProxyOffAndLoopbackChosenOnTheDeploymentPageAnMsnChatIsArchived()
         {
-            int port = RegisterMsnListener();
+            int port = RegisterListener("proxy-msn", new MSNListener());
             string alice = "snl-a-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
             string bob = "snl-b-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
             string admin = UiServer.Admin();
