@@ -40,7 +40,7 @@ namespace SecureIM.Tests
             "ftpserver-config dorsalin.db.DBFTPServerConfigImpl", "proxyd-socks4-config dorsalin.db.DBSocks4ProxydConfigImpl",
             "proxyd-ports-whitelist dorsalin.db.DBProxydPortsWhiteListConfigImpl", "aimallow-config dorsalin.db.DBAIMEnabledConfigImpl",
             "msnallow-config dorsalin.db.DBMSNEnabledConfigImpl", "yimallow-config dorsalin.db.DBYIMEnabledConfigImpl",
-            "ipacl-config dorsalin.db.DBIPACLConfigImpl",
+            "ipacl-config dorsalin.db.DBIPACLConfigImpl", "indexer dorsalin.search.IndexerImpl",
             "http:/ IndexPage", "http:/login LoginPage", "http:/logincmd LoginCmd", "http:/header HeaderPage",
             "http:/nav NavPage", "http:/footer FooterPage", "http:/home HomePage", "http:/participantselect ParticipantselectPage",
             "http:/allorgroup AllorgroupPage", "http:/admin_usermgmt AdminUsermgmtPage", "http:/admin_logging AdminLoggingPage",
@@ -50,7 +50,9 @@ namespace SecureIM.Tests
             "http:/contentblockrule ContentNotifBlockUpdate", "http:/contentnotifrule ContentNotifRuleUpdate",
             "http:/contentnotifemail ContentNotifEmailConfig", "http:/addfriendlyname AddFriendlyName",
             "http:/msnalias.ctt AdminAliasFormatCTTPage", "http:/policy.xml ExportPolicyPage", "http:/importpolicy AdminImportPolicyCmd",
-            "http:/setlicense SetLicense", "http:/archive ArchivePage",
+            "http:/setlicense SetLicense", "http:/archive ArchivePage", "http:/search SearchPage",
+            "http:/searchresult SearchresultPage", "http:/protocolselect ProtocolselectPage", "http:/reindex Reindex",
+            "http:/removeconv RemoveConversation",
         };
 
         static UiServer()
