@@ -5,6 +5,6 @@ using dorsalin.proxy.core;
 
 namespace dorsalin.proxy.smtp {
 	public class SMTPListener : ListenerImpl {
-		public SMTPListener() : base((FactoryCreator)null) { throw new NotImplementedException("SKELETON(issue 7)"); }
+		public SMTPListener() : base((FactoryCreator)null) { }
 	}
 }

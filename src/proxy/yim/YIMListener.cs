@@ -6,7 +6,7 @@ using Buffer = dorsalin.util.Buffer;
 
 namespace dorsalin.proxy.yim {
 	public class YIMListener : ListenerImpl {
-		public YIMListener() : base((FactoryCreator)null) { throw new NotImplementedException("SKELETON(issue 7)"); }
+		public YIMListener() : base((FactoryCreator)null) { }
 	}
 
 	public class YIMPDUFactory : PDUFactory {
