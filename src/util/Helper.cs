@@ -911,11 +911,18 @@ private static void add(ArrayList list, string line, bool ignoreEmpty, bool trim
 
         public static void sendEmail(string server, string from, string to, string subject, string body)
         {
+                MailMessage msg = new MailMessage();
+                // A server given as "host:port" is reached on that port instead of 25.
+                int colon = server.IndexOf(':');
+                if (colon > 0)
+                {
+                        msg.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpserverport", server.Substring(colon + 1));
+                        server = server.Substring(0, colon);
+                }
                 // SmtpServer is static, so concurrent sends with different servers affect each
                 // other.
                 SmtpMail.SmtpServer = server;
 
-                MailMessage msg = new MailMessage();
                 // Sets the CDO field to 0, which turns off SMTP authentication for this message.
                 msg.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate", 0);
                 msg.From = from;
