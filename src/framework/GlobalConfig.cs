@@ -114,6 +114,12 @@ public class GlobalConfig
                                         .addChild("port", "25")
                                         .addChild("host", ""));
 
+                        // Hosts file in which the FTP and mail relays take over their server
+                        // names (SecureIM.DNSHostUpdate); empty means the system's own.
+                        conf.addChild(
+                                new ConfigurationImpl("dns-hosts")
+                                        .addChild("file", ""));
+
                         // KD Server
                         conf.addChild(
                                 new ConfigurationImpl("kdserver")
