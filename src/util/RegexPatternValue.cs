@@ -4,8 +4,8 @@ using System.Text.RegularExpressions;
 namespace dorsalin.util
 {
 /// <summary>
-/// A text replacement rule: every match of the pattern (name, case-insensitive) is replaced by
-/// value. Rules sort by pattern.
+/// A text replacement rule: every occurrence of the word or phrase name (case-insensitive, not
+/// inside a longer word) is replaced by value. Rules sort by name.
 /// </summary>
 public class RegexPatternValue : IComparable
 {
@@ -19,7 +19,7 @@ public class RegexPatternValue : IComparable
 		m_id = id;
 		m_name = name;
 		m_value = value;
-		m_regex = new Regex(name, RegexOptions.IgnoreCase);
+		m_regex = new Regex("(?<!\\w)" + Regex.Escape(name) + "(?!\\w)", RegexOptions.IgnoreCase);
 	}
 
 	public int getID()
@@ -44,7 +44,7 @@ public class RegexPatternValue : IComparable
 
 	public string replace(string s)
 	{
-		return m_regex.Replace(s, m_value);
+		return m_regex.Replace(s, m_value.Replace("$", "$$"));
 	}
 
 	public int CompareTo(object o)
