@@ -30,6 +30,8 @@ namespace SecureIM.Tests
             ComponentRegistry.setLocation(Location);
             ComponentRegistry.add("time-offset", new TimeOffset());
             new dorsalin.db.DBImpl(false).create();
+            // DNSHostUpdate writes this hosts file, never the machine's own.
+            ((ConfigurationImpl)GlobalConfig.getConfiguration("").getChild("dns-hosts").getChild("file")).setValue(Path.Combine(Location, "hosts"));
         }
 
         public static void Init()
@@ -77,8 +79,11 @@ namespace SecureIM.Tests
             Location = TestEnv.NewFolder("run");
             foreach (string f in new[] { "webui", "favicon.ico" })
                 copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f), Path.Combine(Location, f));
-            if (configXml != null)
-                File.WriteAllText(Path.Combine(Location, mode + "config.xml"), configXml);
+            // the run's hosts file (DNSHostUpdate) is in its location, not the machine's
+            configXml = configXml ?? "<config></config>";
+            if (!configXml.Contains("<dns-hosts>"))
+                configXml = configXml.Insert(configXml.LastIndexOf("</"), "<dns-hosts><file>" + Path.Combine(Location, "hosts") + "</file></dns-hosts>");
+            File.WriteAllText(Path.Combine(Location, mode + "config.xml"), configXml);
 
             ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + ProgramPath + "\" \"" + Location + "\" " + mode);
             psi.UseShellExecute = false;
