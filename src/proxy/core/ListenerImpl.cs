@@ -111,12 +111,12 @@ namespace dorsalin.proxy.core {
 		}
 
 
-		public override bool isBlockingConnection(){
-			return true;
-		}
-
 		public FactoryCreator getFactoryCreator(){
 			return m_createFactory;
+		}
+
+		public override bool isBlockingConnection(){
+			return true;
 		}
 
 		public virtual bool isServerGreetingOnConnect(){
