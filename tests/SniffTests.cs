@@ -82,6 +82,21 @@ namespace SecureIM.Tests
             return head + " " + Encoding.UTF8.GetByteCount(body) + "\r\n" + body;
         }
 
+        private static string Account(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+        }
+
+        /// <summary>A switchboard session: alice signs in, calls bob, and each sends a message.</summary>
+        private static (bool client, string text)[] Chat(string alice, string bob, string hello, string reply)
+        {
+            return new[] {
+                (true, "USR 1 " + alice + " 1234.5678\r\n"), (false, "USR 1 OK " + alice + " Alice\r\n"),
+                (true, "CAL 2 " + bob + "\r\n"), (false, "JOI " + bob + " Bob\r\n"),
+                (true, Msg("MSG 3 N", hello)), (false, Msg("MSG " + bob + " Bob", reply)),
+            };
+        }
+
         /// <summary>The texts of every archived message between the two MSN accounts.</summary>
         private static string[] Archived(string a, string b)
         {
@@ -107,7 +122,7 @@ namespace SecureIM.Tests
         }
 
         /// <summary>An IPv4 packet (header of 5 + options words) carrying one TCP segment.</summary>
-        private static byte[] Packet(int sport, int dport, uint seq, string payload, int optionWords = 0, byte flags = 0x18)
+        private static byte[] Packet(int sport, int dport, uint seq, string payload, int optionWords = 0)
         {
             byte[] data = Encoding.UTF8.GetBytes(payload);
             int iphl = 20 + 4 * optionWords;
@@ -121,7 +136,7 @@ namespace SecureIM.Tests
             p[iphl + 2] = (byte)(dport >> 8); p[iphl + 3] = (byte)dport;
             for (int i = 0; i < 4; i++)
                 p[iphl + 4 + i] = (byte)(seq >> (24 - 8 * i));
-            p[iphl + 12] = 0x50; p[iphl + 13] = flags;
+            p[iphl + 12] = 0x50; p[iphl + 13] = 0x18;     // PSH, ACK
             Array.Copy(data, 0, p, iphl + 20, data.Length);
             return p;
         }
@@ -130,25 +145,23 @@ namespace SecureIM.Tests
         public void CapturedSegmentsOfAnMsnChatAreDecodedAndArchivedOnce()
         {
             int server = RegisterListener("proxy-msn", new MSNListener()), client = TestEnv.FreePort();
-            string alice = "snf-a-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            string bob = "snf-b-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            string hello = Msg("MSG 3 N", "hello bob"), reply = Msg("MSG " + bob + " Bob", "hi alice");
-            uint c = 1000, s = 7000;
+            string alice = Account("snf-a-"), bob = Account("snf-b-");
+            uint[] seq = { 1000, 7000 };
             List<byte[]> packets = new List<byte[]>();
-            Action<bool, string, int> seg = (fromClient, text, options) => {
-                packets.Add(fromClient ? Packet(client, server, c, text, options) : Packet(server, client, s, text, options));
-                if (fromClient) c += (uint)text.Length; else s += (uint)text.Length;
-            };
-            seg(true, "USR 1 " + alice + " 1234.5678\r\n", 0);
-            seg(false, "USR 1 OK " + alice + " Alice\r\n", 0);
-            seg(true, "CAL 2 " + bob + "\r\n", 0);
-            seg(false, "JOI " + bob + " Bob\r\n", 0);
-            // the message comes in two segments, and the second one twice (a retransmission)
-            seg(true, hello.Substring(0, 30), 0);
-            seg(true, hello.Substring(30), 0);
-            packets.Add(packets[packets.Count - 1]);
-            // the reply's IP header carries an option word
-            seg(false, reply, 1);
+            foreach (var line in Chat(alice, bob, "hello bob", "hi alice"))
+            {
+                int d = line.client ? 0 : 1;
+                // alice's message comes in two segments, the second one twice (a retransmission);
+                // bob's reply has an IP header option
+                string[] parts = line.text.StartsWith("MSG 3") ? new[] { line.text.Substring(0, 30), line.text.Substring(30) } : new[] { line.text };
+                foreach (string part in parts)
+                {
+                    packets.Add(line.client ? Packet(client, server, seq[d], part) : Packet(server, client, seq[d], part, line.text.StartsWith("MSG") ? 1 : 0));
+                    seq[d] += (uint)part.Length;
+                }
+                if (parts.Length > 1)
+                    packets.Add(packets[packets.Count - 1]);
+            }
 
             WithProxyOff(() => {
                 SnifferImpl sniffer = new SnifferImpl();
@@ -176,20 +189,16 @@ namespace SecureIM.Tests
                     Packet(client, bos, 1, "\x2a\x01\x00\x01\x00\x04\x00\x00\x00\x01"), 0));
 
                 Assert.True(kd.Pending(), "nothing was sent to KD");
-                byte[] expect = new byte[] { 0x12, 3 }.Concat(Encoding.ASCII.GetBytes("aim"))
-                    .Concat(new[] { (byte)user.Length }).Concat(Encoding.ASCII.GetBytes(user)).ToArray();
+                // SNIFFACCT: type 0x12, then protocol and userid, each after a length byte
+                string expect = "\x12\x03aim" + (char)user.Length + user, got = "";
                 using (TcpClient conn = kd.AcceptTcpClient())
                 {
                     conn.ReceiveTimeout = 5000;
-                    List<byte> got = new List<byte>();
                     byte[] buf = new byte[4096];
-                    while (!Contains(got, expect))
-                    {
-                        int n = conn.GetStream().Read(buf, 0, buf.Length);
-                        Assert.True(n > 0, "KD got no SNIFFACCT for " + user);
-                        got.AddRange(buf.Take(n));
-                    }
+                    for (int n; !got.Contains(expect) && (n = conn.GetStream().Read(buf, 0, buf.Length)) > 0; )
+                        got += Encoding.GetEncoding("iso-8859-1").GetString(buf, 0, n);
                 }
+                Assert.Contains(expect, got);
             }
             finally
             {
@@ -198,20 +207,11 @@ namespace SecureIM.Tests
             }
         }
 
-        private static bool Contains(List<byte> data, byte[] part)
-        {
-            for (int i = 0; i + part.Length <= data.Count; i++)
-                if (data.Skip(i).Take(part.Length).SequenceEqual(part))
-                    return true;
-            return false;
-        }
-
         [Fact]
         public void WithTheProxyOffAndLoopbackChosenOnTheDeploymentPageAnMsnChatIsArchived()
         {
             int port = RegisterListener("proxy-msn", new MSNListener());
-            string alice = "snl-a-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            string bob = "snl-b-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            string alice = Account("snl-a-"), bob = Account("snl-b-");
             string admin = UiServer.Admin();
             if (ComponentRegistry.get("sniffer") == null)
                 ComponentRegistry.add("sniffer", new SnifferImpl());
@@ -235,18 +235,12 @@ namespace SecureIM.Tests
                 using (TcpClient cl = new TcpClient("127.0.0.1", port))
                 using (TcpClient sv = listener.AcceptTcpClient())
                 {
-                    NetworkStream cs = cl.GetStream(), ss = sv.GetStream();
-                    Action<NetworkStream, string> say = (st, text) => {
-                        byte[] b = Encoding.UTF8.GetBytes(text);
-                        st.Write(b, 0, b.Length);
+                    foreach (var line in Chat(alice, bob, "hello over loopback", "heard you"))
+                    {
+                        byte[] b = Encoding.UTF8.GetBytes(line.text);
+                        (line.client ? cl : sv).GetStream().Write(b, 0, b.Length);
                         Thread.Sleep(50);
-                    };
-                    say(cs, "USR 1 " + alice + " 1234.5678\r\n");
-                    say(ss, "USR 1 OK " + alice + " Alice\r\n");
-                    say(cs, "CAL 2 " + bob + "\r\n");
-                    say(ss, "JOI " + bob + " Bob\r\n");
-                    say(cs, Msg("MSG 3 N", "hello over loopback"));
-                    say(ss, Msg("MSG " + bob + " Bob", "heard you"));
+                    }
                 }
                 listener.Stop();
                 for (int i = 0; i < 100 && Archived(alice, bob).Length < 2; i++)
