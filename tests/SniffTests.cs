@@ -190,7 +190,7 @@ namespace SecureIM.Tests
 
                 Assert.True(kd.Pending(), "nothing was sent to KD");
                 // SNIFFACCT: type 0x12, then protocol and userid, each after a length byte
-                string expect = "\x12\x03aim" + (char)user.Length + user, got = "";
+                string expect = "\u0012\u0003aim" + (char)user.Length + user, got = "";
                 using (TcpClient conn = kd.AcceptTcpClient())
                 {
                     conn.ReceiveTimeout = 5000;
