@@ -62,7 +62,12 @@ namespace Org.Mentalis.Security.Ssl {
 
 		public int Receive(byte[] buffer, int offset, int size, SocketFlags flags) {
 			try {
-				return m_stream.Read(buffer, offset, size);
+				int n = m_stream.Read(buffer, offset, size);
+				// The end of the stream: the peer has closed, so the socket no longer counts as
+				// connected (callers poll Connected to see the end).
+				if (n == 0 && size > 0)
+					m_connected = false;
+				return n;
 			} catch (IOException) {
 				m_connected = false;
 				return 0;
