@@ -22,6 +22,22 @@ namespace dorsalin.agent.msn {
             return 1863;
         }
  
+        private string m_passportHost;
+        private int m_passportPort = 0;
+
+        public MSNAgent setPassportHost(string host) { m_passportHost = host; return this; }
+        public MSNAgent setPassportPort(int port) { m_passportPort = port; return this; }
+
+        public string getPassportHost() {
+            if(m_passportHost != null) { return m_passportHost; }
+            return "nexus.passport.com";
+        }
+
+        public int getPassportPort() {
+            if(m_passportPort != 0) { return m_passportPort; }
+            return 443;
+        }
+
         public override IMAgent logout() {
             object[] keys = new object[m_sbMap.Keys.Count];
             m_sbMap.Keys.CopyTo(keys, 0);
@@ -41,6 +57,15 @@ namespace dorsalin.agent.msn {
         }
 
         public override IMAgent login() {
+            try {
+                return doLogin();
+            } catch(Exception e) {
+                m_callback.loginFailed(e.Message);
+                throw;
+            }
+        }
+
+        private IMAgent doLogin() {
             if(notifT == null) {
                 notifT = new QueueDispatcherThread("notif:" + m_userid, this, new MSNConnection(this, true).setHost(getLoginHost()).setPort(getLoginPort()));
             }
@@ -56,14 +81,14 @@ namespace dorsalin.agent.msn {
                 SockAddress addr = new SockAddress(nsr.getSocketAddress());
                 notifT.dispose();
                 notifT = new QueueDispatcherThread("notif", this, new MSNConnection(this, true).setHost(addr.host).setPort(addr.port));
-                return login();
+                return doLogin();
             }
 
             string line = ((UserAuth)ret).getArgs();
             int i = line.IndexOf("lc=");
             string nonce = line.Substring(i);
 
-	        MSNHttpsAuth httpsAuth = new MSNHttpsAuth(); 
+	        MSNHttpsAuth httpsAuth = new MSNHttpsAuth(getPassportHost(), getPassportPort()); 
 	        string authString = httpsAuth.getAuth(m_userid, m_password, nonce);
 
             UserAuth authAns = (UserAuth)notifT.sendrecv(new UserAuth().setArgs("TWN S " + authString));
@@ -107,6 +132,7 @@ namespace dorsalin.agent.msn {
 
         public override IMAgent removeBuddy(string userid) { 
             notifT.sendrecv(new RemoveFromContactList().setBuddyID(userid), typeof(RemoveResponse).FullName);
+            m_buddyMap.Remove(userid);
             return this;
         }
 
@@ -115,7 +141,11 @@ namespace dorsalin.agent.msn {
         }
 
         protected override void sendIMMsgs(string to, ArrayList list, int retryCount, int pauseTime) {
-            sendMessage(getSwitchboard(to), to, getMimeMessage((string)list[0]));
+            QueueDispatcherThread sbT = getSwitchboard(to);
+            for(int i=0; i<list.Count; i++) {
+                if(i != 0) { System.Threading.Thread.Sleep(pauseTime); }
+                sendMessage(sbT, to, getMimeMessage((string)list[i]));
+            }
         }
 
         private QueueDispatcherThread getSwitchboard(string to) {
@@ -128,7 +158,7 @@ namespace dorsalin.agent.msn {
             SockAddress addr = new SockAddress(sbr.getSocketAddress());
 
             log().info("about to connect to sb: " + addr);
-            sbT = new QueueDispatcherThread("sb:" + to, this, 
+            sbT = new QueueDispatcherThread(to, this, 
                         new MSNConnection(this, false).setHost(addr.host).setPort(addr.port)).initialize();
             log().info("initalized sb: " + to + ", " + addr);
             sbT.sendrecv(new HelloSwitchboard().setUserID(m_userid).setChallenge(sbr.getChallenge()),

@@ -8,6 +8,16 @@ using Buffer = dorsalin.util.Buffer;
 
 namespace dorsalin.agent.msn {
     public class MSNHttpsAuth : LogCapability {
+        private string m_host;
+        private int m_port;
+
+        /// <summary>
+        /// host and port of the Passport nexus; the login server it names is asked on the same port.
+        /// </summary>
+        public MSNHttpsAuth(string host, int port) {
+            m_host = host;
+            m_port = port;
+        }
 	
         public string getAuth(string userid, string password, string challenge) {
             for(int i=0; i<5; i++) {
@@ -28,7 +38,7 @@ namespace dorsalin.agent.msn {
 	    public string getAuthInternal(string userid, string password, string challenge)  {
             string host = null, uri = null;
 
-            string header = getURLHeader(userid, "nexus.passport.com", 443, "/rdr/pprdr.asp", "PassportURLs", 4, null);
+            string header = getURLHeader(userid, m_host, m_port, "/rdr/pprdr.asp", "PassportURLs", 4, null);
             string[] param = Helper.split(header, ",");
             for(int i=0; i<param.Length; i++) {
                 if(param[i].StartsWith("DALogin=")) {
@@ -55,7 +65,7 @@ namespace dorsalin.agent.msn {
                             Helper.urlParamEncode(userid) + ",pwd=" + 
                             Helper.urlParamEncode(password) + "," + challenge;
     		headers[key] = val;
-            header = getURLHeader(userid, host, 443, uri, "Authentication-Info", 4, headers);
+            header = getURLHeader(userid, host, m_port, uri, "Authentication-Info", 4, headers);
 
             param = Helper.split(header, ",");
             for(int i=0; ret==null && i<param.Length; i++) {
@@ -138,7 +148,7 @@ namespace dorsalin.agent.msn {
                             string newHost = str.Substring(0, index);
                             string newURI = str.Substring(index, str.Length - index);
 
-                            ret = getURLHeader(userid, newHost, 443, newURI, header, redirectsAllowed - 1, reqHeaders);
+                            ret = getURLHeader(userid, newHost, m_port, newURI, header, redirectsAllowed - 1, reqHeaders);
                             break;
                         }
                     } else if (str.StartsWith(header + ":")) {

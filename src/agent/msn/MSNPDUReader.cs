@@ -23,6 +23,8 @@ namespace dorsalin.agent.msn {
         public PDU read(Buffer buf) {
             try {
 		        return readInternal(buf);
+            } catch(IMException) {
+                throw;
             } catch(Exception e) {
 		        log().error("could not read command", e);
 		        throw new IMException.IO("could not read: " + e.ToString());
@@ -43,7 +45,7 @@ namespace dorsalin.agent.msn {
             try {
                 Helper.toInt(cmd);
                 throw new IMException.NotAllowed("Server Error", cmd, MSNConstants.ERR_MAP.get(cmd) + " " + args);
-            } catch(Exception) {
+            } catch(FormatException) {
             }
 
             string msgType = null;

@@ -43,6 +43,7 @@ namespace dorsalin.agent.msn
           }
 
           public QueueDispatcherThread initialize() {
+			rememberedException = null;
 			conn.connect();
 			m_thread  = Helper.startThread(id, this);
                return this;
@@ -103,6 +104,8 @@ namespace dorsalin.agent.msn
           /// <summary>
           /// Queues the request and then polls the receive queue every recvPauseTime milliseconds
           /// for 500 rounds, so with 400 ms that is about 200 seconds before a Timeout is thrown.
+          /// An error that ended the connection (a server error line, a failed read) is thrown at
+          /// once.
           /// </summary>
           private PDU sendrecv(PDU pdu, ExpectedTypePDUFilter filter) {
 			
@@ -114,6 +117,8 @@ namespace dorsalin.agent.msn
 					PDU resp = recvQueue.find(filter);
                     if (resp != null) 
 						return resp;
+                    if (rememberedException != null)
+                         throw rememberedException;
 
                     try {
                          Thread.Sleep(recvPauseTime);
