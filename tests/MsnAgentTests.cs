@@ -48,7 +48,7 @@ namespace SecureIM.Tests
         {
             IMAgent a = IMAgentFactory.createAgent("msn");
             a.setCallback(new Recorder(a));
-            a.setUserID(account).setPassword("any").setLoginHost("127.0.0.1").setLoginPort(m_msn.NsPort);
+            a.setUserID(account).setPassword("any").setLoginHost("127.0.0.1").setLoginPort(m_msn.Port);
             ((MSNAgent)a).setPassportHost("127.0.0.1").setPassportPort(m_passport.Port);
             m_agents.Add(a);
             return a;

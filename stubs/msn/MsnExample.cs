@@ -12,14 +12,14 @@ namespace MsnStandIn
 {
 	public static class MsnExample
 	{
-		public static int run(string host, int nsPort, int passportPort, string from, string to)
+		public static int run(string host, int port, int passportPort, string from, string to)
 		{
 			// Components the agent's connections look up (none configured: no upstream proxy, no flow list).
 			ComponentRegistry.add("flowmgr", new FlowMgr());
 			ComponentRegistry.add("upstreamproxy", new UpstreamProxyConf());
 
-			IMAgent sender = signIn(host, nsPort, passportPort, from);
-			IMAgent receiver = signIn(host, nsPort, passportPort, to);
+			IMAgent sender = signIn(host, port, passportPort, from);
+			IMAgent receiver = signIn(host, port, passportPort, to);
 			PrintingCallback got = (PrintingCallback)receiver.getCallback();
 
 			sender.sendIMMsg(to, "Hello " + to + ", this is " + from);
@@ -30,11 +30,11 @@ namespace MsnStandIn
 			return arrived ? 0 : 1;
 		}
 
-		private static IMAgent signIn(string host, int nsPort, int passportPort, string account)
+		private static IMAgent signIn(string host, int port, int passportPort, string account)
 		{
 			IMAgent agent = IMAgentFactory.createAgent("msn");
 			agent.setCallback(new PrintingCallback(agent));
-			agent.setUserID(account).setPassword("secret").setLoginHost(host).setLoginPort(nsPort);
+			agent.setUserID(account).setPassword("secret").setLoginHost(host).setLoginPort(port);
 			((MSNAgent)agent).setPassportHost(host).setPassportPort(passportPort);
 			return agent.login();
 		}

@@ -1,6 +1,8 @@
 // Stand-in for the MSN Messenger service (protocol MSNP9) that src/agent/msn and src/proxy/msn talk
-// to: a notification server (sign-in, contact lists, presence, switchboard referrals) and a
-// switchboard (chat sessions) on 127.0.0.1, relaying messages between the accounts it is given.
+// to: a dispatch server (the address clients are configured with; it refers them to the
+// notification server), a notification server (sign-in, contact lists, presence, switchboard
+// referrals) and a switchboard (chat sessions) on 127.0.0.1, relaying messages between the accounts
+// it is given.
 // The sign-in ticket is not checked (see PassportServer.cs); an account the server was not given is
 // refused with 911. Privacy lists (AL, BL) are kept and listed but not enforced; everyone online
 // can see and call everyone.
@@ -37,6 +39,7 @@ namespace MsnStandIn
 		}
 
 		private readonly IPAddress m_addr;
+		private TcpListener m_dispatchListener;
 		private TcpListener m_nsListener;
 		private TcpListener m_sbListener;
 		private readonly object m_lock = new object();
@@ -63,23 +66,32 @@ namespace MsnStandIn
 			}
 		}
 
+		/// <summary>The dispatch server's port: the one clients are pointed at.</summary>
+		public int Port { get { return ((IPEndPoint)m_dispatchListener.LocalEndpoint).Port; } }
 		public int NsPort { get { return ((IPEndPoint)m_nsListener.LocalEndpoint).Port; } }
 		public int SbPort { get { return ((IPEndPoint)m_sbListener.LocalEndpoint).Port; } }
 
-		/// <summary>Starts both servers; port 0 picks a free port for the notification server.</summary>
-		public MsnServer start(int nsPort)
+		/// <summary>
+		/// Starts the servers: the dispatch server on the given port (0 picks a free one), the
+		/// notification server and the switchboard on free ports.
+		/// </summary>
+		public MsnServer start(int port)
 		{
-			m_nsListener = new TcpListener(m_addr, nsPort);
+			m_dispatchListener = new TcpListener(m_addr, port);
+			m_dispatchListener.Start();
+			m_nsListener = new TcpListener(m_addr, 0);
 			m_nsListener.Start();
 			m_sbListener = new TcpListener(m_addr, 0);
 			m_sbListener.Start();
-			acceptLoop(m_nsListener, serveNotification);
+			acceptLoop(m_dispatchListener, p => serveNotification(p, true));
+			acceptLoop(m_nsListener, p => serveNotification(p, false));
 			acceptLoop(m_sbListener, serveSwitchboard);
 			return this;
 		}
 
 		public void stop()
 		{
+			m_dispatchListener.Stop();
 			m_nsListener.Stop();
 			m_sbListener.Stop();
 			lock (m_lock)
@@ -127,7 +139,8 @@ namespace MsnStandIn
 
 		// ---- notification server ----
 
-		private void serveNotification(Peer p)
+		/// <summary>The dispatch server speaks the same until it refers the client on at sign-in.</summary>
+		private void serveNotification(Peer p, bool dispatch)
 		{
 			Account me = null;
 			string signingIn = null;
@@ -152,7 +165,12 @@ namespace MsnStandIn
 						p.send("CVR " + tid + " 6.0.0602 6.0.0602 6.0.0602 http://" + m_addr + "/ http://" + m_addr + "/");
 						break;
 					case "USR":
-						if (t.Length > 4 && t[2] == "TWN" && t[3] == "I")
+						if (dispatch && t.Length > 4 && t[2] == "TWN" && t[3] == "I")
+						{
+							p.send("XFR " + tid + " NS " + m_addr + ":" + NsPort + " 0 " + m_addr + ":" + NsPort);
+							return;
+						}
+						else if (t.Length > 4 && t[2] == "TWN" && t[3] == "I")
 						{
 							signingIn = t[4].ToLower();
 							p.send("USR " + tid + " TWN S lc=1033,id=507,tw=40,fs=1,ru=http%3A%2F%2Fmessenger%2Emsn%2Ecom,ct="

@@ -13,8 +13,8 @@ namespace MsnStandIn
 				return MsnExample.run(args[1], int.Parse(args[2]), int.Parse(args[3]), args[4], args[5]);
 			if (args.Length < 3)
 			{
-				Console.Error.WriteLine("usage: MsnStandIn.exe <ns-port> <passport-port> <account>...   (0 picks a free port)");
-				Console.Error.WriteLine("       MsnStandIn.exe example <host> <ns-port> <passport-port> <from-account> <to-account>");
+				Console.Error.WriteLine("usage: MsnStandIn.exe <port> <passport-port> <account>...   (0 picks a free port)");
+				Console.Error.WriteLine("       MsnStandIn.exe example <host> <port> <passport-port> <from-account> <to-account>");
 				return 2;
 			}
 			string[] accounts = new string[args.Length - 2];
@@ -23,7 +23,7 @@ namespace MsnStandIn
 			MsnServer msn = new MsnServer(IPAddress.Loopback, accounts);
 			msn.Trace = Console.Out;
 			msn.start(int.Parse(args[0]));
-			Console.WriteLine("notification server 127.0.0.1:" + msn.NsPort + ", switchboard 127.0.0.1:" + msn.SbPort
+			Console.WriteLine("dispatch server 127.0.0.1:" + msn.Port + ", notification server 127.0.0.1:" + msn.NsPort + ", switchboard 127.0.0.1:" + msn.SbPort
 				+ ", passport https://127.0.0.1:" + passport.Port + ", accounts " + string.Join(" ", accounts));
 			Console.WriteLine("started; end the input (Ctrl-D) to stop");
 			while (Console.In.ReadLine() != null) { }
