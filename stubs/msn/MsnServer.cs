@@ -229,6 +229,10 @@ namespace MsnStandIn
 					}
 				}
 			}
+			catch (Exception)
+			{
+				// a broken line or a closed connection ends the session
+			}
 			finally
 			{
 				if (me != null)
@@ -479,6 +483,10 @@ namespace MsnStandIn
 					}
 				}
 			}
+			catch (Exception)
+			{
+				// a broken line or a closed connection ends the session
+			}
 			finally
 			{
 				if (s != null)
@@ -518,7 +526,7 @@ namespace MsnStandIn
 						if (c != '\r')
 							b.Append((char)c);
 				}
-				catch (IOException)
+				catch (Exception)
 				{
 					return null;
 				}
