@@ -134,7 +134,7 @@ namespace SecureIM.Tests
         }
 
         /// <summary>Keeps every callback as a line: the method name and its arguments.</summary>
-        private class Recorder : IMCallback
+        internal class Recorder : IMCallback
         {
             private IMAgent m_agent;
             private List<string> m_events = new List<string>();

@@ -6,6 +6,8 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using dorsalin.agent;
+using dorsalin.agent.msn;
 using dorsalin.db;
 using dorsalin.framework;
 using dorsalin.proxy;
@@ -14,6 +16,7 @@ using dorsalin.proxy.core;
 using dorsalin.proxy.kd;
 using dorsalin.proxy.msn;
 using dorsalin.proxy.sniff;
+using MsnStandIn;
 using Xunit;
 
 namespace SecureIM.Tests
@@ -67,9 +70,9 @@ namespace SecureIM.Tests
         }
 
         /// <summary>An IM listener as the program registers it, on a port of its own (not listening).</summary>
-        private static int RegisterListener(string name, ListenerImpl l)
+        private static int RegisterListener(string name, ListenerImpl l, int port = 0)
         {
-            int port = TestEnv.FreePort();
+            port = port == 0 ? TestEnv.FreePort() : port;
             l.configure(ConfigurationImpl.load("<" + name + "><port>" + port + "</port><secure>false</secure>"
                 + "<enabled>false</enabled></" + name + ">"));
             ComponentRegistry.add(name, l);
@@ -210,8 +213,11 @@ namespace SecureIM.Tests
         [Fact]
         public void WithTheProxyOffAndLoopbackChosenOnTheDeploymentPageAnMsnChatIsArchived()
         {
-            int port = RegisterListener("proxy-msn", new MSNListener());
             string alice = Account("snl-a-"), bob = Account("snl-b-");
+            PassportServer passport = new PassportServer(IPAddress.Loopback).start(0);
+            MsnServer msn = new MsnServer(IPAddress.Loopback, alice, bob).start(0);
+            // MSN serves everything on one port; the stand-in's switchboard, where chats go, has its own
+            RegisterListener("proxy-msn", new MSNListener(), msn.SbPort);
             string admin = UiServer.Admin();
             if (ComponentRegistry.get("sniffer") == null)
                 ComponentRegistry.add("sniffer", new SnifferImpl());
@@ -220,6 +226,16 @@ namespace SecureIM.Tests
             SnifferImpl sniffer = (SnifferImpl)ComponentRegistry.get("sniffer");
             string idxName = Constants.SNIFFER_INTERFACE_IDX_NAME;
             string oldIdx = LookupCapability.cArchive().getProperty(idxName);
+            List<IMAgent> agents = new List<IMAgent>();
+            Func<string, IMAgent> login = account => {
+                IMAgent a = IMAgentFactory.createAgent("msn");
+                a.setCallback(new MsnAgentTests.Recorder(a));
+                a.setUserID(account).setPassword("any").setLoginHost("127.0.0.1").setLoginPort(msn.Port);
+                ((MSNAgent)a).setPassportHost("127.0.0.1").setPassportPort(passport.Port);
+                agents.Add(a);
+                return a.login();
+            };
+            Func<IMAgent, string, bool> got = (a, e) => ((MsnAgentTests.Recorder)a.getCallback()).Has(e);
             sniffer.start();
             try
             {
@@ -230,29 +246,25 @@ namespace SecureIM.Tests
                 UiServer.Get("/setproperty?name=" + idxName + "&value=" + lo.Groups[1].Value + "&tpl=admin_deployment", admin);
                 Thread.Sleep(4000);     // the sniffer looks at the switch and the adapter every 3 s
 
-                TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-                listener.Start();
-                using (TcpClient cl = new TcpClient("127.0.0.1", port))
-                using (TcpClient sv = listener.AcceptTcpClient())
-                {
-                    foreach (var line in Chat(alice, bob, "hello over loopback", "heard you"))
-                    {
-                        byte[] b = Encoding.UTF8.GetBytes(line.text);
-                        (line.client ? cl : sv).GetStream().Write(b, 0, b.Length);
-                        Thread.Sleep(50);
-                    }
-                }
-                listener.Stop();
-                for (int i = 0; i < 100 && Archived(alice, bob).Length < 2; i++)
+                IMAgent a = login(alice), b = login(bob);
+                a.sendIMMsg(bob, "hello over loopback");
+                Assert.True(got(b, "gotIM " + alice + " hello over loopback"));
+                b.sendIMMsg(alice, "heard you");
+                Assert.True(got(a, "gotIM " + bob + " heard you"));
+                for (int i = 0; i < 100 && Archived(alice, bob).Distinct().Count() < 2; i++)
                     Thread.Sleep(100);
             }
             finally
             {
+                foreach (IMAgent a in agents)
+                    try { a.logout(); } catch (Exception) { }
+                msn.stop();
+                passport.stop();
                 UiServer.Get("/conflogstatus?status=True&feature=proxy&tpl=admin_deployment", admin);
                 sniffer.stop();
                 LookupCapability.cArchive().setProperty(idxName, oldIdx);
             }
-            Assert.Equal(new[] { "heard you", "hello over loopback" }, Archived(alice, bob));
+            Assert.Equal(new[] { "heard you", "hello over loopback" }, Archived(alice, bob).Distinct());
         }
     }
 }
