@@ -59,6 +59,7 @@ namespace SecureIM.Tests
                 + "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + TestEnv.FreePort() + "</primary-port>"
                 + "<secondary-host>127.0.0.1</secondary-host><secondary-port>" + TestEnv.FreePort() + "</secondary-port>"
                 + "<secure>false</secure></kd-client>"
+                + "<local-ip-address>127.0.0.1</local-ip-address>"
                 + "<proxy-aim><port>" + aimPort + "</port><host>::1</host></proxy-aim>"
                 + "<proxy-msn><enabled>false</enabled></proxy-msn>"
                 + "<proxy-yim><enabled>false</enabled></proxy-yim>"
@@ -87,8 +88,10 @@ namespace SecureIM.Tests
                 var tlvs = Oscar.Tlvs(reply, 0, reply.Length);
                 Assert.Equal(sn, Oscar.Ascii(Oscar.Find(tlvs, 1)));
 
+                string bos = Oscar.Ascii(Oscar.Find(tlvs, 5));
+                Assert.StartsWith("127.0.0.1:", bos); // the proxy's own address, as configured
                 AimClient c = new AimClient();
-                c.m_bos = connect(Oscar.Ascii(Oscar.Find(tlvs, 5)));
+                c.m_bos = connect(bos);
                 c.m_bos.Write(1, Oscar.Cat(Oscar.U32(1), Oscar.Tlv(6, Oscar.Find(tlvs, 6))));
                 Thread t = new Thread(delegate() { try { Flap f; while ((f = c.m_bos.Read()) != null) c.m_in.Add(f); } catch (Exception) { } });
                 t.IsBackground = true;

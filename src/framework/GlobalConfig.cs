@@ -36,6 +36,10 @@ public class GlobalConfig
                                         .addChild("basic-auth", "false")
                                         .addChild("realm", "networkTwister"));
 
+                        // The address the proxies give clients for their follow-up connections
+                        // (AIM BOS, MSN switchboard, FTP data); empty: the host name's first address.
+                        conf.addChild("local-ip-address", "");
+
                         // SOCKS4 Proxy Service
                         conf.addChild(
                                 new ConfigurationImpl("proxyd-socks4")

@@ -50,6 +50,9 @@ public partial class ServiceManager : LogCapability, Initializable, Startable, S
                 // The overlay must come before the loaders are built, because each ComponentLoader
                 // receives the merged tree.
                 globalConfig.overwriteConfig(serviceManagerConfig);
+                String localIP = globalConfig.getChild("local-ip-address").getValue().getString();
+                if (localIP.Length > 0)
+                        ComponentRegistry.setLocalIPAddress(localIP);
 
                 ArrayList components   = Assembly.getComponents(arg);
                 ComponentLoader[] node = new ComponentLoader[components.Count];
