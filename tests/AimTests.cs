@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using AimStub;
 using Xunit;
@@ -19,30 +22,40 @@ namespace SecureIM.Tests
         [Fact]
         public void ChatBetweenTwoClientsIsRelayedBothWaysAndArchived()
         {
-            int port = TestEnv.FreePort();
+            int port = TestEnv.FreePort(), http = TestEnv.FreePort();
             string id = Guid.NewGuid().ToString("N").Substring(0, 8);
             string alice = "alice" + id, bob = "bob" + id;
             AimServer aim = new AimServer(new IPEndPoint(IPAddress.IPv6Loopback, port), null);
             aim.Start();
             try
             {
-                using (ProgramRun run = new ProgramRun("", config(port)))
-                using (AimClient a = AimClient.SignOn("127.0.0.1:" + port, alice, bob))
-                using (AimClient b = AimClient.SignOn("127.0.0.1:" + port, bob, alice))
+                using (ProgramRun run = new ProgramRun("", config(port, http)))
                 {
-                    // each sees the other arrive through the proxy
-                    Assert.Equal(bob, a.Arrival());
-                    Assert.Equal(alice, b.Arrival());
+                    using (AimClient a = AimClient.SignOn("127.0.0.1:" + port, alice, bob))
+                    using (AimClient b = AimClient.SignOn("127.0.0.1:" + port, bob, alice))
+                    {
+                        // each sees the other arrive through the proxy
+                        Assert.Equal(bob, a.Arrival());
+                        Assert.Equal(alice, b.Arrival());
 
-                    // the first message of a conversation may come with the archive notice before it
-                    a.Send(bob, "hello bob, " + id);
-                    string got = b.Receive();
-                    Assert.StartsWith(alice + ": ", got);
-                    Assert.EndsWith("hello bob, " + id, got);
-                    b.Send(alice, "hi alice, " + id);
-                    got = a.Receive();
-                    Assert.StartsWith(bob + ": ", got);
-                    Assert.EndsWith("hi alice, " + id, got);
+                        // the first message of a conversation may come with the archive notice before it
+                        a.Send(bob, "hello bob, " + id);
+                        string got = b.Receive();
+                        Assert.StartsWith(alice + ": ", got);
+                        Assert.EndsWith("hello bob, " + id, got);
+                        b.Send(alice, "hi alice, " + id);
+                        got = a.Receive();
+                        Assert.StartsWith(bob + ": ", got);
+                        Assert.EndsWith("hi alice, " + id, got);
+                    }
+
+                    // the admin finds the chat in the archive and both messages in its conversation
+                    string cookie = Regex.Match(web(http, "POST /logincmd", null, "userid=admin&password=admin"), "Set-Cookie: ([^;\r]*)").Groups[1].Value;
+                    string archive = web(http, "GET /?tpl=archive", cookie, null);
+                    string convs = string.Concat(Regex.Matches(archive, "<tr>.*?</tr>").Cast<Match>().Where(m => m.Value.Contains(alice))
+                        .Select(m => web(http, "GET " + Regex.Match(m.Value, "/\\?tpl=conversation&id=\\d+").Value, cookie, null)));
+                    Assert.Contains("hello bob, " + id, convs);
+                    Assert.Contains("hi alice, " + id, convs);
                 }
             }
             finally
@@ -51,10 +64,24 @@ namespace SecureIM.Tests
             }
         }
 
-        private static string config(int aimPort)
+        /// <summary>One HTTP request to the program's web UI; the whole reply, headers included.</summary>
+        private static string web(int port, string request, string cookie, string form)
+        {
+            using (TcpClient c = new TcpClient("127.0.0.1", port))
+            {
+                string req = request + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n")
+                    + (form == null ? "" : "Content-Type: application/x-www-form-urlencoded\r\nContent-Length: " + form.Length + "\r\n")
+                    + "\r\n" + form;
+                byte[] b = Encoding.UTF8.GetBytes(req);
+                c.GetStream().Write(b, 0, b.Length);
+                return new StreamReader(c.GetStream(), Encoding.UTF8).ReadToEnd();
+            }
+        }
+
+        private static string config(int aimPort, int httpPort)
         {
             return "<config>"
-                + "<http-server><port>" + TestEnv.FreePort() + "</port></http-server>"
+                + "<http-server><port>" + httpPort + "</port></http-server>"
                 + "<proxyd-socks4><port>" + TestEnv.FreePort() + "</port><enabled>false</enabled></proxyd-socks4>"
                 + "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + TestEnv.FreePort() + "</primary-port>"
                 + "<secondary-host>127.0.0.1</secondary-host><secondary-port>" + TestEnv.FreePort() + "</secondary-port>"
