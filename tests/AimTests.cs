@@ -85,7 +85,7 @@ namespace SecureIM.Tests
                 + "<proxyd-socks4><port>" + TestEnv.FreePort() + "</port><enabled>false</enabled></proxyd-socks4>"
                 + "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + TestEnv.FreePort() + "</primary-port>"
                 + "<secondary-host>127.0.0.1</secondary-host><secondary-port>" + TestEnv.FreePort() + "</secondary-port>"
-                + "<secure>false</secure></kd-client>"
+                + "<secure>false</secure><max-retry>1</max-retry><connection-retry-interval>100</connection-retry-interval></kd-client>"
                 + "<local-ip-address>127.0.0.1</local-ip-address>"
                 + "<proxy-aim><port>" + aimPort + "</port><host>::1</host></proxy-aim>"
                 + "<proxy-msn><enabled>false</enabled></proxy-msn>"
