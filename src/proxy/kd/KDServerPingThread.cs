@@ -25,19 +25,65 @@ public class KDServerPingThread : LookupCapability, Runnable, Configurable, Star
     private KDListenerConnectionMap m_connMap = null;
     private KDSrvPeerManager m_peerMgr = null;
 
+    /// <summary>
+    /// The server's connections, listed per remote address: an address may hold at most max open
+    /// connections at once, a further one is refused.
+    /// </summary>
     public class ConnMgr
     {
+        // remote address -> ArrayList of its KDConnectionNode
         private Hashtable m_throttleMap = new Hashtable();
         
         public bool add(KDConnectionNode node, int max) {
-            return false;
+            lock(m_throttleMap) {
+                string addr = node.getRemoteAddress();
+                ArrayList l = (ArrayList)m_throttleMap[addr];
+                if(l == null) {
+                    l = new ArrayList();
+                    m_throttleMap[addr] = l;
+                }
+                int open = 0;
+                foreach(KDConnectionNode n in l) {
+                    if(!n.isClosed()) {
+                        open++;
+                    }
+                }
+                if(open >= max) {
+                    return false;
+                }
+                l.Add(node);
+                return true;
+            }
         }
 
         public void removeClosed(KDConnectionNode[] n) {
+            lock(m_throttleMap) {
+                for(int i = 0; i < n.Length; i++) {
+                    if(!n[i].isClosed()) {
+                        continue;
+                    }
+                    string addr = n[i].getRemoteAddress();
+                    ArrayList l = (ArrayList)m_throttleMap[addr];
+                    if(l != null) {
+                        l.Remove(n[i]);
+                        if(l.Count == 0) {
+                            m_throttleMap.Remove(addr);
+                        }
+                    }
+                }
+            }
         }
 
         public KDConnectionNode[] getNodes() {
-            return new KDConnectionNode[0];
+            lock(m_throttleMap) {
+                ArrayList all = new ArrayList();
+                foreach(ArrayList l in m_throttleMap.Values) {
+                    all.AddRange(l);
+                }
+                KDConnectionNode[] n = new KDConnectionNode[all.Count];
+                all.CopyTo(n);
+                return n;
+            }
         }
     }
 

@@ -30,7 +30,7 @@ namespace dorsalin.proxy.kd
 			return this; 
         }
 
-		public new PDU read(Buffer buf)
+		public override PDU read(Buffer buf)
 		{
 			affirm(Helper.compare(buf.getBytes(MSGTYPE.Length), MSGTYPE), "failed to read MSGTYPE");
 			int pos = buf.position();
@@ -50,7 +50,7 @@ namespace dorsalin.proxy.kd
 			return this;
 		}
 		
-		public new PDU write(Buffer buf)
+		public override PDU write(Buffer buf)
 		{
 			buf.put(MSGTYPE);
 			buf.putString(license);

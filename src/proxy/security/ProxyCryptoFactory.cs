@@ -1,8 +1,12 @@
-// SKELETON(issue 6)
-using System;
-
 namespace dorsalin.proxy.security {
+	/// <summary>
+	/// The "crypto-factory" component: every proxy factory gets the one Crypto of the process here.
+	/// </summary>
 	public class ProxyCryptoFactory {
-		public Crypto get() { throw new NotImplementedException("SKELETON(issue 6)"); }
+		private Crypto m_crypto = new CryptoImpl();
+
+		public Crypto get() {
+			return m_crypto;
+		}
 	}
 }
