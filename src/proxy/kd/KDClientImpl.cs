@@ -89,6 +89,9 @@ public class KDClientImpl : LookupCapability, KDClient, PDUHandler, Runnable, Co
         if (m_loopDetected)
             return;
         m_readerThread = Helper.startThread ("kdclient", this);
+        // stop only closes the connection and the thread reconnects, so it must not keep a
+        // stopped program from exiting
+        m_readerThread.IsBackground = true;
     }
 
     public void stop()

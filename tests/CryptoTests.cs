@@ -1,0 +1,286 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using dorsalin.framework;
+using dorsalin.proxy.kd;
+using dorsalin.proxy.pdu.secpdu;
+using dorsalin.proxy.security;
+using dorsalin.util;
+using Xunit;
+using Buffer = dorsalin.util.Buffer;
+
+namespace SecureIM.Tests
+{
+    /// <summary>
+    /// Message encryption between installations through the key-distribution server.
+    /// </summary>
+    public class CryptoTests
+    {
+        [Fact]
+        public void LicenceMessageIsReadThroughThePduInterfaceAlsoWhenTheLicenceOutgrowsItsLengthByte()
+        {
+            foreach (string licence in new[] { new string('a', 40) + ":" + new string('0', 32), new string('b', 300) })
+            {
+                Buffer buf = Buffer.allocate().bigEndian();
+                new LICENSE().setLicense(licence).setVersion("1.5.37.01.25").write(buf);
+                PDU pdu = new SecPDULicense();
+                pdu.read(buf.flip());
+                Assert.Equal(licence, ((SecPDULicense)pdu).getLicense());
+                Assert.Equal("1.5.37.01.25", ((SecPDULicense)pdu).getVersion());
+            }
+        }
+
+        [Fact]
+        public void KDServerRefusesConnectionsFromOneAddressBeyondMaxRequestsIp()
+        {
+            TestEnv.Init();
+            KDServerPingThread ping = new KDServerPingThread();
+            ping.configure(ConfigurationImpl.load("<kdsrv-ping><ping-peer-time>5s</ping-peer-time>"
+                + "<synaccts-time>5m</synaccts-time><clientping-time>30s</clientping-time><log-time>1h</log-time>"
+                + "<areyouconnected-time>10m</areyouconnected-time><licensereq-time>12h</licensereq-time>"
+                + "<max-requests-ip>2</max-requests-ip></kdsrv-ping>"));
+            ComponentRegistry.add("kdsrv-ping", ping);
+            KDSrvLicenseStore store = new KDSrvLicenseStore();
+            store.start();
+            ComponentRegistry.add("kdserver-license-store", store);
+            KDListener listener = new KDListener();
+            listener.configure(ConfigurationImpl.load("<kdserver><port>0</port><secure>false</secure><enabled>true</enabled></kdserver>"));
+            listener.start();
+            try
+            {
+                TcpClient first = connectWithLicence(listener.getLocalPort(), "1.5.37.01.25");
+                TcpClient second = connectWithLicence(listener.getLocalPort(), "1.5.36.01.25");
+                waitFor(() => ping.getConnectionsInfo().Contains("1.5.37") && ping.getConnectionsInfo().Contains("1.5.36"));
+                TcpClient third = new TcpClient("127.0.0.1", listener.getLocalPort());
+                third.GetStream().ReadTimeout = 10000;
+                Assert.Equal(0, third.GetStream().Read(new byte[1], 0, 1));
+                Assert.Equal(1, ping.rejectCounter());
+
+                // a closed connection frees its place
+                second.Close();
+                waitFor(() => !ping.getConnectionsInfo().Contains("1.5.36"));
+                TcpClient fourth = connectWithLicence(listener.getLocalPort(), "1.5.35.01.25");
+                waitFor(() => ping.getConnectionsInfo().Contains("1.5.35"));
+                Assert.Equal(1, ping.rejectCounter());
+                first.Close();
+                fourth.Close();
+            }
+            finally
+            {
+                listener.stop();
+            }
+        }
+
+        private static TcpClient connectWithLicence(int port, string version)
+        {
+            TcpClient c = new TcpClient("127.0.0.1", port);
+            Buffer buf = Buffer.allocate().bigEndian();
+            new LICENSE().setLicense("test licence").setVersion(version).write(buf);
+            byte[] b = buf.flip().getRemaining();
+            c.GetStream().Write(b, 0, b.Length);
+            return c;
+        }
+
+        private static void waitFor(Func<bool> cond)
+        {
+            for (int i = 0; i < 100 && !cond(); i++)
+                Thread.Sleep(100);
+            Assert.True(cond());
+        }
+
+        /// <summary>
+        /// Three programs as a user runs them: a KD server and two full proxies whose kd-client
+        /// points at it. The messages go through the proxies' MSN relay: a test client logs in
+        /// through each proxy to a small MSN server of the test (on [::1], as a proxy connects
+        /// upstream to the port it listens on), which passes alice's message on to bob.
+        /// </summary>
+        [Fact]
+        public void MessageBetweenTwoProxiesIsEncryptedThroughKDAndArchivedSecuredOnBothSides()
+        {
+            int kdPort = TestEnv.FreePort(), kdHttp = TestEnv.FreePort();
+            using (ProgramRun kd = new ProgramRun("kdsrv", "<config><http-server><port>" + kdHttp + "</port></http-server>"
+                + "<kdserver><port>" + kdPort + "</port><secure>false</secure></kdserver><kdserver-peermgr><host>127.0.0.1</host>"
+                + "<port>" + kdPort + "</port><secure>false</secure></kdserver-peermgr></config>"))
+            using (Proxy a = new Proxy(kdPort), b = new Proxy(kdPort))
+            {
+                Msn alice = a.login("alice@a.test");
+                Msn bob = b.login("bob@b.test");
+                waitFor(() => httpGet(kdHttp, "/kdsrv", null).Contains("msn:bob@b.test->"));
+                Assert.Contains("msn:alice@a.test->", httpGet(kdHttp, "/kdsrv", null));
+
+                alice.server.send("JOI bob@b.test Bob\r\n");
+                alice.client.expect("JOI bob@b.test");
+                alice.client.send(Msn.msg("MSG 2 N", "hello bob"));
+                string wire = alice.server.expectMsg();
+                Assert.Contains(CryptoConstants.ENCMSG_PREFIX + CryptoConstants.ENCMSG_TAG, wire);
+                Assert.DoesNotContain("hello bob", wire);
+                string payload = wire.Substring(wire.IndexOf("\r\n") + 2);
+                bob.server.send("MSG alice@a.test Alice " + payload.Length + "\r\n" + payload);
+                Assert.Contains("hello bob", bob.client.expectMsg());
+
+                // nobody announced carol: the text passes in clear
+                Msn alice2 = a.connect("USR 1 alice@a.test 1234.5678\r\n");
+                alice2.server.send("JOI carol@c.test Carol\r\n");
+                alice2.client.expect("JOI carol@c.test");
+                alice2.client.send(Msn.msg("MSG 2 N", "hi carol"));
+                Assert.Contains("hi carol", alice2.server.expectMsg());
+
+                Assert.Contains("alice@a.test bob@b.test 1 1 ", a.archive());
+                Assert.Contains("alice@a.test carol@c.test 1 0 ", a.archive());
+                Assert.Contains("alice@a.test bob@b.test 1 1 ", b.archive());
+            }
+        }
+
+        private static string httpGet(int port, string path, string cookie)
+        {
+            return http(port, "GET " + path + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n") + "\r\n");
+        }
+
+        private static string http(int port, string request)
+        {
+            using (TcpClient c = new TcpClient("127.0.0.1", port))
+            {
+                byte[] req = Encoding.UTF8.GetBytes(request);
+                c.GetStream().Write(req, 0, req.Length);
+                MemoryStream all = new MemoryStream();
+                c.GetStream().ReadTimeout = 20000;
+                c.GetStream().CopyTo(all);
+                return Encoding.UTF8.GetString(all.ToArray());
+            }
+        }
+
+        /// <summary>A full-mode proxy whose MSN relay goes to the test's server on [::1].</summary>
+        private class Proxy : IDisposable
+        {
+            private ProgramRun m_run;
+            private int m_http = TestEnv.FreePort(), m_msn = TestEnv.FreePort();
+            private TcpListener m_server;
+            private System.Collections.Generic.List<Msn> m_conns = new System.Collections.Generic.List<Msn>();
+
+            public Proxy(int kdPort)
+            {
+                m_server = new TcpListener(IPAddress.IPv6Loopback, m_msn);
+                m_server.Start();
+                m_run = new ProgramRun("", "<config><http-server><port>" + m_http + "</port></http-server>"
+                    + "<proxyd-socks4><enabled>false</enabled></proxyd-socks4>"
+                    + "<proxy-msn><port>" + m_msn + "</port><host>::1</host></proxy-msn>"
+                    + "<proxy-aim><enabled>false</enabled></proxy-aim><proxy-yim><enabled>false</enabled></proxy-yim>"
+                    + "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + kdPort + "</primary-port>"
+                    + "<secondary-host>127.0.0.1</secondary-host><secondary-port>" + kdPort + "</secondary-port>"
+                    + "<secure>false</secure></kd-client></config>");
+            }
+
+            public Msn connect(string first)
+            {
+                Msn m = new Msn();
+                m.client = new Line(new TcpClient("127.0.0.1", m_msn));
+                m.client.send(first);
+                m.server = new Line(m_server.AcceptTcpClient());
+                m.server.expect(first);
+                m_conns.Add(m);
+                return m;
+            }
+
+            /// <summary>The notification-server login that announces the account.</summary>
+            public Msn login(string user)
+            {
+                Msn m = connect("USR 1 TWN I " + user + "\r\n");
+                m.server.send("USR 1 OK " + user + " 1 0\r\n");
+                m.client.expect("USR 1 OK");
+                return m;
+            }
+
+            /// <summary>The conversation list of the web UI, its tags dropped.</summary>
+            public string archive()
+            {
+                string form = "userid=admin&password=admin";
+                string login = http(m_http, "POST /logincmd HTTP/1.0\r\nContent-Type: application/x-www-form-urlencoded\r\n"
+                    + "Content-Length: " + form.Length + "\r\n\r\n" + form);
+                string cookie = Regex.Match(login, "Set-Cookie: ([^;\r]*)").Groups[1].Value;
+                return Regex.Replace(Regex.Replace(httpGet(m_http, "/?tpl=archive", cookie), "<[^>]*>", " "), "\\s+", " ");
+            }
+
+            /// <summary>The users sign out (their connections close), then the program stops.</summary>
+            public void Dispose()
+            {
+                foreach (Msn m in m_conns)
+                {
+                    m.client.close();
+                    m.server.close();
+                }
+                m_run.Dispose();
+                m_server.Stop();
+            }
+        }
+
+        private class Msn
+        {
+            public Line client, server;
+
+            public static string msg(string command, string body)
+            {
+                string payload = "MIME-Version: 1.0\r\nContent-Type: text/plain; charset=UTF-8\r\n\r\n" + body;
+                return command + " " + Encoding.UTF8.GetByteCount(payload) + "\r\n" + payload;
+            }
+        }
+
+        private class Line
+        {
+            private TcpClient m_c;
+            private NetworkStream m_s;
+            private string m_got = "";
+
+            public Line(TcpClient c)
+            {
+                m_s = c.GetStream();
+                m_s.ReadTimeout = 20000;
+                m_c = c;
+            }
+
+            public void close()
+            {
+                m_c.Close();
+            }
+
+            public void send(string text)
+            {
+                byte[] b = Encoding.UTF8.GetBytes(text);
+                m_s.Write(b, 0, b.Length);
+            }
+
+            /// <summary>Reads until text came; returns what came and forgets it.</summary>
+            public string expect(string text)
+            {
+                while (!m_got.Contains(text))
+                    read();
+                string r = m_got;
+                m_got = "";
+                return r;
+            }
+
+            /// <summary>One MSG command with its payload (ASCII).</summary>
+            public string expectMsg()
+            {
+                while (!m_got.Contains("\r\n"))
+                    read();
+                int end = m_got.IndexOf("\r\n") + 2;
+                int len = int.Parse(m_got.Substring(0, end - 2).Split(' ')[3]);
+                while (m_got.Length < end + len)
+                    read();
+                return expect(m_got);
+            }
+
+            private void read()
+            {
+                byte[] buf = new byte[8192];
+                int n = m_s.Read(buf, 0, buf.Length);
+                Assert.True(n > 0, "closed after: " + m_got);
+                m_got += Encoding.UTF8.GetString(buf, 0, n);
+            }
+        }
+    }
+}
