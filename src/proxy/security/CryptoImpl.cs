@@ -197,14 +197,19 @@ namespace dorsalin.proxy.security
 		}
 
 		/// <summary>
-		/// The table maps each recipient (in lower case) that got a message id to that id.
+		/// The table maps each recipient, named as in 'to', that got a message id to that id.
 		/// </summary>
 		public Hashtable getMsgID(string protocol, string from, string[] to, byte[] key)
 		{
 			string[] rcpts = new string[to.Length];
 			for (int i = 0; i < to.Length; i++)
 				rcpts[i] = id(to[i]);
-			return cKDClientStore().getMsgID(protocol, id(from), rcpts, key);
+			Hashtable msgids = cKDClientStore().getMsgID(protocol, id(from), rcpts, key);
+			Hashtable tbl = new Hashtable();
+			for (int i = 0; i < to.Length; i++)
+				if (msgids[rcpts[i]] != null)
+					tbl[to[i]] = msgids[rcpts[i]];
+			return tbl;
 		}
 
 		private static string id(string userid)
