@@ -109,8 +109,8 @@ namespace SecureIM.Tests
             {
                 Msn alice = a.login("alice@a.test");
                 Msn bob = b.login("bob@b.test");
-                waitFor(() => httpGet(kdHttp, "/kdsrv", null).Contains("msn:bob@b.test->"));
-                Assert.Contains("msn:alice@a.test->", httpGet(kdHttp, "/kdsrv", null));
+                waitFor(() => http(kdHttp, "/kdsrv").Contains("msn:bob@b.test->"));
+                Assert.Contains("msn:alice@a.test->", http(kdHttp, "/kdsrv"));
 
                 alice.server.send("JOI bob@b.test Bob\r\n");
                 alice.client.expect("JOI bob@b.test");
@@ -135,16 +135,13 @@ namespace SecureIM.Tests
             }
         }
 
-        private static string httpGet(int port, string path, string cookie)
-        {
-            return http(port, "GET " + path + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n") + "\r\n");
-        }
-
-        private static string http(int port, string request)
+        private static string http(int port, string path, string cookie = null, string form = null)
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
-                byte[] req = Encoding.UTF8.GetBytes(request);
+                byte[] req = Encoding.UTF8.GetBytes((form == null ? "GET " : "POST ") + path + " HTTP/1.0\r\n"
+                    + (cookie == null ? "" : "Cookie: " + cookie + "\r\n") + (form == null ? "\r\n"
+                    : "Content-Type: application/x-www-form-urlencoded\r\nContent-Length: " + form.Length + "\r\n\r\n" + form));
                 c.GetStream().Write(req, 0, req.Length);
                 MemoryStream all = new MemoryStream();
                 c.GetStream().ReadTimeout = 20000;
@@ -159,7 +156,7 @@ namespace SecureIM.Tests
             private ProgramRun m_run;
             private int m_http = TestEnv.FreePort(), m_msn = TestEnv.FreePort();
             private TcpListener m_server;
-            private System.Collections.Generic.List<Msn> m_conns = new System.Collections.Generic.List<Msn>();
+            private System.Collections.Generic.List<TcpClient> m_conns = new System.Collections.Generic.List<TcpClient>();
 
             public Proxy(int kdPort)
             {
@@ -174,14 +171,16 @@ namespace SecureIM.Tests
                     + "<secure>false</secure></kd-client></config>");
             }
 
+            /// <summary>A client connection through the proxy and its upstream end at the test's server.</summary>
             public Msn connect(string first)
             {
                 Msn m = new Msn();
-                m.client = new Line(new TcpClient("127.0.0.1", m_msn));
+                m_conns.Add(new TcpClient("127.0.0.1", m_msn));
+                m.client = new Line(m_conns[m_conns.Count - 1]);
                 m.client.send(first);
-                m.server = new Line(m_server.AcceptTcpClient());
+                m_conns.Add(m_server.AcceptTcpClient());
+                m.server = new Line(m_conns[m_conns.Count - 1]);
                 m.server.expect(first);
-                m_conns.Add(m);
                 return m;
             }
 
@@ -197,21 +196,16 @@ namespace SecureIM.Tests
             /// <summary>The conversation list of the web UI, its tags dropped.</summary>
             public string archive()
             {
-                string form = "userid=admin&password=admin";
-                string login = http(m_http, "POST /logincmd HTTP/1.0\r\nContent-Type: application/x-www-form-urlencoded\r\n"
-                    + "Content-Length: " + form.Length + "\r\n\r\n" + form);
+                string login = http(m_http, "/logincmd", null, "userid=admin&password=admin");
                 string cookie = Regex.Match(login, "Set-Cookie: ([^;\r]*)").Groups[1].Value;
-                return Regex.Replace(Regex.Replace(httpGet(m_http, "/?tpl=archive", cookie), "<[^>]*>", " "), "\\s+", " ");
+                return Regex.Replace(Regex.Replace(http(m_http, "/?tpl=archive", cookie), "<[^>]*>", " "), "\\s+", " ");
             }
 
             /// <summary>The users sign out (their connections close), then the program stops.</summary>
             public void Dispose()
             {
-                foreach (Msn m in m_conns)
-                {
-                    m.client.close();
-                    m.server.close();
-                }
+                foreach (TcpClient c in m_conns)
+                    c.Close();
                 m_run.Dispose();
                 m_server.Stop();
             }
@@ -224,13 +218,12 @@ namespace SecureIM.Tests
             public static string msg(string command, string body)
             {
                 string payload = "MIME-Version: 1.0\r\nContent-Type: text/plain; charset=UTF-8\r\n\r\n" + body;
-                return command + " " + Encoding.UTF8.GetByteCount(payload) + "\r\n" + payload;
+                return command + " " + payload.Length + "\r\n" + payload;
             }
         }
 
         private class Line
         {
-            private TcpClient m_c;
             private NetworkStream m_s;
             private string m_got = "";
 
@@ -238,12 +231,6 @@ namespace SecureIM.Tests
             {
                 m_s = c.GetStream();
                 m_s.ReadTimeout = 20000;
-                m_c = c;
-            }
-
-            public void close()
-            {
-                m_c.Close();
             }
 
             public void send(string text)
@@ -262,16 +249,15 @@ namespace SecureIM.Tests
                 return r;
             }
 
-            /// <summary>One MSG command with its payload (ASCII).</summary>
+            /// <summary>One MSG command with its payload.</summary>
             public string expectMsg()
             {
                 while (!m_got.Contains("\r\n"))
                     read();
                 int end = m_got.IndexOf("\r\n") + 2;
-                int len = int.Parse(m_got.Substring(0, end - 2).Split(' ')[3]);
-                while (m_got.Length < end + len)
+                while (m_got.Length < end + int.Parse(m_got.Substring(0, end - 2).Split(' ')[3]))
                     read();
-                return expect(m_got);
+                return expect("");
             }
 
             private void read()
@@ -279,7 +265,7 @@ namespace SecureIM.Tests
                 byte[] buf = new byte[8192];
                 int n = m_s.Read(buf, 0, buf.Length);
                 Assert.True(n > 0, "closed after: " + m_got);
-                m_got += Encoding.UTF8.GetString(buf, 0, n);
+                m_got += Encoding.ASCII.GetString(buf, 0, n);
             }
         }
     }
