@@ -16,8 +16,8 @@ namespace dorsalin.httpd.ui
 			db.getDB().setLocalEncoding(true);
 			ConfigurationMap paramMap = new ConfigurationMap(param);
 			
-			// pass tpl to widget creators
-			string aTemplate = paramMap.get("tpl").getString();
+			// pass tpl to widget creators; the mailaegis mode serves the page at /mailarchive without one
+			string aTemplate = paramMap.get("tpl", "mailarchive").getString();
 			
 			// sort
 			string sort = paramMap.get("sort", "time").getString();
@@ -49,7 +49,7 @@ namespace dorsalin.httpd.ui
 			}
 			
 			// lklite
-			bool lklite = paramMap.get("lklite").getBoolean();
+			bool lklite = paramMap.get("lklite", "false").getBoolean();
 			
 			string format = "MMM d, h:mm tt yyyy";
 			DBMailMessage[] messages = db.getMailMessages();
