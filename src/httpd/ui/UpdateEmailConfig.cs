@@ -53,6 +53,7 @@ namespace dorsalin.httpd.ui
 			string address = this.getAddress(hostname);
 			db.removeProxyServers(50);
 			db.newProxyServer(50).setRemoteHostname(hostname).setRemoteAddress(address).setRemotePort(25).setAccounts(email).commit();
+			ComponentRegistry.setRegisteredEmail(email);
 			this.setListenerInfo("proxy-smtp" ,address ,25);
 			DNSHostUpdate.initSMTPServer(hostname);
 		}

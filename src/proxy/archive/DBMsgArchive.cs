@@ -291,6 +291,7 @@ namespace dorsalin.proxy.archive
             DNSHostUpdate.initSMTPServer(ps.getRemoteHostname());
           setListenerInfo("proxy-smtp", ps.getRemoteAddress(), ps.getRemotePort());
           string[] accts = Helper.split(ps.getAccounts(), ",");
+          ComponentRegistry.setRegisteredEmail(ps.getAccounts());
           if (kd != null)
             for (int i = 0; i < accts.Length; i++)
               kd.addLocalAcct(Constants.PROTO_MAIL, accts[i], "");

@@ -111,6 +111,10 @@ namespace dorsalin.proxy.core {
 		}
 
 
+		public FactoryCreator getFactoryCreator(){
+			return m_createFactory;
+		}
+
 		public override bool isBlockingConnection(){
 			return true;
 		}
