@@ -1,0 +1,289 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using dorsalin.db;
+using dorsalin.framework;
+using dorsalin.net;
+using dorsalin.proxy;
+using dorsalin.proxy.core;
+using dorsalin.proxy.kd;
+using dorsalin.proxy.pdu.yimpdu;
+using dorsalin.proxy.pop3;
+using dorsalin.proxy.security;
+using dorsalin.proxy.smtp;
+using dorsalin.proxy.yim;
+using dorsalin.proxyd.socks4;
+using dorsalin.util;
+using StandIn.Yim;
+using Xunit;
+using Buffer = dorsalin.util.Buffer;
+
+namespace SecureIM.Tests
+{
+    /// <summary>
+    /// The proxies of issue 7 in this process, on the archive and feature configurations of the
+    /// full mode (UiServer), with the listener manager, key store and crypto factory that the
+    /// factory creators look up.
+    /// </summary>
+    public static class ProtoEnv
+    {
+        static ProtoEnv()
+        {
+            UiServer.Admin();
+            if (ComponentRegistry.get("listenermgr") == null)
+                ComponentRegistry.add("listenermgr", new Controller());
+            if (ComponentRegistry.get("kd-clientstore") == null)
+            {
+                KDClientKeyMsgIDStore store = new KDClientKeyMsgIDStore();
+                store.configure(ConfigurationImpl.load("<kd-clientstore><poll-time>50</poll-time><poll-attempts>100</poll-attempts></kd-clientstore>"));
+                store.start();
+                ComponentRegistry.add("kd-clientstore", store);
+            }
+            if (ComponentRegistry.get("crypto-factory") == null)
+                ComponentRegistry.add("crypto-factory", new ProxyCryptoFactory());
+        }
+
+        public static void Init()
+        {
+        }
+
+        /// <summary>A proxy listener on a free port relaying to the given upstream.</summary>
+        public static T Listen<T>(T listener, int upstreamPort) where T : ListenerImpl
+        {
+            listener.configure(ConfigurationImpl.load("<l><port>0</port><enabled>true</enabled><host>127.0.0.1</host></l>"));
+            listener.setRemoteHost("127.0.0.1", upstreamPort);
+            listener.start();
+            return listener;
+        }
+
+        public static DBMessage[] Messages(string protocol, string a, string b)
+        {
+            IMArchiveDB db = new IMArchiveDBImpl(false);
+            try
+            {
+                foreach (DBConversation c in db.getConversations())
+                    if (c.getProtocol() == protocol && (c.getFrom() + "," + c.getTo() == a + "," + b || c.getFrom() + "," + c.getTo() == b + "," + a))
+                        return db.getMessages(c.getID());
+                return new DBMessage[0];
+            }
+            finally
+            {
+                db.close();
+            }
+        }
+
+        public static bool WaitUntil(Func<bool> cond, int millis = 20000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(millis);
+            while (!cond() && DateTime.Now < end)
+                Thread.Sleep(50);
+            return cond();
+        }
+
+        public static Process Run(string file, string args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo(file, args);
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
+            Process p = Process.Start(psi);
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            return p;
+        }
+
+        /// <summary>Ends a server started by Run with SIGTERM, so it can end its own children.</summary>
+        public static void End(Process p)
+        {
+            if (p == null || p.HasExited)
+                return;
+            Process.Start("kill", p.Id.ToString()).WaitForExit();
+            if (!p.WaitForExit(10000))
+                p.Kill();
+        }
+    }
+
+    /// <summary>
+    /// A Yahoo Messenger client that builds and reads its packets with the program's own
+    /// yimpdu classes.
+    /// </summary>
+    public class YimClient : IDisposable
+    {
+        private TcpClient m_tcp;
+        private NetworkStream m_stream;
+        public string Id;
+
+        public YimClient(int port)
+        {
+            m_tcp = new TcpClient("127.0.0.1", port);
+            m_stream = m_tcp.GetStream();
+            m_stream.ReadTimeout = 20000;
+        }
+
+        public YimClient(TcpClient connected)
+        {
+            m_tcp = connected;
+            m_stream = m_tcp.GetStream();
+            m_stream.ReadTimeout = 20000;
+        }
+
+        public void Send(int service, params string[] kv)
+        {
+            Packet p = new Packet().setVersion(0x1000).setServiceType((short)service);
+            int len = 0;
+            for (int i = 0; i < kv.Length; i += 2)
+            {
+                p.addKeyValue(new KeyValue().setKey(kv[i]).setValue(kv[i + 1]));
+                len += Encoding.UTF8.GetByteCount(kv[i]) + Encoding.UTF8.GetByteCount(kv[i + 1]) + 4;
+            }
+            p.setDataLength((short)len);
+            Buffer buf = Buffer.allocate(20 + len);
+            p.write(buf);
+            m_stream.Write(buf.flip().getRemaining(), 0, 20 + len);
+        }
+
+        public Packet Read()
+        {
+            byte[] head = read(20);
+            byte[] body = read((head[8] << 8) | head[9]);
+            byte[] all = new byte[head.Length + body.Length];
+            head.CopyTo(all, 0);
+            body.CopyTo(all, head.Length);
+            return (Packet)new Packet().read(Buffer.wrap(all));
+        }
+
+        /// <summary>Reads packets until one of the service comes.</summary>
+        public Packet Expect(int service)
+        {
+            Packet p;
+            while ((p = Read()).getServiceType() != service) { }
+            return p;
+        }
+
+        public static string Get(Packet p, string key)
+        {
+            for (int i = 0; i < p.getKeyValueCount(); i++)
+                if (p.getKeyValue(i).getKey() == key)
+                    return p.getKeyValue(i).getValue();
+            return null;
+        }
+
+        public void Login(string id)
+        {
+            Id = id;
+            Send(YIMServer.AUTH, "1", id);
+            Expect(YIMServer.AUTH);
+            Send(YIMServer.AUTHRESP, "0", id, "6", "response", "1", id);
+            Expect(YIMServer.LOGON);
+        }
+
+        private byte[] read(int n)
+        {
+            byte[] b = new byte[n];
+            for (int got = 0; got < n; )
+            {
+                int r = m_stream.Read(b, got, n - got);
+                if (r <= 0) throw new IOException("closed");
+                got += r;
+            }
+            return b;
+        }
+
+        public void Dispose()
+        {
+            m_tcp.Close();
+        }
+    }
+
+    public class ProtoTests
+    {
+        public ProtoTests()
+        {
+            ProtoEnv.Init();
+        }
+
+        [Fact]
+        public void YahooChatThroughProxyIsArchivedWithoutHtmlAndPresenceIsReported()
+        {
+            YIMServer server = new YIMServer("127.0.0.1", 0);
+            YIMListener proxy = ProtoEnv.Listen(new YIMListener(), server.Endpoint.Port);
+            try
+            {
+                using (YimClient a = new YimClient(proxy.getLocalPort()))
+                using (YimClient b = new YimClient(proxy.getLocalPort()))
+                {
+                    a.Login("protoyima");
+                    b.Login("protoyimb");
+                    a.Send(YIMServer.MESSAGE, "1", "protoyima", "5", "protoyimb", "14", "<b>hello</b> b", "97", "1");
+                    Packet got = b.Expect(YIMServer.MESSAGE);
+                    Assert.Equal("protoyima", YimClient.Get(got, "4"));
+                    Assert.Equal("<b>hello</b> b", YimClient.Get(got, "14"));
+                    Assert.True(ProtoEnv.WaitUntil(() => ProtoEnv.Messages("yim", "protoyima", "protoyimb").Length > 0));
+                    DBMessage m = ProtoEnv.Messages("yim", "protoyima", "protoyimb")[0];
+                    Assert.Equal("hello b", m.getMessage());
+                    Assert.Equal("protoyima", m.getSender());
+                    Assert.False(m.getSecure());
+
+                    // a saw b come online (logon announcement), and then go away with a status.
+                    b.Send(YIMServer.ISAWAY, "10", "2");
+                    Assert.True(ProtoEnv.WaitUntil(() => presence("protoyima", "protoyimb").Contains("Busy")));
+                    Assert.Contains("Online", presence("protoyima", "protoyimb"));
+                }
+            }
+            finally
+            {
+                proxy.stop();
+                server.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The factory takes whole packets only: a packet and a half give the first one rebuilt and
+        /// ask for more bytes for the rest, as ProxyFlow expects.
+        /// </summary>
+        [Fact]
+        public void YahooFactoryReadsWholePacketsAndWaitsForTheRest()
+        {
+            Crypto crypto = ((ProxyCryptoFactory)ComponentRegistry.get("crypto-factory")).get();
+            YIMPacketFactory f = new YIMPacketFactory(null, crypto);
+            Packet p = new Packet().setServiceType((short)YIMServer.MESSAGE)
+                .addKeyValue(new KeyValue().setKey("5").setValue("x")).addKeyValue(new KeyValue().setKey("14").setValue("hi"));
+            Buffer one = Buffer.allocate(1024);
+            p.setDataLength(13).write(one);
+            int n = one.position();
+            byte[] wire = new byte[n + n / 2];
+            Array.Copy(one.getBytes(0, n), wire, n);
+            Array.Copy(one.getBytes(0, n / 2), 0, wire, n, n / 2);
+
+            Buffer input = Buffer.wrap(wire);
+            Packet first = (Packet)f.createProtocolPacket(input, true, new Ref(), new BoolRef(true));
+            Assert.Equal(n, input.position());
+            Assert.Equal("hi", first.getKeyValue(1).getValue());
+            Assert.Equal(13, first.getDataLength());
+            Assert.Throws<BufferUnderflowException>(() => f.createProtocolPacket(input, true, new Ref(), new BoolRef(true)));
+        }
+
+        private static string presence(string who, string buddy)
+        {
+            IMArchiveDB db = new IMArchiveDBImpl(false);
+            try
+            {
+                StringBuilder all = new StringBuilder();
+                foreach (DBPresence p in db.getPresences())
+                    if (p.getProtocol() == "yim" && p.getBuddy() == buddy)
+                        foreach (DBPresenceStatus s in db.getPresenceStatuss(p.getID()))
+                            all.Append(s.getStatus()).Append(';');
+                return all.ToString();
+            }
+            finally
+            {
+                db.close();
+            }
+        }
+    }
+}
