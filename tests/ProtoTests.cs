@@ -44,6 +44,12 @@ namespace SecureIM.Tests
                 store.start();
                 ComponentRegistry.add("kd-clientstore", store);
             }
+            if (ComponentRegistry.get("flowmgr") == null)
+            {
+                FlowMgr flows = new FlowMgr();
+                flows.configure(ConfigurationImpl.load("<flowmgr><enabled>false</enabled></flowmgr>"));
+                ComponentRegistry.add("flowmgr", flows);
+            }
             if (ComponentRegistry.get("crypto-factory") == null)
                 ComponentRegistry.add("crypto-factory", new ProxyCryptoFactory());
         }
@@ -61,15 +67,16 @@ namespace SecureIM.Tests
             return listener;
         }
 
-        public static DBMessage[] Messages(string protocol, string a, string b)
+        /// <summary>The archived messages of a conversation, as "sender secure text".</summary>
+        public static string[] Messages(string protocol, string a, string b)
         {
             IMArchiveDB db = new IMArchiveDBImpl(false);
             try
             {
                 foreach (DBConversation c in db.getConversations())
                     if (c.getProtocol() == protocol && (c.getFrom() + "," + c.getTo() == a + "," + b || c.getFrom() + "," + c.getTo() == b + "," + a))
-                        return db.getMessages(c.getID());
-                return new DBMessage[0];
+                        return Array.ConvertAll(db.getMessages(c.getID()), m => m.getSender() + " " + m.getSecure() + " " + m.getMessage());
+                return new string[0];
             }
             finally
             {
@@ -212,6 +219,9 @@ namespace SecureIM.Tests
         {
             YIMServer server = new YIMServer("127.0.0.1", 0);
             YIMListener proxy = ProtoEnv.Listen(new YIMListener(), server.Endpoint.Port);
+            DBFeatureConfig presenceConf = UiServer.Feature("presence");
+            bool presenceWas = presenceConf.isEnabled();
+            presenceConf.setEnabled(true);
             try
             {
                 using (YimClient a = new YimClient(proxy.getLocalPort()))
@@ -222,21 +232,19 @@ namespace SecureIM.Tests
                     a.Send(YIMServer.MESSAGE, "1", "protoyima", "5", "protoyimb", "14", "<b>hello</b> b", "97", "1");
                     Packet got = b.Expect(YIMServer.MESSAGE);
                     Assert.Equal("protoyima", YimClient.Get(got, "4"));
-                    Assert.Equal("<b>hello</b> b", YimClient.Get(got, "14"));
+                    // The first message of the conversation carries the notice that it is logged.
+                    Assert.EndsWith("<b>hello</b> b", YimClient.Get(got, "14"));
                     Assert.True(ProtoEnv.WaitUntil(() => ProtoEnv.Messages("yim", "protoyima", "protoyimb").Length > 0));
-                    DBMessage m = ProtoEnv.Messages("yim", "protoyima", "protoyimb")[0];
-                    Assert.Equal("hello b", m.getMessage());
-                    Assert.Equal("protoyima", m.getSender());
-                    Assert.False(m.getSecure());
+                    Assert.Equal("protoyima False hello b", ProtoEnv.Messages("yim", "protoyima", "protoyimb")[0]);
 
-                    // a saw b come online (logon announcement), and then go away with a status.
+                    // a saw b come online (logon announcement), then go away with a status.
                     b.Send(YIMServer.ISAWAY, "10", "2");
-                    Assert.True(ProtoEnv.WaitUntil(() => presence("protoyima", "protoyimb").Contains("Busy")));
-                    Assert.Contains("Online", presence("protoyima", "protoyimb"));
+                    Assert.True(ProtoEnv.WaitUntil(() => presence("protoyima", "protoyimb") == "Online;Busy;"));
                 }
             }
             finally
             {
+                presenceConf.setEnabled(presenceWas);
                 proxy.stop();
                 server.Stop();
             }
@@ -254,7 +262,7 @@ namespace SecureIM.Tests
             Packet p = new Packet().setServiceType((short)YIMServer.MESSAGE)
                 .addKeyValue(new KeyValue().setKey("5").setValue("x")).addKeyValue(new KeyValue().setKey("14").setValue("hi"));
             Buffer one = Buffer.allocate(1024);
-            p.setDataLength(13).write(one);
+            p.setDataLength(14).write(one);
             int n = one.position();
             byte[] wire = new byte[n + n / 2];
             Array.Copy(one.getBytes(0, n), wire, n);
@@ -264,7 +272,7 @@ namespace SecureIM.Tests
             Packet first = (Packet)f.createProtocolPacket(input, true, new Ref(), new BoolRef(true));
             Assert.Equal(n, input.position());
             Assert.Equal("hi", first.getKeyValue(1).getValue());
-            Assert.Equal(13, first.getDataLength());
+            Assert.Equal(14, first.getDataLength());
             Assert.Throws<BufferUnderflowException>(() => f.createProtocolPacket(input, true, new Ref(), new BoolRef(true)));
         }
 
