@@ -276,6 +276,153 @@ namespace SecureIM.Tests
             Assert.Throws<BufferUnderflowException>(() => f.createProtocolPacket(input, true, new Ref(), new BoolRef(true)));
         }
 
+        /// <summary>
+        /// Alice's mail through proxy-smtp to Bob, whose account this proxy announced to the KD
+        /// server (/updatemailconfig), reaches the SMTP server (Debian's aiosmtpd) encrypted and is
+        /// read back in clear from the POP3 server (Debian's dovecot) through proxy-pop3; mail to
+        /// an account nobody announced passes in clear. The archive lists each as sent and
+        /// received.
+        /// </summary>
+        [Fact]
+        public void MailToAnnouncedRecipientTravelsEncryptedAndReadsBackInClear()
+        {
+            string dir = TestEnv.NewFolder("mail");
+            string maildir = Path.Combine(dir, "Maildir");
+            foreach (string d in new[] { "tmp", "new", "cur" })
+                Directory.CreateDirectory(Path.Combine(maildir, d));
+            ProtoEnv.Run("chmod", "-R 777 " + dir).WaitForExit();
+            int smtpPort = TestEnv.FreePort(), pop3Port = TestEnv.FreePort(), kdPort = TestEnv.FreePort();
+            File.WriteAllText(Path.Combine(dir, "passwd"), "protobob@example.org:{PLAIN}pw\n");
+            File.WriteAllText(Path.Combine(dir, "dovecot.conf"), string.Join("\n",
+                "protocols = pop3", "listen = 127.0.0.1", "base_dir = " + dir + "/run", "state_dir = " + dir + "/state",
+                "log_path = " + dir + "/dovecot.log", "ssl = no", "disable_plaintext_auth = no",
+                "default_login_user = dovenull", "default_internal_user = dovecot", "first_valid_uid = 1",
+                "passdb {", "driver = passwd-file", "args = scheme=PLAIN " + dir + "/passwd", "}",
+                "userdb {", "driver = static", "args = uid=dovecot gid=dovecot home=" + dir, "}",
+                "mail_location = maildir:" + maildir, "service pop3-login {", "inet_listener pop3 {", "port = " + pop3Port, "}", "}", ""));
+            Process smtpd = ProtoEnv.Run("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + smtpPort + " -c aiosmtpd.handlers.Mailbox " + maildir);
+            Process pop3d = ProtoEnv.Run("dovecot", "-F -c " + dir + "/dovecot.conf");
+            ProgramRun kd = new ProgramRun("kdsrv", "<config><http-server><port>" + TestEnv.FreePort() + "</port></http-server>"
+                + "<kdserver><port>" + kdPort + "</port><secure>false</secure></kdserver><kdserver-peermgr><host>127.0.0.1</host>"
+                + "<port>" + TestEnv.FreePort() + "</port><secure>false</secure><enabled>false</enabled></kdserver-peermgr></config>");
+            KDClientImpl kdclient = (KDClientImpl)ComponentRegistry.get("kd-client");
+            kdclient.configure("127.0.0.1", kdPort, 2, 100, false);
+            kdclient.start();
+            ComponentRegistry.add("http:/updatemailconfig", new dorsalin.httpd.ui.UpdateEmailConfig());
+            SMTPListener smtp = (SMTPListener)ProtoEnv.Listen(new SMTPListener(), smtpPort);
+            POP3Listener pop3 = (POP3Listener)ProtoEnv.Listen(new POP3Listener(), pop3Port);
+            ComponentRegistry.add("proxy-smtp", smtp);
+            ComponentRegistry.add("proxy-pop3", pop3);
+            try
+            {
+                UiServer.Post("/updatemailconfig", UiServer.Admin(), "smtp", "127.0.0.1", "pop3", "127.0.0.1", "email", "protobob@example.org");
+                Assert.Equal("protobob@example.org", ComponentRegistry.getRegisteredEmail());
+                // The form points the relays at the standard ports of those hosts.
+                smtp.setRemoteHost("127.0.0.1", smtpPort);
+                pop3.setRemoteHost("127.0.0.1", pop3Port);
+
+                string tag = Guid.NewGuid().ToString("N");
+                sendMail(smtp.getLocalPort(), "protobob@example.org", "secret " + tag);
+                sendMail(smtp.getLocalPort(), "protocarol@example.org", "open " + tag);
+                string stored = "";
+                Assert.True(ProtoEnv.WaitUntil(() => (stored = string.Join("\n", Array.ConvertAll(
+                    Directory.GetFiles(Path.Combine(maildir, "new")), File.ReadAllText))).Contains("open " + tag)));
+                Assert.Contains("X-MailAegis-Sym: 1", stored);
+                Assert.DoesNotContain("body of secret", stored);
+                Assert.Contains("body of open " + tag, stored);
+
+                string read = pop3Retrieve(pop3.getLocalPort(), "protobob@example.org", "pw");
+                Assert.Contains("body of secret " + tag + Environment.NewLine + "..dot line", read);
+                Assert.Contains("body of open " + tag, read);
+                Assert.DoesNotContain(Helper.toHex("protobob@example.org:"), read);
+
+                Assert.True(ProtoEnv.WaitUntil(() => mails(tag).Length == 4));
+                Assert.Equal(new[] {
+                    "in protoalice@example.org>protobob@example.org secure=False open " + tag,
+                    "in protoalice@example.org>protobob@example.org secure=True secret " + tag,
+                    "out protoalice@example.org>protobob@example.org secure=True secret " + tag,
+                    "out protoalice@example.org>protocarol@example.org secure=False open " + tag }, mails(tag));
+            }
+            finally
+            {
+                smtp.stop();
+                pop3.stop();
+                kdclient.configure("127.0.0.1", TestEnv.FreePort(), 1, 10, false);
+                kdclient.closeConnection();
+                kd.Dispose();
+                ProtoEnv.End(smtpd);
+                ProtoEnv.End(pop3d);
+            }
+        }
+
+        private static void sendMail(int port, string to, string subject)
+        {
+            using (TcpClient c = new TcpClient("127.0.0.1", port))
+            {
+                StreamReader r = new StreamReader(c.GetStream());
+                StreamWriter w = new StreamWriter(c.GetStream()) { NewLine = "\r\n", AutoFlush = true };
+                Func<string, string> reply = code => { string l; while ((l = r.ReadLine()).Length > 3 && l[3] == '-') { } Assert.StartsWith(code, l); return l; };
+                reply("220");
+                foreach (string[] cmd in new[] { new[] { "EHLO test", "250" }, new[] { "MAIL FROM:<ProtoAlice@example.org>", "250" },
+                    new[] { "RCPT TO:<" + to + ">", "250" }, new[] { "DATA", "354" } })
+                {
+                    w.WriteLine(cmd[0]);
+                    reply(cmd[1]);
+                }
+                w.WriteLine("From: Alice <protoalice@example.org>\r\nTo: " + to + "\r\nSubject: " + subject + "\r\n\r\nbody of " + subject + "\r\n..dot line\r\n.");
+                reply("250");
+                w.WriteLine("QUIT");
+                reply("221");
+            }
+        }
+
+        private static string pop3Retrieve(int port, string user, string password)
+        {
+            using (TcpClient c = new TcpClient("127.0.0.1", port))
+            {
+                StreamReader r = new StreamReader(c.GetStream());
+                StreamWriter w = new StreamWriter(c.GetStream()) { NewLine = "\r\n", AutoFlush = true };
+                StringBuilder all = new StringBuilder();
+                r.ReadLine();
+                w.WriteLine("USER " + user);
+                r.ReadLine();
+                w.WriteLine("PASS " + password);
+                Assert.StartsWith("+OK", r.ReadLine());
+                w.WriteLine("STAT");
+                int count = int.Parse(r.ReadLine().Split(' ')[1]);
+                for (int i = 1; i <= count; i++)
+                {
+                    w.WriteLine("RETR " + i);
+                    string l;
+                    while ((l = r.ReadLine()) != ".")
+                        all.AppendLine(l);
+                }
+                w.WriteLine("QUIT");
+                r.ReadLine();
+                return all.ToString();
+            }
+        }
+
+        /// <summary>The archived mail whose subject ends with the tag, sorted.</summary>
+        private static string[] mails(string tag)
+        {
+            IMArchiveDB db = new IMArchiveDBImpl(false);
+            try
+            {
+                ArrayList list = new ArrayList();
+                foreach (DBMailMessage m in db.getMailMessages())
+                    if (m.getSubject() != null && m.getSubject().EndsWith(tag))
+                        list.Add((m.getOutgoing() ? "out " : "in ") + m.getFrom() + ">" + m.getTo() + " secure=" + m.getSecure() + " " + m.getSubject());
+                string[] all = (string[])list.ToArray(typeof(string));
+                Array.Sort(all, StringComparer.Ordinal);
+                return all;
+            }
+            finally
+            {
+                db.close();
+            }
+        }
+
         private static string presence(string who, string buddy)
         {
             IMArchiveDB db = new IMArchiveDBImpl(false);
