@@ -355,6 +355,101 @@ namespace SecureIM.Tests
             }
         }
 
+        /// <summary>
+        /// A SOCKS4 CONNECT to the Yahoo proxy's port runs through the Yahoo factory (the chat is
+        /// archived); a port the lists forbid and a request that is no SOCKS4 CONNECT are refused;
+        /// a connection handed over by a factory serves the client's CONNECT to its destination.
+        /// </summary>
+        [Fact]
+        public void Socks4RelaysImPortsThroughTheirFactoryAndRefusesBannedPortsAndBadRequests()
+        {
+            YIMServer server = new YIMServer("127.0.0.1", 0);
+            int imPort = server.Endpoint.Port;
+            YIMListener yim = new YIMListener();
+            yim.configure(ConfigurationImpl.load("<proxy-yim><port>" + imPort + "</port><enabled>false</enabled></proxy-yim>"));
+            object yimWas = ComponentRegistry.get("proxy-yim");
+            ComponentRegistry.add("proxy-yim", yim);
+            dorsalin.proxy.archive.MsgArchive ar = LookupCapability.cArchive();
+            string allowedWas = ar.getProperty(Constants.ALLOWED_PROXYD_PORTS_NAME), bannedWas = ar.getProperty(Constants.BANNED_PROXYD_PORTS_NAME);
+            DBFeatureConfig whitelist = (DBFeatureConfig)ComponentRegistry.get("proxyd-ports-whitelist");
+            bool whitelistWas = whitelist.isEnabled();
+            Socks4Listener socks = new Socks4Listener();
+            socks.configure(ConfigurationImpl.load("<proxyd-socks4><port>0</port><enabled>true</enabled></proxyd-socks4>"));
+            socks.start();
+            TcpListener target = new TcpListener(IPAddress.Loopback, 0);
+            target.Start();
+            int otherPort = ((IPEndPoint)target.LocalEndpoint).Port;
+            try
+            {
+                ar.setProperty(Constants.ALLOWED_PROXYD_PORTS_NAME, "5190, " + imPort);
+                ar.setProperty(Constants.BANNED_PROXYD_PORTS_NAME, "" + otherPort);
+                whitelist.setEnabled(false);
+                Assert.True(socks.isPortAllowed(imPort));
+                Assert.False(socks.isPortAllowed(otherPort));
+                whitelist.setEnabled(true);
+                Assert.True(socks.isPortAllowed(imPort));
+                Assert.False(socks.isPortAllowed(1863));
+
+                using (YimClient a = new YimClient(socks4(socks.getLocalPort(), imPort, 0x5A)))
+                using (YimClient b = new YimClient(socks4(socks.getLocalPort(), imPort, 0x5A)))
+                {
+                    a.Login("protosocksa");
+                    b.Login("protosocksb");
+                    a.Send(YIMServer.MESSAGE, "1", "protosocksa", "5", "protosocksb", "14", "via socks");
+                    Assert.EndsWith("via socks", YimClient.Get(b.Expect(YIMServer.MESSAGE), "14"));
+                    Assert.True(ProtoEnv.WaitUntil(() => ProtoEnv.Messages("yim", "protosocksa", "protosocksb").Length > 0));
+                    Assert.Equal("protosocksa False via socks", ProtoEnv.Messages("yim", "protosocksa", "protosocksb")[0]);
+                }
+
+                socks4(socks.getLocalPort(), otherPort, 0x5B).Close();
+                using (TcpClient bad = new TcpClient("127.0.0.1", socks.getLocalPort()))
+                {
+                    bad.GetStream().Write(new byte[] { 5, 1, 0 }, 0, 3);
+                    byte[] r = new byte[8];
+                    bad.GetStream().ReadTimeout = 20000;
+                    Assert.Equal(8, bad.GetStream().Read(r, 0, 8));
+                    Assert.Equal(0x5B, r[1]);
+                }
+
+                // A redirect opened ahead by a factory: the banned port is reached through it.
+                Connection pre = new Connection(Helper.newSocket("127.0.0.1", otherPort, null, true), "outgoing", false);
+                Socket peer = target.AcceptSocket();
+                socks.addConnection("127.0.0.1", "127.0.0.1", otherPort, pre, null);
+                using (TcpClient c = socks4(socks.getLocalPort(), otherPort, 0x5A))
+                {
+                    c.GetStream().Write(Encoding.ASCII.GetBytes("ping"), 0, 4);
+                    byte[] got = new byte[4];
+                    peer.ReceiveTimeout = 20000;
+                    Assert.Equal(4, peer.Receive(got));
+                    Assert.Equal("ping", Encoding.ASCII.GetString(got));
+                }
+                peer.Close();
+            }
+            finally
+            {
+                ar.setProperty(Constants.ALLOWED_PROXYD_PORTS_NAME, allowedWas);
+                ar.setProperty(Constants.BANNED_PROXYD_PORTS_NAME, bannedWas);
+                whitelist.setEnabled(whitelistWas);
+                ComponentRegistry.add("proxy-yim", yimWas);
+                socks.stop();
+                target.Stop();
+                server.Stop();
+            }
+        }
+
+        /// <summary>Sends a SOCKS4 CONNECT to 127.0.0.1:port and checks the reply code.</summary>
+        private static TcpClient socks4(int socksPort, int port, int expected)
+        {
+            TcpClient c = new TcpClient("127.0.0.1", socksPort);
+            c.GetStream().Write(new byte[] { 4, 1, (byte)(port >> 8), (byte)port, 127, 0, 0, 1, 0 }, 0, 9);
+            byte[] r = new byte[8];
+            c.GetStream().ReadTimeout = 20000;
+            for (int got = 0; got < 8; )
+                got += c.GetStream().Read(r, got, 8 - got);
+            Assert.Equal(expected, r[1]);
+            return c;
+        }
+
         private static void sendMail(int port, string to, string subject)
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
