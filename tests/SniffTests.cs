@@ -54,7 +54,7 @@ namespace SecureIM.Tests
             if (ComponentRegistry.get("kd-clientstore") == null)
             {
                 KDClientKeyMsgIDStore store = new KDClientKeyMsgIDStore();
-                store.configure(ConfigurationImpl.load("<kd-clientstore><poll-time>10</poll-time><poll-attempts>1</poll-attempts></kd-clientstore>"));
+                store.configure(ConfigurationImpl.load("<kd-clientstore><poll-time>50</poll-time><poll-attempts>100</poll-attempts></kd-clientstore>"));
                 ComponentRegistry.add("kd-clientstore", store);
                 store.start();
             }
