@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 using dorsalin.framework;
 using dorsalin.log;
+using Mono.Unix;
+using Mono.Unix.Native;
 
 namespace SecureIM
 {
@@ -30,16 +32,21 @@ namespace SecureIM
 			manager.start();
 			Console.WriteLine("started" + (mode.Length > 0 ? " " + mode : ""));
 
-			Console.CancelKeyPress += delegate(object sender, ConsoleCancelEventArgs e) { e.Cancel = true; s_stop.Set(); };
-			AppDomain.CurrentDomain.ProcessExit += delegate { s_stop.Set(); };
-			Thread input = new Thread(delegate() { while (Console.In.ReadLine() != null) {} s_stop.Set(); });
-			input.IsBackground = true;
-			input.Start();
+			UnixSignal[] signals = { new UnixSignal(Signum.SIGTERM), new UnixSignal(Signum.SIGINT) };
+			background(delegate() { UnixSignal.WaitAny(signals); s_stop.Set(); });
+			background(delegate() { while (Console.In.ReadLine() != null) {} s_stop.Set(); });
 
 			s_stop.WaitOne();
 			manager.stop();
 			Console.WriteLine("stopped");
 			return 0;
+		}
+
+		private static void background(ThreadStart run)
+		{
+			Thread t = new Thread(run);
+			t.IsBackground = true;
+			t.Start();
 		}
 	}
 }
