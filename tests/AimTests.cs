@@ -29,7 +29,7 @@ namespace SecureIM.Tests
             aim.Start();
             try
             {
-                using (ProgramRun run = new ProgramRun("", config(port, http)))
+                using (ProgramRun run = new ProgramRun("", config("aim", port, http)))
                 {
                     using (AimClient a = AimClient.SignOn("127.0.0.1:" + port, alice, bob))
                     using (AimClient b = AimClient.SignOn("127.0.0.1:" + port, bob, alice))
@@ -50,10 +50,7 @@ namespace SecureIM.Tests
                     }
 
                     // the admin finds the chat in the archive and both messages in its conversation
-                    string cookie = Regex.Match(web(http, "POST /logincmd", null, "userid=admin&password=admin"), "Set-Cookie: ([^;\r]*)").Groups[1].Value;
-                    string archive = web(http, "GET /?tpl=archive", cookie, null);
-                    string convs = string.Concat(Regex.Matches(archive, "<tr>.*?</tr>").Cast<Match>().Where(m => m.Value.Contains(alice))
-                        .Select(m => web(http, "GET " + Regex.Match(m.Value, "/\\?tpl=conversation&id=\\d+").Value, cookie, null)));
+                    string convs = conversations(http, login(http), alice);
                     Assert.Contains("hello bob, " + id, convs);
                     Assert.Contains("hi alice, " + id, convs);
                 }
@@ -64,8 +61,22 @@ namespace SecureIM.Tests
             }
         }
 
+        /// <summary>The admin's session cookie.</summary>
+        internal static string login(int http)
+        {
+            return Regex.Match(web(http, "POST /logincmd", null, "userid=admin&password=admin"), "Set-Cookie: ([^;\r]*)").Groups[1].Value;
+        }
+
+        /// <summary>Every conversation of the archive that the account took part in, as one page.</summary>
+        internal static string conversations(int http, string cookie, string account)
+        {
+            string archive = web(http, "GET /?tpl=archive", cookie, null);
+            return string.Concat(Regex.Matches(archive, "<tr>.*?</tr>").Cast<Match>().Where(m => m.Value.Contains(account))
+                .Select(m => web(http, "GET " + Regex.Match(m.Value, "/\\?tpl=conversation&id=\\d+").Value, cookie, null)));
+        }
+
         /// <summary>One HTTP request to the program's web UI; the whole reply, headers included.</summary>
-        private static string web(int port, string request, string cookie, string form)
+        internal static string web(int port, string request, string cookie, string form)
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
@@ -78,7 +89,8 @@ namespace SecureIM.Tests
             }
         }
 
-        private static string config(int aimPort, int httpPort)
+        /// <summary>The full mode's configuration with one IM proxy (aim, msn or yim) relaying to ::1 at its port.</summary>
+        internal static string config(string proxy, int port, int httpPort)
         {
             return "<config>"
                 + "<http-server><port>" + httpPort + "</port></http-server>"
@@ -87,9 +99,8 @@ namespace SecureIM.Tests
                 + "<secondary-host>127.0.0.1</secondary-host><secondary-port>" + TestEnv.FreePort() + "</secondary-port>"
                 + "<secure>false</secure><max-retry>1</max-retry><connection-retry-interval>100</connection-retry-interval></kd-client>"
                 + "<local-ip-address>127.0.0.1</local-ip-address>"
-                + "<proxy-aim><port>" + aimPort + "</port><host>::1</host></proxy-aim>"
-                + "<proxy-msn><enabled>false</enabled></proxy-msn>"
-                + "<proxy-yim><enabled>false</enabled></proxy-yim>"
+                + string.Concat(new[] { "aim", "msn", "yim" }.Select(p => "<proxy-" + p + ">"
+                    + (p == proxy ? "<port>" + port + "</port><host>::1</host>" : "<enabled>false</enabled>") + "</proxy-" + p + ">"))
                 + "</config>";
         }
 

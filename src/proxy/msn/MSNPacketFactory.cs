@@ -279,7 +279,7 @@ namespace dorsalin.proxy.msn
 					if (ns)
 					{
 						x = pdu.getArgCount ();
-						pdu.setArgAt (x - 1,ComponentRegistry.getProxyIPAddress () + ":1863");
+						pdu.setArgAt (x - 1,ComponentRegistry.getProxyIPAddress () + ":" + ((Listener) ComponentRegistry.get ("proxy-msn")).getLocalPort ());
 					}
 
 					rv = pdu;
