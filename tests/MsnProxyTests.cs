@@ -102,7 +102,7 @@ namespace SecureIM.Tests
             Assert.True(events(bob).Has("gotIM " + m_alice + " ", "blocked notice " + m_id));
             web("/confremoveloglist?feature=permission&tpl=admin_permission&protocol=msn&name=" + Uri.EscapeDataString(m_bob));
 
-            // a content-block rule: the phrase is replaced by the notice
+            // a content-block rule: a message with its phrase reaches bob as the notice
             web("/conflogstatus?status=True&feature=contentblock&tpl=admin_contentblock");
             web("/contentblockrule?protocol=msn&group=&name=rule" + m_id + "&value=badword" + m_id);
             alice.sendIMMsg(m_bob, "a badword" + m_id + " here");
