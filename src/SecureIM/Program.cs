@@ -26,7 +26,7 @@ namespace SecureIM
 
 			Category.PREFIX = "SecureIM-";
 			Category.CONSOLE_OUTPUT = true;
-			Category.PROXY_DEBUG = Environment.GetEnvironmentVariable("PROXY_DEBUG") != null;
+			Category.PROXY_DEBUG = false;
 
 			ServiceManager manager = new ServiceManager(args[0], mode);
 			manager.start();
@@ -39,6 +39,8 @@ namespace SecureIM
 			s_stop.WaitOne();
 			manager.stop();
 			Console.WriteLine("stopped");
+			// A listener thread that still waits for a redirected client would keep the process.
+			Environment.Exit(0);
 			return 0;
 		}
 
