@@ -154,10 +154,11 @@ public class UpstreamProxyConf : LookupCapability, Startable {
   }
 
   public Connection connect(String host, int port) {
-    IPAddress[] iaa = Helper.dnsResolve(host);
+    IPAddress[] iaa;
+    try { iaa = Helper.dnsResolve(host); } catch (Exception) { return null; }
     Connection conn = null;
-    // Tries each resolved address until one yields a connection. Returns null if none does or no
-    // proxy is enabled.
+    // Tries each resolved address until one yields a connection. Returns null if the name does
+    // not resolve, none does or no proxy is enabled.
     for (int i = 0; conn == null && i < iaa.Length; i++)
       conn = connect(iaa[i], port);
     return conn;

@@ -33,7 +33,7 @@ namespace dorsalin.net
 			public bool readBuffer(Buffer buf)
 			{
 				int ver = buf.getUByte();
-				if (ver != 4)
+				if (ver != 0 && ver != 4) // SOCKS4 replies carry version 0; this program's own SOCKS4 server sends 4
 				{
 					log().warn("invalid version: " + ver);
 					return false;

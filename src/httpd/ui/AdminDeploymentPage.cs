@@ -11,7 +11,7 @@ namespace dorsalin.httpd.ui {
 
 public class AdminDeploymentPage : BasePage {
 	/// <summary>
-	/// One reachability probe for a fixed host and port, described by a label for the results
+	/// One reachability probe for a host and port, described by a label for the results
 	/// table. Instances are shared statics, so they must hold no per-request state.
 	/// </summary>
 	public class TestConn : LookupCapability
@@ -24,6 +24,15 @@ public class AdminDeploymentPage : BasePage {
 			m_host = host;
 			m_port = port;
 			m_desc = desc;
+		}
+		/// <summary>
+		/// A probe of the server a setting names: the host and port children of a component's
+		/// configuration.
+		/// </summary>
+		public TestConn(String component, String hostKey, String portKey, String desc)
+			: this(GlobalConfig.getConfiguration("").getChild(component).getChild(hostKey).getValue().getString(),
+			       GlobalConfig.getConfiguration("").getChild(component).getChild(portKey).getValue().getInt(), desc)
+		{
 		}
 		public bool test()
 		{
@@ -57,12 +66,13 @@ public class AdminDeploymentPage : BasePage {
 
 	/// <summary>
 	/// These four probes are shared by every request and are what getTestConnections hands out; the
-	/// option values in the test form must match the keys it accepts.
+	/// option values in the test form must match the keys it accepts. They probe the servers the
+	/// settings name: each IM relay's upstream and the KD client's primary server.
 	/// </summary>
-	private static TestConn testconnMSN  = new TestConn("msnim.vendor.example",  1863, "MSN Messenger");
-	private static TestConn testconnAOL  = new TestConn("aim.vendor.example",    5190, "AOL Messenger");
-	private static TestConn testconnYAHOO= new TestConn("yim.vendor.example",    5050, "Yahoo Messenger");
-	private static TestConn testconnHTTPS= new TestConn("kdp.vendor.example",     443, "HTTPS - Secure web access");
+	private static TestConn testconnMSN  = new TestConn("proxy-msn", "host", "port", "MSN Messenger");
+	private static TestConn testconnAOL  = new TestConn("proxy-aim", "host", "port", "AOL Messenger");
+	private static TestConn testconnYAHOO= new TestConn("proxy-yim", "host", "port", "Yahoo Messenger");
+	private static TestConn testconnHTTPS= new TestConn("kd-client", "primary-host", "primary-port", "HTTPS - Secure web access");
 
 	/// <summary>
 	/// LANG is false, so the language link and form are never rendered, and s_lang is empty; the

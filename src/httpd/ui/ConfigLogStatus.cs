@@ -26,8 +26,32 @@ public class ConfigLogStatus: LookupCapability, HttpdURIHandler, Redirectable
         if( config != null ) {
             config.setEnabled(status);
         }
+        else if( cm.get("feature","").getString().Equals("upstreamproxy") ) {
+            setUpstreamProxy(status);
+        }
         throw new RedirectException(getRedirect(cm));
 	}
+
+    /// <summary>
+    /// The upstream proxy is on while one of its three types is (UpstreamProxyConf). Off disables
+    /// all three; on enables SOCKS4, the first of the deployment page's choices, whose form then
+    /// sets the type, server and port (/adminproxyconf).
+    /// </summary>
+    static void setUpstreamProxy( bool status )
+    {
+        IMArchiveDB db = new IMArchiveDBImpl(false);
+        try {
+            db.getSocks4Proxy().setEnabled(status).commit();
+            if( !status ) {
+                db.getSocks5Proxy().setEnabled(false).commit();
+                db.getHttpProxy().setEnabled(false).commit();
+            }
+            LookupCapability.cUpstreamProxy().reload(db);
+        }
+        finally {
+            db.close();
+        }
+    }
 
     /// <summary>
     /// The feature named by the request's "feature" (and "user"), or null when there is none.
