@@ -116,6 +116,41 @@ namespace SecureIM.Tests
     }
 
     /// <summary>
+    /// Debian's aiosmtpd delivering to a Maildir and dovecot reading it out by POP3 to one
+    /// account (password "pw"), both on the given address.
+    /// </summary>
+    public class MailServers : IDisposable
+    {
+        public readonly string Maildir;
+        private Process m_smtpd, m_pop3d;
+
+        public MailServers(string address, int smtpPort, int pop3Port, string user)
+        {
+            string dir = TestEnv.NewFolder("mail");
+            Maildir = Path.Combine(dir, "Maildir");
+            foreach (string d in new[] { "tmp", "new", "cur" })
+                Directory.CreateDirectory(Path.Combine(Maildir, d));
+            ProtoEnv.Run("chmod", "-R 777 " + dir).WaitForExit();
+            File.WriteAllText(Path.Combine(dir, "passwd"), user + ":{PLAIN}pw\n");
+            File.WriteAllText(Path.Combine(dir, "dovecot.conf"), string.Join("\n",
+                "protocols = pop3", "listen = " + address, "base_dir = " + dir + "/run", "state_dir = " + dir + "/state",
+                "log_path = " + dir + "/dovecot.log", "ssl = no", "disable_plaintext_auth = no",
+                "default_login_user = dovenull", "default_internal_user = dovecot", "first_valid_uid = 1",
+                "passdb {", "driver = passwd-file", "args = scheme=PLAIN " + dir + "/passwd", "}",
+                "userdb {", "driver = static", "args = uid=dovecot gid=dovecot home=" + dir, "}",
+                "mail_location = maildir:" + Maildir, "service pop3-login {", "inet_listener pop3 {", "port = " + pop3Port, "}", "}", ""));
+            m_smtpd = ProtoEnv.Run("/usr/bin/python3", "-m aiosmtpd -n -l " + address + ":" + smtpPort + " -c aiosmtpd.handlers.Mailbox " + Maildir);
+            m_pop3d = ProtoEnv.Run("dovecot", "-F -c " + dir + "/dovecot.conf");
+        }
+
+        public void Dispose()
+        {
+            ProtoEnv.End(m_smtpd);
+            ProtoEnv.End(m_pop3d);
+        }
+    }
+
+    /// <summary>
     /// A Yahoo Messenger client that builds and reads its packets with the program's own
     /// yimpdu classes.
     /// </summary>
@@ -286,22 +321,9 @@ namespace SecureIM.Tests
         [Fact]
         public void MailToAnnouncedRecipientTravelsEncryptedAndReadsBackInClear()
         {
-            string dir = TestEnv.NewFolder("mail");
-            string maildir = Path.Combine(dir, "Maildir");
-            foreach (string d in new[] { "tmp", "new", "cur" })
-                Directory.CreateDirectory(Path.Combine(maildir, d));
-            ProtoEnv.Run("chmod", "-R 777 " + dir).WaitForExit();
             int smtpPort = TestEnv.FreePort(), pop3Port = TestEnv.FreePort(), kdPort = TestEnv.FreePort();
-            File.WriteAllText(Path.Combine(dir, "passwd"), "protobob@example.org:{PLAIN}pw\n");
-            File.WriteAllText(Path.Combine(dir, "dovecot.conf"), string.Join("\n",
-                "protocols = pop3", "listen = 127.0.0.1", "base_dir = " + dir + "/run", "state_dir = " + dir + "/state",
-                "log_path = " + dir + "/dovecot.log", "ssl = no", "disable_plaintext_auth = no",
-                "default_login_user = dovenull", "default_internal_user = dovecot", "first_valid_uid = 1",
-                "passdb {", "driver = passwd-file", "args = scheme=PLAIN " + dir + "/passwd", "}",
-                "userdb {", "driver = static", "args = uid=dovecot gid=dovecot home=" + dir, "}",
-                "mail_location = maildir:" + maildir, "service pop3-login {", "inet_listener pop3 {", "port = " + pop3Port, "}", "}", ""));
-            Process smtpd = ProtoEnv.Run("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + smtpPort + " -c aiosmtpd.handlers.Mailbox " + maildir);
-            Process pop3d = ProtoEnv.Run("dovecot", "-F -c " + dir + "/dovecot.conf");
+            MailServers servers = new MailServers("127.0.0.1", smtpPort, pop3Port, "protobob@example.org");
+            string maildir = servers.Maildir;
             ProgramRun kd = new ProgramRun("kdsrv", "<config><http-server><port>" + TestEnv.FreePort() + "</port></http-server>"
                 + "<kdserver><port>" + kdPort + "</port><secure>false</secure></kdserver><kdserver-peermgr><host>127.0.0.1</host>"
                 + "<port>" + TestEnv.FreePort() + "</port><secure>false</secure><enabled>false</enabled></kdserver-peermgr></config>");
@@ -350,8 +372,7 @@ namespace SecureIM.Tests
                 kdclient.configure("127.0.0.1", TestEnv.FreePort(), 1, 10, false);
                 kdclient.closeConnection();
                 kd.Dispose();
-                ProtoEnv.End(smtpd);
-                ProtoEnv.End(pop3d);
+                servers.Dispose();
             }
         }
 
@@ -450,7 +471,7 @@ namespace SecureIM.Tests
             return c;
         }
 
-        private static void sendMail(int port, string to, string subject)
+        internal static void sendMail(int port, string to, string subject)
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
@@ -471,7 +492,7 @@ namespace SecureIM.Tests
             }
         }
 
-        private static string pop3Retrieve(int port, string user, string password)
+        internal static string pop3Retrieve(int port, string user, string password)
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
