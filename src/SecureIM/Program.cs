@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 using dorsalin.framework;
 using dorsalin.log;
+using Mono.Unix;
+using Mono.Unix.Native;
 
 namespace SecureIM
 {
@@ -24,22 +26,29 @@ namespace SecureIM
 
 			Category.PREFIX = "SecureIM-";
 			Category.CONSOLE_OUTPUT = true;
-			Category.PROXY_DEBUG = Environment.GetEnvironmentVariable("PROXY_DEBUG") != null;
+			Category.PROXY_DEBUG = false;
 
 			ServiceManager manager = new ServiceManager(args[0], mode);
 			manager.start();
 			Console.WriteLine("started" + (mode.Length > 0 ? " " + mode : ""));
 
-			Console.CancelKeyPress += delegate(object sender, ConsoleCancelEventArgs e) { e.Cancel = true; s_stop.Set(); };
-			AppDomain.CurrentDomain.ProcessExit += delegate { s_stop.Set(); };
-			Thread input = new Thread(delegate() { while (Console.In.ReadLine() != null) {} s_stop.Set(); });
-			input.IsBackground = true;
-			input.Start();
+			UnixSignal[] signals = { new UnixSignal(Signum.SIGTERM), new UnixSignal(Signum.SIGINT) };
+			background(delegate() { UnixSignal.WaitAny(signals); s_stop.Set(); });
+			background(delegate() { while (Console.In.ReadLine() != null) {} s_stop.Set(); });
 
 			s_stop.WaitOne();
 			manager.stop();
 			Console.WriteLine("stopped");
+			// A listener thread that still waits for a redirected client would keep the process.
+			Environment.Exit(0);
 			return 0;
+		}
+
+		private static void background(ThreadStart run)
+		{
+			Thread t = new Thread(run);
+			t.IsBackground = true;
+			t.Start();
 		}
 	}
 }
