@@ -194,12 +194,6 @@ namespace dorsalin.httpd
             {
                 uri = Helper.split(method)[1];
                 args = hmsg.getBody();
-                // A body that has not all arrived yet is read again with the rest.
-                string length = hmsg.getHeader("content-length");
-                if (length != null && hmsg.getBodyBytes().Length < TypeConv.toInt(length))
-                {
-                    throw new BufferUnderflowException("request body incomplete");
-                }
             }
             else
             {
