@@ -30,8 +30,6 @@ namespace SecureIM.Tests
             // The agent's connections look these up; none is configured.
             if (ComponentRegistry.get("flowmgr") == null)
                 ComponentRegistry.add("flowmgr", new FlowMgr());
-            if (ComponentRegistry.get("upstreamproxy") == null)
-                ComponentRegistry.add("upstreamproxy", new UpstreamProxyConf());
             m_passport = new PassportServer(IPAddress.Loopback).start(0);
             m_msn = new MsnServer(IPAddress.Loopback, ALICE, BOB).start(0);
         }

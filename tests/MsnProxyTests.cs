@@ -38,8 +38,6 @@ namespace SecureIM.Tests
             // The agent's connections look these up; none is configured.
             if (ComponentRegistry.get("flowmgr") == null)
                 ComponentRegistry.add("flowmgr", new FlowMgr());
-            if (ComponentRegistry.get("upstreamproxy") == null)
-                ComponentRegistry.add("upstreamproxy", new UpstreamProxyConf());
             m_alice = "alice" + m_id + "@example.com";
             m_bob = "bob" + m_id + "@example.com";
             m_passport = new PassportServer(IPAddress.Loopback).start(0);

@@ -30,6 +30,11 @@ namespace SecureIM.Tests
             ComponentRegistry.setLocation(Location);
             ComponentRegistry.add("time-offset", new TimeOffset());
             new dorsalin.db.DBImpl(false).create();
+            // Connections ask the upstream proxy settings; started, as the program starts it, it
+            // keeps its records in the database (the policy export reads them).
+            dorsalin.db.UpstreamProxyConf upstream = new dorsalin.db.UpstreamProxyConf();
+            upstream.start();
+            ComponentRegistry.add("upstreamproxy", upstream);
             // DNSHostUpdate writes this hosts file, never the machine's own.
             ((ConfigurationImpl)GlobalConfig.getConfiguration("").getChild("dns-hosts").getChild("file")).setValue(Path.Combine(Location, "hosts"));
         }

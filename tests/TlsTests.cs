@@ -22,10 +22,8 @@ namespace SecureIM.Tests
     {
         public TlsTests()
         {
+            // MentalisSecureSocket asks the upstream proxy settings first (TestEnv registers them).
             TestEnv.Init();
-            // MentalisSecureSocket asks the upstream proxy settings first; none is configured.
-            if (ComponentRegistry.get("upstreamproxy") == null)
-                ComponentRegistry.add("upstreamproxy", new UpstreamProxyConf());
         }
 
         /// <summary>Runs openssl in dir and returns what it printed.</summary>
