@@ -157,7 +157,7 @@ namespace dorsalin.db
 			try
 			{
 				DBEmailNotif email = db.getEmailNotif();
-				int period = email.getFreq() * unitSecs(email.getFreqqual());
+				int period = Helper.toTimeSecs(email.getFreq() + email.getFreqqual());
 				if (now < m_notifFrom + period)
 					return;
 
@@ -208,15 +208,6 @@ namespace dorsalin.db
 						return names[i];
 			}
 			return null;
-		}
-
-		private static int unitSecs(string freqqual)
-		{
-			if (freqqual.Equals("d"))
-				return 24 * 60 * 60;
-			if (freqqual.Equals("h"))
-				return 60 * 60;
-			return 60;
 		}
 
 		/// <summary>
