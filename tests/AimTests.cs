@@ -50,7 +50,7 @@ namespace SecureIM.Tests
                     }
 
                     // the admin finds the chat in the archive and both messages in its conversation
-                    string convs = conversations(http, login(http), alice);
+                    string convs = conversations(http, TestEnv.Login(http), alice);
                     Assert.Contains("hello bob, " + id, convs);
                     Assert.Contains("hi alice, " + id, convs);
                 }
@@ -61,32 +61,12 @@ namespace SecureIM.Tests
             }
         }
 
-        /// <summary>The admin's session cookie.</summary>
-        internal static string login(int http)
-        {
-            return Regex.Match(web(http, "POST /logincmd", null, "userid=admin&password=admin"), "Set-Cookie: ([^;\r]*)").Groups[1].Value;
-        }
-
         /// <summary>Every conversation of the archive that the account took part in, as one page.</summary>
         internal static string conversations(int http, string cookie, string account)
         {
-            string archive = web(http, "GET /?tpl=archive", cookie, null);
+            string archive = TestEnv.Web(http, "GET /?tpl=archive", cookie, null);
             return string.Concat(Regex.Matches(archive, "<tr>.*?</tr>").Cast<Match>().Where(m => m.Value.Contains(account))
-                .Select(m => web(http, "GET " + Regex.Match(m.Value, "/\\?tpl=conversation&id=\\d+").Value, cookie, null)));
-        }
-
-        /// <summary>One HTTP request to the program's web UI; the whole reply, headers included.</summary>
-        internal static string web(int port, string request, string cookie, string form)
-        {
-            using (TcpClient c = new TcpClient("127.0.0.1", port))
-            {
-                string req = request + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n")
-                    + (form == null ? "" : "Content-Type: application/x-www-form-urlencoded\r\nContent-Length: " + form.Length + "\r\n")
-                    + "\r\n" + form;
-                byte[] b = Encoding.UTF8.GetBytes(req);
-                c.GetStream().Write(b, 0, b.Length);
-                return new StreamReader(c.GetStream(), Encoding.UTF8).ReadToEnd();
-            }
+                .Select(m => TestEnv.Web(http, "GET " + Regex.Match(m.Value, "/\\?tpl=conversation&id=\\d+").Value, cookie, null)));
         }
 
         /// <summary>The full mode's configuration with one IM proxy (aim, msn or yim) relaying to ::1 at its port.</summary>

@@ -54,7 +54,7 @@ namespace SecureIM.Tests
             {
                 TcpClient first = connectWithLicence(listener.getLocalPort(), "1.5.37.01.25");
                 TcpClient second = connectWithLicence(listener.getLocalPort(), "1.5.36.01.25");
-                waitFor(() => ping.getConnectionsInfo().Contains("1.5.37") && ping.getConnectionsInfo().Contains("1.5.36"));
+                Assert.True(ProtoEnv.WaitUntil(() => ping.getConnectionsInfo().Contains("1.5.37") && ping.getConnectionsInfo().Contains("1.5.36"), 10000));
                 TcpClient third = new TcpClient("127.0.0.1", listener.getLocalPort());
                 third.GetStream().ReadTimeout = 10000;
                 Assert.Equal(0, third.GetStream().Read(new byte[1], 0, 1));
@@ -62,9 +62,9 @@ namespace SecureIM.Tests
 
                 // a closed connection frees its place
                 second.Close();
-                waitFor(() => !ping.getConnectionsInfo().Contains("1.5.36"));
+                Assert.True(ProtoEnv.WaitUntil(() => !ping.getConnectionsInfo().Contains("1.5.36"), 10000));
                 TcpClient fourth = connectWithLicence(listener.getLocalPort(), "1.5.35.01.25");
-                waitFor(() => ping.getConnectionsInfo().Contains("1.5.35"));
+                Assert.True(ProtoEnv.WaitUntil(() => ping.getConnectionsInfo().Contains("1.5.35"), 10000));
                 Assert.Equal(1, ping.rejectCounter());
                 first.Close();
                 fourth.Close();
@@ -85,13 +85,6 @@ namespace SecureIM.Tests
             return c;
         }
 
-        private static void waitFor(Func<bool> cond)
-        {
-            for (int i = 0; i < 100 && !cond(); i++)
-                Thread.Sleep(100);
-            Assert.True(cond());
-        }
-
         /// <summary>
         /// Three programs as a user runs them: a KD server and two full proxies whose kd-client
         /// points at it. The messages go through the proxies' MSN relay: a test client logs in
@@ -109,8 +102,8 @@ namespace SecureIM.Tests
             {
                 Msn alice = a.login("alice@a.test");
                 Msn bob = b.login("bob@b.test");
-                waitFor(() => http(kdHttp, "/kdsrv").Contains("msn:bob@b.test->"));
-                Assert.Contains("msn:alice@a.test->", http(kdHttp, "/kdsrv"));
+                Assert.True(ProtoEnv.WaitUntil(() => TestEnv.Web(kdHttp, "GET /kdsrv", null, null).Contains("msn:bob@b.test->"), 10000));
+                Assert.Contains("msn:alice@a.test->", TestEnv.Web(kdHttp, "GET /kdsrv", null, null));
 
                 alice.server.send("JOI bob@b.test Bob\r\n");
                 alice.client.expect("JOI bob@b.test");
@@ -132,21 +125,6 @@ namespace SecureIM.Tests
                 Assert.Contains("alice@a.test bob@b.test 1 1 ", a.archive());
                 Assert.Contains("alice@a.test carol@c.test 1 0 ", a.archive());
                 Assert.Contains("alice@a.test bob@b.test 1 1 ", b.archive());
-            }
-        }
-
-        private static string http(int port, string path, string cookie = null, string form = null)
-        {
-            using (TcpClient c = new TcpClient("127.0.0.1", port))
-            {
-                byte[] req = Encoding.UTF8.GetBytes((form == null ? "GET " : "POST ") + path + " HTTP/1.0\r\n"
-                    + (cookie == null ? "" : "Cookie: " + cookie + "\r\n") + (form == null ? "\r\n"
-                    : "Content-Type: application/x-www-form-urlencoded\r\nContent-Length: " + form.Length + "\r\n\r\n" + form));
-                c.GetStream().Write(req, 0, req.Length);
-                MemoryStream all = new MemoryStream();
-                c.GetStream().ReadTimeout = 20000;
-                c.GetStream().CopyTo(all);
-                return Encoding.UTF8.GetString(all.ToArray());
             }
         }
 
@@ -196,9 +174,8 @@ namespace SecureIM.Tests
             /// <summary>The conversation list of the web UI, its tags dropped.</summary>
             public string archive()
             {
-                string login = http(m_http, "/logincmd", null, "userid=admin&password=admin");
-                string cookie = Regex.Match(login, "Set-Cookie: ([^;\r]*)").Groups[1].Value;
-                return Regex.Replace(Regex.Replace(http(m_http, "/?tpl=archive", cookie), "<[^>]*>", " "), "\\s+", " ");
+                string archive = TestEnv.Web(m_http, "GET /?tpl=archive", TestEnv.Login(m_http), null);
+                return Regex.Replace(Regex.Replace(archive, "<[^>]*>", " "), "\\s+", " ");
             }
 
             /// <summary>The users sign out (their connections close), then the program stops.</summary>

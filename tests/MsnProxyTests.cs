@@ -43,7 +43,7 @@ namespace SecureIM.Tests
             m_passport = new PassportServer(IPAddress.Loopback).start(0);
             m_msn = new MsnServer(IPAddress.IPv6Loopback, m_alice, m_bob).start(m_port);
             m_run = new ProgramRun("", AimTests.config("msn", m_port, m_http));
-            m_cookie = AimTests.login(m_http);
+            m_cookie = TestEnv.Login(m_http);
         }
 
         public void Dispose()
@@ -113,7 +113,7 @@ namespace SecureIM.Tests
         /// <summary>Whether /userinfo shows the account present (green).</summary>
         private bool present(string account)
         {
-            string users = AimTests.web(m_http, "GET /?tpl=userinfo", m_cookie, null);
+            string users = TestEnv.Web(m_http, "GET /?tpl=userinfo", m_cookie, null);
             return Regex.IsMatch(users, "green_dot_10x10.gif(?:(?!</tr>).)*>" + Regex.Escape(account) + "<");
         }
 
@@ -127,7 +127,7 @@ namespace SecureIM.Tests
 
         private void web(string path)
         {
-            AimTests.web(m_http, "GET " + path, m_cookie, null);
+            TestEnv.Web(m_http, "GET " + path, m_cookie, null);
         }
 
         private IMAgent login(string account)

@@ -13,13 +13,13 @@ namespace SecureIM.Tests
             int http = TestEnv.FreePort();
             using (ProgramRun run = new ProgramRun("", AimTests.config("aim", TestEnv.FreePort(), http)))
             {
-                Assert.Contains("Please Login", AimTests.web(http, "GET /", null, null));
-                Assert.DoesNotContain("Set-Cookie", AimTests.web(http, "POST /logincmd", null, "userid=admin&password=wrong"));
-                string cookie = AimTests.login(http);
+                Assert.Contains("Please Login", TestEnv.Web(http, "GET /", null, null));
+                Assert.DoesNotContain("Set-Cookie", TestEnv.Web(http, "POST /logincmd", null, "userid=admin&password=wrong"));
+                string cookie = TestEnv.Login(http);
                 Assert.NotEmpty(cookie);
 
-                Assert.Contains("Manage login accounts", AimTests.web(http, "GET /?tpl=admin_usermgmt", cookie, null));
-                Assert.Contains("Sign Out", AimTests.web(http, "GET /?tpl=home", cookie, null));
+                Assert.Contains("Manage login accounts", TestEnv.Web(http, "GET /?tpl=admin_usermgmt", cookie, null));
+                Assert.Contains("Sign Out", TestEnv.Web(http, "GET /?tpl=home", cookie, null));
 
                 Assert.True(run.Stop(), run.Output);
                 Assert.Contains("stopped", run.Output);

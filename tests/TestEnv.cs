@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using dorsalin.framework;
 using dorsalin.util;
@@ -50,6 +52,27 @@ namespace SecureIM.Tests
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return port;
+        }
+
+        /// <summary>One HTTP request to the program's web UI; the whole reply, headers included.</summary>
+        public static string Web(int port, string request, string cookie, string form)
+        {
+            using (TcpClient c = new TcpClient("127.0.0.1", port))
+            {
+                c.GetStream().ReadTimeout = 60000;
+                string req = request + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n")
+                    + (form == null ? "" : "Content-Type: application/x-www-form-urlencoded\r\nContent-Length: " + form.Length + "\r\n")
+                    + "\r\n" + form;
+                byte[] b = Encoding.UTF8.GetBytes(req);
+                c.GetStream().Write(b, 0, b.Length);
+                return new StreamReader(c.GetStream(), Encoding.UTF8).ReadToEnd();
+            }
+        }
+
+        /// <summary>The admin's session cookie.</summary>
+        public static string Login(int http)
+        {
+            return Regex.Match(Web(http, "POST /logincmd", null, "userid=admin&password=admin"), "Set-Cookie: ([^;\r]*)").Groups[1].Value;
         }
 
         public static string NewFolder(string name)
