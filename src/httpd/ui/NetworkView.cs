@@ -96,13 +96,13 @@ namespace dorsalin.httpd.ui
          buf.Append("<tr><td colspan=3><font class=\"subheading\">Select IM Protocols to Manage</font></td></tr>");
          buf.Append("<tr><td colspan=3>At least one protocol should be enabled</td></tr>");
          buf.Append("<tr><td><B>Protocol</b></td><td>;&nbsp;&nbsp;&nbsp;</td><td><b>Enabled</b></td></tr>");
-         buf.Append("<tr><td>AOL and ICQ Messaging</td><td>;&nbsp;:&nbsp;</td><td><INPUT TYPE=CHECKBOX NAME=\"aim\"");
+         buf.Append("<tr><td>AOL and ICQ Messaging</td><td>;&nbsp;:&nbsp;</td><td><INPUT TYPE=CHECKBOX NAME=\"aim\" VALUE=\"true\"");
          buf.Append(TypeConv.toString(aimChecked));
          buf.Append("></td></tr>");
-         buf.Append("<tr><td>MSN Messenger</td><td>;&nbsp;:&nbsp;</td><td><INPUT TYPE=CHECKBOX NAME=\"msn\"");
+         buf.Append("<tr><td>MSN Messenger</td><td>;&nbsp;:&nbsp;</td><td><INPUT TYPE=CHECKBOX NAME=\"msn\" VALUE=\"true\"");
          buf.Append(TypeConv.toString(msnChecked));
          buf.Append("></td></tr>"); 
-         buf.Append("<tr><td>Yahoo Messenger</td><td>;&nbsp;:&nbsp;</td><td><INPUT TYPE=CHECKBOX NAME=\"yim\"");
+         buf.Append("<tr><td>Yahoo Messenger</td><td>;&nbsp;:&nbsp;</td><td><INPUT TYPE=CHECKBOX NAME=\"yim\" VALUE=\"true\"");
          buf.Append(TypeConv.toString(yimChecked));
          buf.Append("></td></tr>");  
          buf.Append("<tr><td colspan=\"3\">&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;<input type=\"submit\" value=\"Submit\">&nbsp;&nbsp;<input type=\"reset\"></td></tr>");

@@ -20,7 +20,8 @@ public class RemoveEmail: LookupCapability, HttpdURIHandler, Redirectable
         ConfigurationMap cm = new ConfigurationMap(param);
         cArchive().removeEmails( cm.getIntValues("recvid") );
         cArchive().removeEmails( cm.getIntValues("sentid") );
-        throw new RedirectException("/?tpl=mailarchive");
+        // the mailaegis mode serves the archive at /mailarchive and has no "/" page
+        throw new RedirectException(ComponentRegistry.get("http:/") == null ? "/mailarchive" : "/?tpl=mailarchive");
 	}
 }
 }

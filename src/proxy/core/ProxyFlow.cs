@@ -304,7 +304,7 @@ namespace dorsalin.proxy.core
                 bytesRead = node.read(pauseTime);
                 if (bytesRead == -1) // connection closed
                     return false;
-                if (bytesRead == 0 && pauseTime > 0) // nothing to read yet
+                if (bytesRead == 0) // nothing to read yet
                     return !isCloseTimeout();
 
             }

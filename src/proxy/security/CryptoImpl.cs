@@ -24,9 +24,10 @@ namespace dorsalin.proxy.security
 
 		public void announceAccountHandler(string protocol, string userid, string token)
 		{
-			userid = id(userid);
-			if (userid.Length == 0)
+			// with the inline proxy off (passive inspection) this installation handles no account
+			if (!cProxyConf().isEnabled())
 				return;
+			userid = id(userid);
 			cKDClientStore().addLocalAcct(protocol, userid, token);
 			cKDClient().send(new ACCTHANDLER().setProtocol(protocol).setUserid(userid));
 		}
@@ -95,7 +96,7 @@ namespace dorsalin.proxy.security
 			for (int i = 0; i < to.Length; i++)
 				rcpts[i] = id(to[i]);
 			byte[] key = genKey();
-			Hashtable msgids = sendKeyToRcpts(protocol, userid, rcpts, key)
+			Hashtable msgids = cProxyConf().isEnabled() && sendKeyToRcpts(protocol, userid, rcpts, key)
 								? getMsgID(protocol, userid, rcpts, key) : new Hashtable();
 			bool secured = msgids.Count == rcpts.Length;
 
@@ -116,7 +117,7 @@ namespace dorsalin.proxy.security
 		public TransformResult encryptMsg(string protocol, string userid, string to, string msg)
 		{
 			byte[] key = genKey();
-			string msgid = sendKey(protocol, userid, to, key) ? getMsgID(protocol, userid, to, key) : null;
+			string msgid = cProxyConf().isEnabled() && sendKey(protocol, userid, to, key) ? getMsgID(protocol, userid, to, key) : null;
 			bool secured = msgid != null;
 			bool archived = getArchive().send(protocol, id(userid), id(to), msg, secured);
 			if (!secured)
