@@ -7,11 +7,6 @@ public class Ref
 {
 	private object m_inner=null;
 
-	public Ref(object inner)
-	{
-		m_inner=inner;
-	}
-
 	public Ref()
 	{
 		m_inner=null;

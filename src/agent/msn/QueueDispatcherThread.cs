@@ -169,8 +169,8 @@ namespace dorsalin.agent.msn
                try {
 					while (true) { 
 						// A closed connection ends the loop, and an IMException is kept in
-						// rememberedException after closing the connection, so the thread never
-						// rethrows it.
+						// rememberedException after closing the connection; sendrecv throws it to
+						// the caller that waits for a reply.
 						if (conn.isClosed()) break;					
 						if (!suspendQueueDispatch) {
 							PDU pdu = sendQueue.deque();

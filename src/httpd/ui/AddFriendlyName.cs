@@ -31,8 +31,6 @@ public class AddFriendlyName: LookupCapability, HttpdURIHandler, Redirectable
     public static void add( IMArchiveDB db, string protocol, string userid, string name )
     {
         userid = userid.Trim().ToLower();
-        // The names are written into the pages' scripts inside double quotes.
-        name = name.Replace('"', ' ');
         bool localdb = db == null;
         if( localdb ) {
             db = new IMArchiveDBImpl(false);

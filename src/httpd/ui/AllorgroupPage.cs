@@ -16,7 +16,6 @@ namespace dorsalin.httpd.ui
 		public override void processRequest(IMArchiveDB db, string uri, string request, string user, Hashtable param, StringBuilder buf)
 		{
 			db.getDB().setLocalEncoding(true);
-			new ConfigurationMap(param);
 
 			DBGroup[] groups = db.getGroups(new DBGroupComparator().add("name", true));
 

@@ -14,7 +14,6 @@ namespace dorsalin.httpd.ui
 		public override void processRequest(IMArchiveDB db, string uri, string request, string user, Hashtable param, StringBuilder buf)
 		{
 			db.getDB().setLocalEncoding(true);
-			new ConfigurationMap(param);
 
 			buf.Append("<tr><td>All users&nbsp;</td><td><INPUT TYPE=\"RADIO\" NAME=\"allusers\" VALUE=\"true\" CHECKED onChange=\"onAllorParticipant()\"></td><td>Apply to every IM account</td></tr>");
 			buf.Append("<tr><td>Participant&nbsp;</td><td><INPUT TYPE=\"RADIO\" NAME=\"allusers\" VALUE=\"false\" onChange=\"onAllorParticipant()\"></td><td>Apply to the participant chosen below</td></tr>");

@@ -33,13 +33,12 @@ namespace dorsalin.httpd.ui
 
 		/// <summary>
 		/// Writes the page registered as "http:/" + page into buf, with the same request values.
-		/// A name that is not a registered page (a command, or an unknown tpl) writes nothing, and
-		/// neither does a page asked to embed itself (tpl=index), which would never end.
+		/// A name that is not a registered page (a command, or an unknown tpl) writes nothing.
 		/// </summary>
 		public void call(IMArchiveDB db, string page, string request, string user, Hashtable param, StringBuilder buf)
 		{
 			BasePage p = ComponentRegistry.get("http:/" + page) as BasePage;
-			if (p != null && p != this)
+			if (p != null)
 			{
 				p.processRequest(db, "/" + page, request, user, param, buf);
 			}

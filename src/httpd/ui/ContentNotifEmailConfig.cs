@@ -23,18 +23,11 @@ public class ContentNotifEmailConfig: LookupCapability, HttpdURIHandler, Redirec
         IMArchiveDB db = new IMArchiveDBImpl(false);
         try {
             DBEmailNotif email = db.getEmailNotif();
-            // A frequency that is not a number leaves the stored one.
-            int freq = email.getFreq();
-            try {
-                freq = cm.get("freq","").getInt();
-            }
-            catch( Exception ) {
-            }
             email.setServer(cm.get("server","").getString())
                  .setFrom(cm.get("from","").getString())
                  .setTo(cm.get("to","").getString())
                  .setSubject(cm.get("subject","").getString())
-                 .setFreq(freq)
+                 .setFreq(cm.get("freq","").getInt())
                  .setFreqqual(cm.get("freqqual","m").getString())
                  .commit();
         }

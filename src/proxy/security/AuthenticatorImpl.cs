@@ -15,11 +15,10 @@ namespace dorsalin.proxy.security {
 
 		public bool authenticate(string userid, string password) {
 			MsgArchive archive = cArchive();
-			if (archive == null || userid == null || password == null)
-				return false;
 			string md5 = Helper.md5hex(password);
 			if (ADMIN.Equals(userid))
 				return md5.Equals(archive.getProperty(Constants.ADMIN_PWD_NAME));
+			// the mail mode has no login accounts
 			DBFeatureConfig loginAccts = cLoginAcctsConf();
 			return loginAccts != null && loginAccts.isEnabled()
 				&& archive.authenticateLoginAcct(userid, md5);
