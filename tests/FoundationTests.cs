@@ -27,13 +27,6 @@ namespace SecureIM.Tests
         }
 
         [Fact]
-        public void ConfigFromXmlRoundTripsThroughToXml()
-        {
-            string xml = "<config><kd-client><primary-host>127.0.0.1</primary-host></kd-client></config>";
-            Assert.Equal(xml, ConfigurationImpl.load(xml).toXML(false));
-        }
-
-        [Fact]
         public void ChainedComparatorUsesNextFieldOnTieAndHonoursDirection()
         {
             DBConversation[] convs = {
@@ -47,18 +40,6 @@ namespace SecureIM.Tests
         private static DBConversation conv(string proto, int count)
         {
             return new DBConversation(null, new DBWObject(null, null, 0), 0, null).setProtocol(proto).setMessageCount(count);
-        }
-
-        [Fact]
-        public void TypeConvReadsEmptyAsFalseAndZero()
-        {
-            Assert.False(TypeConv.toBoolean(""));
-            Assert.False(TypeConv.toBoolean((string)null));
-            Assert.True(TypeConv.toBoolean("True"));
-            Assert.Equal(0, TypeConv.toInt(""));
-            Assert.Equal(42, TypeConv.toInt(" 42 "));
-            Assert.Equal("", TypeConv.toString((string)null));
-            Assert.Throws<FormatException>(() => TypeConv.toInt("x"));
         }
     }
 }

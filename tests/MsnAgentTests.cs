@@ -27,9 +27,6 @@ namespace SecureIM.Tests
         public MsnAgentTests()
         {
             TestEnv.Init();
-            // The agent's connections look these up; none is configured.
-            if (ComponentRegistry.get("flowmgr") == null)
-                ComponentRegistry.add("flowmgr", new FlowMgr());
             m_passport = new PassportServer(IPAddress.Loopback).start(0);
             m_msn = new MsnServer(IPAddress.Loopback, ALICE, BOB).start(0);
         }

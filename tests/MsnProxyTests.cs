@@ -35,9 +35,6 @@ namespace SecureIM.Tests
         public MsnProxyTests()
         {
             TestEnv.Init();
-            // The agent's connections look these up; none is configured.
-            if (ComponentRegistry.get("flowmgr") == null)
-                ComponentRegistry.add("flowmgr", new FlowMgr());
             m_alice = "alice" + m_id + "@example.com";
             m_bob = "bob" + m_id + "@example.com";
             m_passport = new PassportServer(IPAddress.Loopback).start(0);

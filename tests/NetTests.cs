@@ -1,10 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace SecureIM.Tests
@@ -17,32 +19,76 @@ namespace SecureIM.Tests
     /// </summary>
     public class NetTests
     {
+        /// <summary>
+        /// Mail sent through the SMTP relay and read through the POP3 and IMAP relays of the mail
+        /// mode, the SMTP and IMAP sessions idling a while; it shows in the mail archive, where
+        /// Remove takes it off and leads back to the archive.
+        /// </summary>
         [Fact]
         public void MailSentAndReadThroughTheMailModeShowsInItsMailArchive()
         {
-            int smtp = TestEnv.FreePort(), pop3 = TestEnv.FreePort(), http = TestEnv.FreePort();
+            int smtp = TestEnv.FreePort(), pop3 = TestEnv.FreePort(), imap = TestEnv.FreePort(), http = TestEnv.FreePort();
             string tag = Guid.NewGuid().ToString("N");
-            using (MailServers servers = new MailServers("::1", smtp, pop3, "netbob@example.org"))
+            using (MailServers servers = new MailServers("::1", smtp, pop3, "netbob@example.org", imap))
             using (new ProgramRun("mailaegis", "<config><http-server><port>" + http + "</port></http-server>" + kdClient()
                 + "<proxy-pop3><enabled>true</enabled><port>" + pop3 + "</port><host>::1</host></proxy-pop3>"
+                + "<proxy-imap><enabled>true</enabled><port>" + imap + "</port><host>::1</host></proxy-imap>"
                 + "<proxy-smtp><enabled>true</enabled><port>" + smtp + "</port><host>::1</host></proxy-smtp></config>"))
             {
-                ProtoTests.sendMail(smtp, "netbob@example.org", "hello " + tag);
+                ProtoTests.sendMail(smtp, "netbob@example.org", "hello " + tag, 6000);
+                Assert.Contains("body of hello " + tag, imapFetch(imap, "netbob@example.org", "pw", 6000));
                 Assert.Contains("body of hello " + tag, ProtoTests.pop3Retrieve(pop3, "netbob@example.org", "pw"));
                 // the mail mode's archive page signs in by HTTP basic authentication
                 string auth = "Authorization: Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:admin"));
                 Assert.True(ProtoEnv.WaitUntil(() => Regex.IsMatch(web(http, "/mailarchive", auth),
                     "Sent Messages.* netbob@example.org hello " + tag + " .*Received Messages.* protoalice@example.org hello " + tag)));
+
+                string ids = string.Join("&", Regex.Matches(TestEnv.Web(http, "GET /mailarchive", null, null, auth),
+                    "name=\"(recvid|sentid)\" value=\"(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value));
+                string removed = TestEnv.Web(http, "POST /removemail", null, ids, auth);
+                Assert.Contains("Location: /mailarchive", removed);
+                Assert.DoesNotContain("hello " + tag, web(http, "/mailarchive", auth));
             }
         }
 
+        /// <summary>Every mail's text through IMAP at port; the session idles pauseMillis after the login.</summary>
+        private static string imapFetch(int port, string user, string password, int pauseMillis)
+        {
+            using (TcpClient c = new TcpClient("127.0.0.1", port))
+            {
+                c.GetStream().ReadTimeout = 20000;
+                StreamReader r = new StreamReader(c.GetStream());
+                StreamWriter w = new StreamWriter(c.GetStream()) { NewLine = "\r\n", AutoFlush = true };
+                StringBuilder all = new StringBuilder();
+                Func<string, string> cmd = line => {
+                    w.WriteLine(line);
+                    string l;
+                    while (!(l = r.ReadLine()).StartsWith(line.Substring(0, 2)))
+                        all.AppendLine(l);
+                    return l;
+                };
+                r.ReadLine();
+                Assert.StartsWith("a OK", cmd("a LOGIN " + user + " " + password));
+                Thread.Sleep(pauseMillis);
+                Assert.StartsWith("b OK", cmd("b SELECT INBOX"));
+                Assert.StartsWith("c OK", cmd("c FETCH 1:* BODY[TEXT]"));
+                cmd("d LOGOUT");
+                return all.ToString();
+            }
+        }
+
+        /// <summary>
+        /// An FTP session through the relay idles, then lists, downloads and uploads; the file
+        /// arrives whole each way and shows in the file transfers.
+        /// </summary>
         [Fact]
-        public void FtpDownloadThroughTheProgramArrivesWholeAndShowsInFileTransfers()
+        public void FtpSessionThroughTheProgramIdlesThenTransfersWholeFilesThatShowInFileTransfers()
         {
             using (Ftp ftp = new Ftp())
             using (FullMode p = new FullMode(ftp, TestEnv.FreePort(), TestEnv.FreePort()))
             {
-                Assert.Equal(ftp.Data, p.Download());
+                Assert.Equal(ftp.Data, p.Session(10000, ftp.Data));
+                Assert.Equal(ftp.Data, File.ReadAllBytes(Path.Combine(ftp.Dir, "up-" + ftp.File)));
                 Assert.True(ProtoEnv.WaitUntil(() => p.Page("/?tpl=filetransfer").Contains(" D netuser / " + ftp.File + " ")));
             }
         }
@@ -132,7 +178,7 @@ namespace SecureIM.Tests
         /// <summary>pyftpdlib on port 21 of an address of its own, sharing one file to netuser.</summary>
         private class Ftp : IDisposable
         {
-            public readonly string Address, File = "data-" + Guid.NewGuid().ToString("N") + ".bin";
+            public readonly string Address, Dir = TestEnv.NewFolder("ftp"), File = "data-" + Guid.NewGuid().ToString("N") + ".bin";
             public readonly byte[] Data = new byte[300000];
             private Process m_server;
 
@@ -141,9 +187,8 @@ namespace SecureIM.Tests
                 Random r = new Random();
                 r.NextBytes(Data);
                 Address = "127.0." + r.Next(1, 255) + "." + r.Next(2, 255);
-                string dir = TestEnv.NewFolder("ftp");
-                System.IO.File.WriteAllBytes(Path.Combine(dir, File), Data);
-                m_server = ProtoEnv.Run("/usr/bin/python3", "-m pyftpdlib -i " + Address + " -p 21 -d " + dir + " -u netuser -P netpw");
+                System.IO.File.WriteAllBytes(Path.Combine(Dir, File), Data);
+                m_server = ProtoEnv.Run("/usr/bin/python3", "-m pyftpdlib -w -i " + Address + " -p 21 -d " + Dir + " -u netuser -P netpw");
                 Assert.True(ProtoEnv.WaitUntil(() => { try { new TcpClient(Address, 21).Close(); return true; } catch (SocketException) { return false; } }));
             }
 
@@ -185,29 +230,52 @@ namespace SecureIM.Tests
             /// <summary>The file through the FTP relay, in passive mode.</summary>
             public byte[] Download()
             {
+                return Session(0, null);
+            }
+
+            /// <summary>
+            /// One session through the FTP relay, in passive mode: it signs in, idles pauseMillis,
+            /// and with pauseMillis lists the folder first; then it downloads the file and
+            /// uploads upload, when given, under another name.
+            /// </summary>
+            public byte[] Session(int pauseMillis, byte[] upload)
+            {
                 using (TcpClient control = new TcpClient("127.0.0.1", m_port))
                 {
                     control.GetStream().ReadTimeout = 20000;
                     StreamReader r = new StreamReader(control.GetStream());
                     StreamWriter w = new StreamWriter(control.GetStream()) { NewLine = "\r\n", AutoFlush = true };
                     Func<string, string> reply = code => { string l = r.ReadLine(); if (l == null) throw new IOException("closed"); Assert.StartsWith(code, l); return l; };
+                    Func<string, byte[], byte[]> transfer = (cmd, send) => {
+                        w.WriteLine("PASV");
+                        string[] hp = Regex.Match(reply("227"), "\\(([\\d,]+)\\)").Groups[1].Value.Split(',');
+                        using (TcpClient data = new TcpClient(string.Join(".", hp, 0, 4), int.Parse(hp[4]) * 256 + int.Parse(hp[5])))
+                        {
+                            w.WriteLine(cmd);
+                            MemoryStream got = new MemoryStream();
+                            reply("1");
+                            if (send != null)
+                                data.GetStream().Write(send, 0, send.Length);
+                            else
+                                data.GetStream().CopyTo(got);
+                            data.Close();
+                            reply("226");
+                            return got.ToArray();
+                        }
+                    };
                     reply("220");
                     foreach (string[] cmd in new[] { new[] { "USER netuser", "331" }, new[] { "PASS netpw", "230" }, new[] { "TYPE I", "200" } })
                     {
                         w.WriteLine(cmd[0]);
                         reply(cmd[1]);
                     }
-                    w.WriteLine("PASV");
-                    string[] hp = Regex.Match(reply("227"), "\\(([\\d,]+)\\)").Groups[1].Value.Split(',');
-                    using (TcpClient data = new TcpClient(string.Join(".", hp, 0, 4), int.Parse(hp[4]) * 256 + int.Parse(hp[5])))
-                    {
-                        w.WriteLine("RETR " + m_ftp.File);
-                        MemoryStream got = new MemoryStream();
-                        data.GetStream().CopyTo(got);
-                        reply("1");
-                        reply("226");
-                        return got.ToArray();
-                    }
+                    Thread.Sleep(pauseMillis);
+                    if (pauseMillis > 0)
+                        Assert.Contains(m_ftp.File, Encoding.ASCII.GetString(transfer("LIST", null)));
+                    byte[] file = transfer("RETR " + m_ftp.File, null);
+                    if (upload != null)
+                        transfer("STOR up-" + m_ftp.File, upload);
+                    return file;
                 }
             }
 

@@ -25,37 +25,24 @@ using Buffer = dorsalin.util.Buffer;
 
 namespace SecureIM.Tests
 {
-    /// <summary>
-    /// The proxies of issue 7 in this process, on the archive and feature configurations of the
-    /// full mode (UiServer), with the listener manager, key store and crypto factory that the
-    /// factory creators look up.
-    /// </summary>
+    /// <summary>The proxies in this process, on the full mode that TestEnv runs.</summary>
     public static class ProtoEnv
     {
         static ProtoEnv()
         {
-            UiServer.Admin();
-            if (ComponentRegistry.get("listenermgr") == null)
-                ComponentRegistry.add("listenermgr", new Controller());
-            if (ComponentRegistry.get("kd-clientstore") == null)
-            {
-                KDClientKeyMsgIDStore store = new KDClientKeyMsgIDStore();
-                store.configure(ConfigurationImpl.load("<kd-clientstore><poll-time>50</poll-time><poll-attempts>100</poll-attempts></kd-clientstore>"));
-                store.start();
-                ComponentRegistry.add("kd-clientstore", store);
-            }
-            if (ComponentRegistry.get("flowmgr") == null)
-            {
-                FlowMgr flows = new FlowMgr();
-                flows.configure(ConfigurationImpl.load("<flowmgr><enabled>false</enabled></flowmgr>"));
-                ComponentRegistry.add("flowmgr", flows);
-            }
-            if (ComponentRegistry.get("crypto-factory") == null)
-                ComponentRegistry.add("crypto-factory", new ProxyCryptoFactory());
+            TestEnv.Init();
         }
 
         public static void Init()
         {
+        }
+
+        /// <summary>A KD server (mode kdsrv) without TLS on the given port.</summary>
+        public static ProgramRun KDServer(int port)
+        {
+            return new ProgramRun("kdsrv", "<config><http-server><port>" + TestEnv.FreePort() + "</port></http-server>"
+                + "<kdserver><port>" + port + "</port><secure>false</secure></kdserver><kdserver-peermgr><host>127.0.0.1</host>"
+                + "<port>" + TestEnv.FreePort() + "</port><secure>false</secure><enabled>false</enabled></kdserver-peermgr></config>");
         }
 
         /// <summary>A proxy listener on a free port relaying to the given upstream.</summary>
@@ -117,14 +104,15 @@ namespace SecureIM.Tests
 
     /// <summary>
     /// Debian's aiosmtpd delivering to a Maildir and dovecot reading it out by POP3 to one
-    /// account (password "pw"), both on the given address.
+    /// account (password "pw"), and by IMAP too when an IMAP port is given, all on the given
+    /// address.
     /// </summary>
     public class MailServers : IDisposable
     {
         public readonly string Maildir;
         private Process m_smtpd, m_pop3d;
 
-        public MailServers(string address, int smtpPort, int pop3Port, string user)
+        public MailServers(string address, int smtpPort, int pop3Port, string user, int imapPort = 0)
         {
             string dir = TestEnv.NewFolder("mail");
             Maildir = Path.Combine(dir, "Maildir");
@@ -133,12 +121,13 @@ namespace SecureIM.Tests
             ProtoEnv.Run("chmod", "-R 777 " + dir).WaitForExit();
             File.WriteAllText(Path.Combine(dir, "passwd"), user + ":{PLAIN}pw\n");
             File.WriteAllText(Path.Combine(dir, "dovecot.conf"), string.Join("\n",
-                "protocols = pop3", "listen = " + address, "base_dir = " + dir + "/run", "state_dir = " + dir + "/state",
+                "protocols = pop3" + (imapPort > 0 ? " imap" : ""), "listen = " + address, "base_dir = " + dir + "/run", "state_dir = " + dir + "/state",
                 "log_path = " + dir + "/dovecot.log", "ssl = no", "disable_plaintext_auth = no",
                 "default_login_user = dovenull", "default_internal_user = dovecot", "first_valid_uid = 1",
                 "passdb {", "driver = passwd-file", "args = scheme=PLAIN " + dir + "/passwd", "}",
                 "userdb {", "driver = static", "args = uid=dovecot gid=dovecot home=" + dir, "}",
-                "mail_location = maildir:" + Maildir, "service pop3-login {", "inet_listener pop3 {", "port = " + pop3Port, "}", "}", ""));
+                "mail_location = maildir:" + Maildir, "service pop3-login {", "inet_listener pop3 {", "port = " + pop3Port, "}", "}",
+                "service imap-login {", "inet_listener imap {", "port = " + imapPort, "}", "}", ""));
             m_smtpd = ProtoEnv.Run("/usr/bin/python3", "-m aiosmtpd -n -l " + address + ":" + smtpPort + " -c aiosmtpd.handlers.Mailbox " + Maildir);
             m_pop3d = ProtoEnv.Run("dovecot", "-F -c " + dir + "/dovecot.conf");
         }
@@ -324,17 +313,11 @@ namespace SecureIM.Tests
             int smtpPort = TestEnv.FreePort(), pop3Port = TestEnv.FreePort(), kdPort = TestEnv.FreePort();
             MailServers servers = new MailServers("127.0.0.1", smtpPort, pop3Port, "protobob@example.org");
             string maildir = servers.Maildir;
-            ProgramRun kd = new ProgramRun("kdsrv", "<config><http-server><port>" + TestEnv.FreePort() + "</port></http-server>"
-                + "<kdserver><port>" + kdPort + "</port><secure>false</secure></kdserver><kdserver-peermgr><host>127.0.0.1</host>"
-                + "<port>" + TestEnv.FreePort() + "</port><secure>false</secure><enabled>false</enabled></kdserver-peermgr></config>");
+            ProgramRun kd = ProtoEnv.KDServer(kdPort);
             KDClientImpl kdclient = (KDClientImpl)ComponentRegistry.get("kd-client");
             kdclient.configure("127.0.0.1", kdPort, 2, 100, false);
-            kdclient.start();
-            ComponentRegistry.add("http:/updatemailconfig", new dorsalin.httpd.ui.UpdateEmailConfig());
-            SMTPListener smtp = (SMTPListener)ProtoEnv.Listen(new SMTPListener(), smtpPort);
-            POP3Listener pop3 = (POP3Listener)ProtoEnv.Listen(new POP3Listener(), pop3Port);
-            ComponentRegistry.add("proxy-smtp", smtp);
-            ComponentRegistry.add("proxy-pop3", pop3);
+            SMTPListener smtp = (SMTPListener)ComponentRegistry.get("proxy-smtp");
+            POP3Listener pop3 = (POP3Listener)ComponentRegistry.get("proxy-pop3");
             try
             {
                 UiServer.Post("/updatemailconfig", UiServer.Admin(), "smtp", "127.0.0.1", "pop3", "127.0.0.1", "email", "protobob@example.org");
@@ -367,8 +350,6 @@ namespace SecureIM.Tests
             }
             finally
             {
-                smtp.stop();
-                pop3.stop();
                 kdclient.configure("127.0.0.1", TestEnv.FreePort(), 1, 10, false);
                 kdclient.closeConnection();
                 kd.Dispose();
@@ -384,19 +365,14 @@ namespace SecureIM.Tests
         [Fact]
         public void Socks4RelaysImPortsThroughTheirFactoryAndRefusesBannedPortsAndBadRequests()
         {
-            YIMServer server = new YIMServer("127.0.0.1", 0);
-            int imPort = server.Endpoint.Port;
-            YIMListener yim = new YIMListener();
-            yim.configure(ConfigurationImpl.load("<proxy-yim><port>" + imPort + "</port><enabled>false</enabled></proxy-yim>"));
-            object yimWas = ComponentRegistry.get("proxy-yim");
-            ComponentRegistry.add("proxy-yim", yim);
+            // at the port of the program's Yahoo relay, which is off
+            YIMServer server = new YIMServer("127.0.0.1", TestEnv.YimPort);
+            int imPort = TestEnv.YimPort;
             dorsalin.proxy.archive.MsgArchive ar = LookupCapability.cArchive();
             string allowedWas = ar.getProperty(Constants.ALLOWED_PROXYD_PORTS_NAME), bannedWas = ar.getProperty(Constants.BANNED_PROXYD_PORTS_NAME);
             DBFeatureConfig whitelist = (DBFeatureConfig)ComponentRegistry.get("proxyd-ports-whitelist");
             bool whitelistWas = whitelist.isEnabled();
-            Socks4Listener socks = new Socks4Listener();
-            socks.configure(ConfigurationImpl.load("<proxyd-socks4><port>0</port><enabled>true</enabled></proxyd-socks4>"));
-            socks.start();
+            Socks4Listener socks = (Socks4Listener)ComponentRegistry.get("proxyd-socks4");
             TcpListener target = new TcpListener(IPAddress.Loopback, 0);
             target.Start();
             int otherPort = ((IPEndPoint)target.LocalEndpoint).Port;
@@ -451,8 +427,6 @@ namespace SecureIM.Tests
                 ar.setProperty(Constants.ALLOWED_PROXYD_PORTS_NAME, allowedWas);
                 ar.setProperty(Constants.BANNED_PROXYD_PORTS_NAME, bannedWas);
                 whitelist.setEnabled(whitelistWas);
-                ComponentRegistry.add("proxy-yim", yimWas);
-                socks.stop();
                 target.Stop();
                 server.Stop();
             }
@@ -471,7 +445,8 @@ namespace SecureIM.Tests
             return c;
         }
 
-        internal static void sendMail(int port, string to, string subject)
+        /// <summary>A mail through SMTP at port; the session idles pauseMillis after its greeting.</summary>
+        internal static void sendMail(int port, string to, string subject, int pauseMillis = 0)
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
@@ -479,6 +454,7 @@ namespace SecureIM.Tests
                 StreamWriter w = new StreamWriter(c.GetStream()) { NewLine = "\r\n", AutoFlush = true };
                 Func<string, string> reply = code => { string l; while ((l = r.ReadLine()).Length > 3 && l[3] == '-') { } Assert.StartsWith(code, l); return l; };
                 reply("220");
+                Thread.Sleep(pauseMillis);
                 foreach (string[] cmd in new[] { new[] { "EHLO test", "250" }, new[] { "MAIL FROM:<ProtoAlice@example.org>", "250" },
                     new[] { "RCPT TO:<" + to + ">", "250" }, new[] { "DATA", "354" } })
                 {

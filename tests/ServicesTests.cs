@@ -25,43 +25,23 @@ namespace SecureIM.Tests
             TestEnv.Init();
         }
 
-        private static T component<T>(string name, Func<T> make) where T : class
+        private static DBFeatureConfig feature(string name, bool enabled)
         {
-            T c = ComponentRegistry.get(name) as T;
-            if (c == null)
-            {
-                c = make();
-                ComponentRegistry.add(name, c);
-                if (c is Startable)
-                    ((Startable)c).start();
-            }
-            return c;
-        }
-
-        private static DBFeatureConfig feature(string name, Func<DBFeatureConfig> make, bool enabled)
-        {
-            DBFeatureConfig c = component(name, make);
+            DBFeatureConfig c = (DBFeatureConfig)ComponentRegistry.get(name);
             c.setEnabled(enabled);
             return c;
         }
 
         private static DBMsgArchive archive()
         {
-            feature("log-config", () => new DBLogConfigImpl(), true);
-            component<DBFeatureConfig>("contentpolicy-config", () => new DBContentPolicyConfigImpl());
-            component<DBFeatureConfig>("presence-config", () => new DBPresenceConfigImpl());
-            component<DBFeatureConfig>("socialnetwork-config", () => new DBSocialNetworkConfigImpl());
-            feature("indexer-config", () => new DBIndexerConfigImpl(), false);
-            component<DBFeatureConfig>("alwayscountmsgs-config", () => new DBAlwaysCountMsgsConfigImpl());
-            DBMsgArchive a = new DBMsgArchive();
-            a.start();
-            return a;
+            feature("log-config", true);
+            return (DBMsgArchive)ComponentRegistry.get("archive");
         }
 
-        /// <summary>The service as the program has it, without its 30-second thread.</summary>
+        /// <summary>The program's service, without its 30-second thread.</summary>
         private static DBContentNotifService service()
         {
-            DBContentNotifService s = component("content-notif", () => new DBContentNotifService());
+            DBContentNotifService s = (DBContentNotifService)ComponentRegistry.get("content-notif");
             s.stop();
             return s;
         }
@@ -127,7 +107,7 @@ namespace SecureIM.Tests
         {
             using (SmtpReceiver smtp = new SmtpReceiver())
             {
-                DBFeatureConfig conf = feature("contentnotif-config", () => new DBContentNotifConfigImpl(), true);
+                DBFeatureConfig conf = feature("contentnotif-config", true);
                 DBContentNotifService svc = service();
                 DBMsgArchive a = archive();
                 withDB(db => db.getEmailNotif().setServer(smtp.Server).setFrom("notif@svc.test").setTo("admin@svc.test")
@@ -218,8 +198,7 @@ namespace SecureIM.Tests
         [Fact]
         public void TextReplacementRuleRewritesWholeWordsWhileEnabled()
         {
-            DBFeatureConfig conf = feature("txtreplace-config", () => new DBTxtReplaceConfigImpl(), true);
-            feature("proxy-config", () => new DBProxyConfigImpl(), true);
+            DBFeatureConfig conf = feature("txtreplace-config", true);
             DBMsgArchive a = archive();
             a.addTxtReplace(null, new RegexPatternValue(0, "svc-c++", "$1 code"));
 

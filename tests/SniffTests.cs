@@ -27,38 +27,11 @@ namespace SecureIM.Tests
     /// </summary>
     public class SniffTests
     {
-        // beside the full mode's configurations and archive that the UI tests register
-        private static readonly string[] Components = {
-            "listenermgr dorsalin.proxy.core.Controller", "crypto-factory dorsalin.proxy.security.ProxyCryptoFactory",
-            "sniff-factory dorsalin.proxy.sniff.SniffFactory", "flowmgr dorsalin.net.FlowMgr",
-        };
-
         private static readonly LookupCapability Lookup = new LookupCapability();
 
         public SniffTests()
         {
-            UiServer.Admin();
-            List<Startable> toStart = new List<Startable>();
-            foreach (string entry in Components)
-            {
-                string[] nt = entry.Split(' ');
-                if (ComponentRegistry.get(nt[0]) != null)
-                    continue;
-                object impl = Activator.CreateInstance(typeof(ComponentRegistry).Assembly.GetType(nt[1], true));
-                ComponentRegistry.add(nt[0], impl);
-                if (impl is Startable)
-                    toStart.Add((Startable)impl);
-            }
-            foreach (Startable s in toStart)
-                s.start();
-            if (ComponentRegistry.get("kd-clientstore") == null)
-            {
-                KDClientKeyMsgIDStore store = new KDClientKeyMsgIDStore();
-                store.configure(ConfigurationImpl.load("<kd-clientstore><poll-time>50</poll-time><poll-attempts>100</poll-attempts></kd-clientstore>"));
-                ComponentRegistry.add("kd-clientstore", store);
-                store.start();
-            }
-            PointKDClientAt(TestEnv.FreePort());
+            TestEnv.Init();
         }
 
         /// <summary>The KD client the sniffed accounts are announced through, to a port on loopback.</summary>
@@ -67,16 +40,6 @@ namespace SecureIM.Tests
             KDClientImpl kd = (KDClientImpl)Lookup.cKDClient();
             kd.closeConnection();
             kd.configure("127.0.0.1", port, 1, 10, false);
-        }
-
-        /// <summary>An IM listener as the program registers it, on a port of its own (not listening).</summary>
-        private static int RegisterListener(string name, ListenerImpl l, int port = 0)
-        {
-            port = port == 0 ? TestEnv.FreePort() : port;
-            l.configure(ConfigurationImpl.load("<" + name + "><port>" + port + "</port><secure>false</secure>"
-                + "<enabled>false</enabled></" + name + ">"));
-            ComponentRegistry.add(name, l);
-            return port;
         }
 
         private static string Msg(string head, string text)
@@ -108,7 +71,7 @@ namespace SecureIM.Tests
             {
                 return db.getConversations()
                     .Where(c => c.getProtocol() == "msn" && new[] { c.getFrom(), c.getTo() }.OrderBy(x => x).SequenceEqual(new[] { a, b }.OrderBy(x => x)))
-                    .SelectMany(c => db.getMessages(c.getID())).Select(m => m.getMessage()).OrderBy(m => m).ToArray();
+                    .SelectMany(c => db.getMessages(c.getID())).Select(m => m.getSecure() + " " + m.getMessage()).OrderBy(m => m).ToArray();
             }
             finally
             {
@@ -147,7 +110,7 @@ namespace SecureIM.Tests
         [Fact]
         public void CapturedSegmentsOfAnMsnChatAreDecodedAndArchivedOnce()
         {
-            int server = RegisterListener("proxy-msn", new MSNListener()), client = TestEnv.FreePort();
+            int server = TestEnv.MsnPort, client = TestEnv.FreePort();
             string alice = Account("snf-a-"), bob = Account("snf-b-");
             uint[] seq = { 1000, 7000 };
             List<byte[]> packets = new List<byte[]>();
@@ -172,13 +135,12 @@ namespace SecureIM.Tests
                     sniffer.handlePacket(p, 0);
             });
 
-            Assert.Equal(new[] { "hello bob", "hi alice" }, Archived(alice, bob));
+            Assert.Equal(new[] { "False hello bob", "False hi alice" }, Archived(alice, bob));
         }
 
         [Fact]
         public void FlowToTheBOSServerOfASniffedAIMLoginBelongsToThatUserWhoIsAnnouncedToKD()
         {
-            RegisterListener("proxy-aim", new AIMListener());
             int bos = TestEnv.FreePort(), client = TestEnv.FreePort();
             string user = "snfaim" + Guid.NewGuid().ToString("N").Substring(0, 8);
             TcpListener kd = new TcpListener(IPAddress.Loopback, 0);
@@ -215,15 +177,10 @@ namespace SecureIM.Tests
         {
             string alice = Account("snl-a-"), bob = Account("snl-b-");
             PassportServer passport = new PassportServer(IPAddress.Loopback).start(0);
-            MsnServer msn = new MsnServer(IPAddress.Loopback, alice, bob).start(0);
-            // MSN serves everything on one port; the stand-in's switchboard, where chats go, has its own
-            RegisterListener("proxy-msn", new MSNListener(), msn.SbPort);
+            // MSN serves everything on one port; the stand-in's switchboard, where chats go, has its
+            // own, which is the port of the program's (inactive) MSN relay
+            MsnServer msn = new MsnServer(IPAddress.Loopback, alice, bob).start(0, TestEnv.MsnPort);
             string admin = UiServer.Admin();
-            if (ComponentRegistry.get("sniffer") == null)
-                ComponentRegistry.add("sniffer", new SnifferImpl());
-            ComponentRegistry.add("http:/admin_deployment", new dorsalin.httpd.ui.AdminDeploymentPage());
-            ComponentRegistry.add("http:/setproperty", new dorsalin.httpd.ui.SetProperty());
-            SnifferImpl sniffer = (SnifferImpl)ComponentRegistry.get("sniffer");
             string idxName = Constants.SNIFFER_INTERFACE_IDX_NAME;
             string oldIdx = LookupCapability.cArchive().getProperty(idxName);
             List<IMAgent> agents = new List<IMAgent>();
@@ -236,7 +193,10 @@ namespace SecureIM.Tests
                 return a.login();
             };
             Func<IMAgent, string, bool> got = (a, e) => ((MsnAgentTests.Recorder)a.getCallback()).Has(e);
-            sniffer.start();
+            // a KD server that would take keys for the accounts seen, were they announced
+            int kdPort = TestEnv.FreePort();
+            ProgramRun kd = ProtoEnv.KDServer(kdPort);
+            PointKDClientAt(kdPort);
             try
             {
                 UiServer.Get("/conflogstatus?status=False&feature=proxy&tpl=admin_deployment", admin);
@@ -251,7 +211,9 @@ namespace SecureIM.Tests
                 Assert.True(got(b, "gotIM " + alice + " hello over loopback"));
                 b.sendIMMsg(alice, "heard you");
                 Assert.True(got(a, "gotIM " + bob + " heard you"));
-                for (int i = 0; i < 100 && Archived(alice, bob).Distinct().Count() < 2; i++)
+                a.sendIMMsg(bob, "once more");
+                Assert.True(got(b, "gotIM " + alice + " once more"));
+                for (int i = 0; i < 100 && Archived(alice, bob).Distinct().Count() < 3; i++)
                     Thread.Sleep(100);
             }
             finally
@@ -260,11 +222,13 @@ namespace SecureIM.Tests
                     try { a.logout(); } catch (Exception) { }
                 msn.stop();
                 passport.stop();
+                PointKDClientAt(TestEnv.FreePort());
+                kd.Dispose();
                 UiServer.Get("/conflogstatus?status=True&feature=proxy&tpl=admin_deployment", admin);
-                sniffer.stop();
                 LookupCapability.cArchive().setProperty(idxName, oldIdx);
             }
-            Assert.Equal(new[] { "heard you", "hello over loopback" }, Archived(alice, bob).Distinct());
+            // nothing was encrypted on the wire, so nothing is archived as secured
+            Assert.Equal(new[] { "False heard you", "False hello over loopback", "False once more" }, Archived(alice, bob).Distinct());
         }
     }
 }

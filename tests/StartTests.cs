@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using Xunit;
 
 namespace SecureIM.Tests
@@ -24,6 +29,24 @@ namespace SecureIM.Tests
                 Assert.True(run.Stop(), run.Output);
                 Assert.Contains("stopped", run.Output);
             }
+        }
+
+        [Fact]
+        public void WebUIFileAndFaviconAreServedWithTheShippedBytes()
+        {
+            int http = TestEnv.FreePort();
+            using (new ProgramRun("", AimTests.config("aim", TestEnv.FreePort(), http)))
+                foreach (string file in new[] { "webui/master.css", "favicon.ico" })
+                    using (TcpClient c = new TcpClient("127.0.0.1", http))
+                    {
+                        byte[] req = Encoding.ASCII.GetBytes("GET /" + file + " HTTP/1.0\r\n\r\n");
+                        c.GetStream().Write(req, 0, req.Length);
+                        MemoryStream reply = new MemoryStream();
+                        c.GetStream().CopyTo(reply);
+                        byte[] all = reply.ToArray();
+                        int body = Encoding.GetEncoding("iso-8859-1").GetString(all).IndexOf("\r\n\r\n") + 4;
+                        Assert.Equal(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file)), all.Skip(body).ToArray());
+                    }
         }
     }
 }

@@ -17,28 +17,33 @@ using Xunit;
 namespace SecureIM.Tests
 {
     /// <summary>
-    /// One location (a temporary folder) for every in-process test: ComponentRegistry keeps the
-    /// first location it is given, and the two-file database lives there. Tests share that
-    /// database, so each uses names of its own.
+    /// The full mode as Program.Main starts it (ServiceManager), in this process, in one location
+    /// (a temporary folder) with a config.xml of free ports: ComponentRegistry keeps the first
+    /// location it is given, and the two-file database lives there. Tests share that database,
+    /// so each uses names of its own. Its IM relays are off, so test servers can take their
+    /// ports (passive inspection and the SOCKS4 daemon know a protocol by its relay's port); its
+    /// mail relays point at 127.0.0.1, and its KD client finds no server.
     /// </summary>
     public static class TestEnv
     {
-        public static readonly string Location;
+        public static readonly string Location = NewFolder("test");
+        public static readonly int Http = FreePort(), MsnPort = FreePort(), YimPort = FreePort();
 
         static TestEnv()
         {
-            Location = Path.Combine(Path.GetTempPath(), "secureim-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Location);
-            ComponentRegistry.setLocation(Location);
-            ComponentRegistry.add("time-offset", new TimeOffset());
-            new dorsalin.db.DBImpl(false).create();
-            // Connections ask the upstream proxy settings; started, as the program starts it, it
-            // keeps its records in the database (the policy export reads them).
-            dorsalin.db.UpstreamProxyConf upstream = new dorsalin.db.UpstreamProxyConf();
-            upstream.start();
-            ComponentRegistry.add("upstreamproxy", upstream);
-            // DNSHostUpdate writes this hosts file, never the machine's own.
-            ((ConfigurationImpl)GlobalConfig.getConfiguration("").getChild("dns-hosts").getChild("file")).setValue(Path.Combine(Location, "hosts"));
+            int kd = FreePort();
+            // DNSHostUpdate writes a hosts file of the location, never the machine's own.
+            File.WriteAllText(Path.Combine(Location, "config.xml"), "<config><http-server><port>" + Http + "</port></http-server>"
+                + "<local-ip-address>127.0.0.1</local-ip-address><proxyd-socks4><port>" + FreePort() + "</port></proxyd-socks4>"
+                + "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + kd + "</primary-port><secondary-host>127.0.0.1</secondary-host>"
+                + "<secondary-port>" + kd + "</secondary-port><secure>false</secure><max-retry>1</max-retry>"
+                + "<connection-retry-interval>100</connection-retry-interval></kd-client><kd-clientstore><poll-time>50</poll-time></kd-clientstore>"
+                + "<proxy-msn><enabled>false</enabled><port>" + MsnPort + "</port></proxy-msn><proxy-aim><enabled>false</enabled></proxy-aim>"
+                + "<proxy-yim><enabled>false</enabled><port>" + YimPort + "</port></proxy-yim>"
+                + "<proxy-smtp><enabled>true</enabled><port>" + FreePort() + "</port><host>127.0.0.1</host></proxy-smtp>"
+                + "<proxy-pop3><enabled>true</enabled><port>" + FreePort() + "</port><host>127.0.0.1</host></proxy-pop3>"
+                + "<dns-hosts><file>" + Path.Combine(Location, "hosts") + "</file></dns-hosts></config>");
+            new ServiceManager(Location, "").start();
         }
 
         public static void Init()
@@ -55,12 +60,12 @@ namespace SecureIM.Tests
         }
 
         /// <summary>One HTTP request to the program's web UI; the whole reply, headers included.</summary>
-        public static string Web(int port, string request, string cookie, string form)
+        public static string Web(int port, string request, string cookie, string form, string header = null)
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
                 c.GetStream().ReadTimeout = 60000;
-                string req = request + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n")
+                string req = request + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n") + (header == null ? "" : header + "\r\n")
                     + (form == null ? "" : "Content-Type: application/x-www-form-urlencoded\r\nContent-Length: " + form.Length + "\r\n")
                     + "\r\n" + form;
                 byte[] b = Encoding.UTF8.GetBytes(req);
@@ -143,8 +148,6 @@ namespace SecureIM.Tests
             }
             return false;
         }
-
-        public bool HasExited { get { return m_process.HasExited; } }
 
         /// <summary>Closes the program's input, as a user ends it, and waits for it to exit.</summary>
         public bool Stop(int millis = 30000)

@@ -14,107 +14,10 @@ using Xunit;
 
 namespace SecureIM.Tests
 {
-    /// <summary>
-    /// The web admin UI as the server serves it: the real HttpdListener on a loopback port, with
-    /// the components of the full mode (framework/this.cs) that the pages and commands use.
-    /// </summary>
+    /// <summary>The web admin UI of the full mode that TestEnv runs in this process.</summary>
     public static class UiServer
     {
-        public static readonly int Port;
-
-        private static readonly string[] Components = {
-            "archive dorsalin.proxy.archive.DBMsgArchive", "auth-token dorsalin.proxy.security.AuthTokenImpl",
-            "authenticator dorsalin.proxy.security.AuthenticatorImpl", "upstreamproxy dorsalin.db.UpstreamProxyConf",
-            "log-config dorsalin.db.DBLogConfigImpl", "permission-config dorsalin.db.DBPermissionConfigImpl",
-            "presence-config dorsalin.db.DBPresenceConfigImpl", "socialnetwork-config dorsalin.db.DBSocialNetworkConfigImpl",
-            "contentpolicy-config dorsalin.db.DBContentPolicyConfigImpl", "contentnotif-config dorsalin.db.DBContentNotifConfigImpl",
-            "contentblock-config dorsalin.db.DBContentBlockConfigImpl", "localiplock-config dorsalin.db.DBLocalIPLockConfigImpl",
-            "txtreplace-config dorsalin.db.DBTxtReplaceConfigImpl", "periodicreport-config dorsalin.db.DBPeriodicReportConfigImpl",
-            "filetransfer-config dorsalin.db.DBFileTransferConfigImpl", "filetransferaudit-config dorsalin.db.DBFileTransferAuditingConfigImpl",
-            "loginaccts-config dorsalin.db.DBLoginAcctsConfigImpl", "audio-config dorsalin.db.DBAudioConfigImpl",
-            "cam-config dorsalin.db.DBCamConfigImpl", "game-config dorsalin.db.DBGameConfigImpl",
-            "notifsender-config dorsalin.db.DBNotifSenderConfigImpl", "security-config dorsalin.db.DBAlwaysSecureConfigImpl",
-            "aliashostname-config dorsalin.db.DBAliasHostnameConfigImpl", "alwayscountmsgs-config dorsalin.db.DBAlwaysCountMsgsConfigImpl",
-            "indexer-config dorsalin.db.DBIndexerConfigImpl", "proxy-config dorsalin.db.DBProxyConfigImpl",
-            "sniff-config dorsalin.db.DBSniffConfigImpl", "notifrecipient-config dorsalin.db.DBNotifRecipientConfigImpl",
-            "ftpserver-config dorsalin.db.DBFTPServerConfigImpl", "proxyd-socks4-config dorsalin.db.DBSocks4ProxydConfigImpl",
-            "proxyd-ports-whitelist dorsalin.db.DBProxydPortsWhiteListConfigImpl", "aimallow-config dorsalin.db.DBAIMEnabledConfigImpl",
-            "msnallow-config dorsalin.db.DBMSNEnabledConfigImpl", "yimallow-config dorsalin.db.DBYIMEnabledConfigImpl",
-            "ipacl-config dorsalin.db.DBIPACLConfigImpl", "indexer dorsalin.search.IndexerImpl",
-            "http:/ IndexPage", "http:/login LoginPage", "http:/logincmd LoginCmd", "http:/header HeaderPage",
-            "http:/nav NavPage", "http:/footer FooterPage", "http:/home HomePage", "http:/participantselect ParticipantselectPage",
-            "http:/allorgroup AllorgroupPage", "http:/admin_usermgmt AdminUsermgmtPage", "http:/admin_logging AdminLoggingPage",
-            "http:/admin_contentblock AdminContentblockPage", "http:/admin_contentnotif AdminContentnotifPage",
-            "http:/admin_userdir AdminUserdirPage", "http:/conflogstatus ConfigLogStatus", "http:/confaddloglist ConfigAddToLogList",
-            "http:/confremoveloglist ConfigRemoveFromLogList", "http:/adminaddacct AdminAddAcctCmd", "http:/changepwd ChangePasswordCmd",
-            "http:/contentblockrule ContentNotifBlockUpdate", "http:/contentnotifrule ContentNotifRuleUpdate",
-            "http:/contentnotifemail ContentNotifEmailConfig", "http:/addfriendlyname AddFriendlyName",
-            "http:/msnalias.ctt AdminAliasFormatCTTPage", "http:/policy.xml ExportPolicyPage", "http:/importpolicy AdminImportPolicyCmd",
-            "http:/setlicense SetLicense", "http:/archive ArchivePage", "http:/search SearchPage",
-            "http:/searchresult SearchresultPage", "http:/protocolselect ProtocolselectPage", "http:/reindex Reindex",
-            "http:/removeconv RemoveConversation",
-        };
-
-        static UiServer()
-        {
-            TestEnv.Init();
-            // The components framework/this.cs registers for the full mode that the pages and
-            // commands use (Assembly.getComponents also builds listeners of other issues).
-            ArrayList toStart = new ArrayList();
-            foreach (string entry in Components)
-            {
-                string[] nt = entry.Split(' ');
-                if (ComponentRegistry.get(nt[0]) != null)
-                    continue;
-                Type type = typeof(ComponentRegistry).Assembly.GetType(
-                    (nt[0].StartsWith("http:") ? "dorsalin.httpd.ui." : "") + nt[1], true);
-                object impl = Activator.CreateInstance(type);
-                ComponentRegistry.add(nt[0], impl);
-                if (impl is Startable)
-                    toStart.Add(impl);
-            }
-            // The archive reads the feature configurations, and they read the archive back, so it
-            // starts once they have.
-            foreach (Startable s in toStart)
-                if (!(s is dorsalin.proxy.archive.DBMsgArchive))
-                    s.start();
-            foreach (Startable s in toStart)
-                if (s is dorsalin.proxy.archive.DBMsgArchive)
-                    s.start();
-
-            // The content notification and periodic report records are made by the background
-            // service (issue 5); the pages and the policy export read them.
-            IMArchiveDB db = new IMArchiveDBImpl(false);
-            try
-            {
-                try { db.getEmailNotif(); } catch (Exception) { db.newEmailNotif().setFreqqual("m").commit(); }
-                try { db.getPeriodicReportNotif(); } catch (Exception) { db.newPeriodicReportNotif().commit(); }
-            }
-            finally
-            {
-                db.close();
-            }
-
-            // /setlicense reports the key to the key-distribution server; none listens here.
-            if (ComponentRegistry.get("kd-client") == null)
-            {
-                KDClientImpl kd = new KDClientImpl();
-                kd.configure("127.0.0.1", TestEnv.FreePort(), 1, 10, false);
-                ComponentRegistry.add("kd-client", kd);
-            }
-
-            HttpdListener http = (HttpdListener)ComponentRegistry.get("http-server");
-            if (http == null)
-            {
-                http = new HttpdListener();
-                http.configure(ConfigurationImpl.load(
-                    "<http-server><port>0</port><secure>false</secure><enabled>true</enabled>" +
-                    "<basic-auth>false</basic-auth><realm>test</realm></http-server>"));
-                ComponentRegistry.add("http-server", http);
-                http.start();
-            }
-            Port = http.getLocalPort();
-        }
+        public static readonly int Port = TestEnv.Http;
 
         public class Reply
         {
@@ -380,6 +283,30 @@ namespace SecureIM.Tests
                 db.close();
             }
             Assert.Equal("PolicyName", LookupCapability.cArchive().getFriendlyName("aim", "uipolicyaim"));
+        }
+
+        [Fact]
+        public void ProtocolsFormAsABrowserSubmitsItEnablesExactlyTheTickedProtocols()
+        {
+            UiServer.Feature("yimallow").setEnabled(true);
+            string page = UiServer.Get("/?tpl=admin_protocols", Admin).Body;
+            // a browser sends a ticked box's VALUE, or "on" when it has none
+            Func<string, string> ticked = name => {
+                Match box = Regex.Match(page, "NAME=\"" + name + "\"( VALUE=\"([^\"]*)\")?");
+                Assert.True(box.Success);
+                return name + "=" + (box.Groups[2].Success ? box.Groups[2].Value : "on");
+            };
+            try
+            {
+                Assert.Equal("/?tpl=admin_protocols", UiServer.Get("/enableprotocols?" + ticked("aim") + "&" + ticked("msn"), Admin).Location);
+                Assert.True(UiServer.Feature("aimallow").isEnabled());
+                Assert.True(UiServer.Feature("msnallow").isEnabled());
+                Assert.False(UiServer.Feature("yimallow").isEnabled());
+            }
+            finally
+            {
+                UiServer.Feature("yimallow").setEnabled(true);
+            }
         }
 
         [Fact]

@@ -73,15 +73,15 @@ namespace MsnStandIn
 
 		/// <summary>
 		/// Starts the servers: the dispatch server on the given port (0 picks a free one), the
-		/// notification server and the switchboard on free ports.
+		/// notification server on a free port and the switchboard on sbPort (0: a free one).
 		/// </summary>
-		public MsnServer start(int port)
+		public MsnServer start(int port, int sbPort = 0)
 		{
 			m_dispatchListener = new TcpListener(m_addr, port);
 			m_dispatchListener.Start();
 			m_nsListener = new TcpListener(m_addr, 0);
 			m_nsListener.Start();
-			m_sbListener = new TcpListener(m_addr, 0);
+			m_sbListener = new TcpListener(m_addr, sbPort);
 			m_sbListener.Start();
 			acceptLoop(m_dispatchListener, p => serveNotification(p, true));
 			acceptLoop(m_nsListener, p => serveNotification(p, false));
