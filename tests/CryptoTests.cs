@@ -37,41 +37,26 @@ namespace SecureIM.Tests
         [Fact]
         public void KDServerRefusesConnectionsFromOneAddressBeyondMaxRequestsIp()
         {
-            TestEnv.Init();
-            KDServerPingThread ping = new KDServerPingThread();
-            ping.configure(ConfigurationImpl.load("<kdsrv-ping><ping-peer-time>5s</ping-peer-time>"
-                + "<synaccts-time>5m</synaccts-time><clientping-time>30s</clientping-time><log-time>1h</log-time>"
-                + "<areyouconnected-time>10m</areyouconnected-time><licensereq-time>12h</licensereq-time>"
-                + "<max-requests-ip>2</max-requests-ip></kdsrv-ping>"));
-            ComponentRegistry.add("kdsrv-ping", ping);
-            KDSrvLicenseStore store = new KDSrvLicenseStore();
-            store.start();
-            ComponentRegistry.add("kdserver-license-store", store);
-            KDListener listener = new KDListener();
-            listener.configure(ConfigurationImpl.load("<kdserver><port>0</port><secure>false</secure><enabled>true</enabled></kdserver>"));
-            listener.start();
-            try
+            int port = TestEnv.FreePort(), http = TestEnv.FreePort();
+            using (ProtoEnv.KDServer(port, http, "<kdsrv-ping><max-requests-ip>2</max-requests-ip></kdsrv-ping>"))
             {
-                TcpClient first = connectWithLicence(listener.getLocalPort(), "1.5.37.01.25");
-                TcpClient second = connectWithLicence(listener.getLocalPort(), "1.5.36.01.25");
-                Assert.True(ProtoEnv.WaitUntil(() => ping.getConnectionsInfo().Contains("1.5.37") && ping.getConnectionsInfo().Contains("1.5.36"), 10000));
-                TcpClient third = new TcpClient("127.0.0.1", listener.getLocalPort());
+                Func<string> stats = () => TestEnv.Web(http, "GET /kdsrv", null, null);
+                TcpClient first = connectWithLicence(port, "1.5.91.01.25");
+                TcpClient second = connectWithLicence(port, "1.5.92.01.25");
+                Assert.True(ProtoEnv.WaitUntil(() => stats().Contains("1.5.91") && stats().Contains("1.5.92"), 10000));
+                TcpClient third = new TcpClient("127.0.0.1", port);
                 third.GetStream().ReadTimeout = 10000;
                 Assert.Equal(0, third.GetStream().Read(new byte[1], 0, 1));
-                Assert.Equal(1, ping.rejectCounter());
+                Assert.Contains("Attack Throttle: 1<", stats());
 
                 // a closed connection frees its place
                 second.Close();
-                Assert.True(ProtoEnv.WaitUntil(() => !ping.getConnectionsInfo().Contains("1.5.36"), 10000));
-                TcpClient fourth = connectWithLicence(listener.getLocalPort(), "1.5.35.01.25");
-                Assert.True(ProtoEnv.WaitUntil(() => ping.getConnectionsInfo().Contains("1.5.35"), 10000));
-                Assert.Equal(1, ping.rejectCounter());
+                Assert.True(ProtoEnv.WaitUntil(() => !stats().Contains("1.5.92"), 10000));
+                TcpClient fourth = connectWithLicence(port, "1.5.93.01.25");
+                Assert.True(ProtoEnv.WaitUntil(() => stats().Contains("1.5.93"), 10000));
+                Assert.Contains("Attack Throttle: 1<", stats());
                 first.Close();
                 fourth.Close();
-            }
-            finally
-            {
-                listener.stop();
             }
         }
 

@@ -37,12 +37,12 @@ namespace SecureIM.Tests
         {
         }
 
-        /// <summary>A KD server (mode kdsrv) without TLS on the given port.</summary>
-        public static ProgramRun KDServer(int port)
+        /// <summary>A KD server (mode kdsrv) without TLS on the given port, with more settings.</summary>
+        public static ProgramRun KDServer(int port, int http = 0, string settings = "")
         {
-            return new ProgramRun("kdsrv", "<config><http-server><port>" + TestEnv.FreePort() + "</port></http-server>"
+            return new ProgramRun("kdsrv", "<config><http-server><port>" + (http > 0 ? http : TestEnv.FreePort()) + "</port></http-server>"
                 + "<kdserver><port>" + port + "</port><secure>false</secure></kdserver><kdserver-peermgr><host>127.0.0.1</host>"
-                + "<port>" + TestEnv.FreePort() + "</port><secure>false</secure><enabled>false</enabled></kdserver-peermgr></config>");
+                + "<port>" + TestEnv.FreePort() + "</port><secure>false</secure><enabled>false</enabled></kdserver-peermgr>" + settings + "</config>");
         }
 
         /// <summary>A proxy listener on a free port relaying to the given upstream.</summary>
