@@ -75,10 +75,7 @@ namespace SecureIM.Tests
             return "<config>"
                 + "<http-server><port>" + httpPort + "</port></http-server>"
                 + "<proxyd-socks4><port>" + TestEnv.FreePort() + "</port><enabled>false</enabled></proxyd-socks4>"
-                + "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + TestEnv.FreePort() + "</primary-port>"
-                + "<secondary-host>127.0.0.1</secondary-host><secondary-port>" + TestEnv.FreePort() + "</secondary-port>"
-                + "<secure>false</secure><max-retry>1</max-retry><connection-retry-interval>100</connection-retry-interval></kd-client>"
-                + "<local-ip-address>127.0.0.1</local-ip-address>"
+                + TestEnv.KDClientConfig()
                 + string.Concat(new[] { "aim", "msn", "yim" }.Select(p => "<proxy-" + p + ">"
                     + (p == proxy ? "<port>" + port + "</port><host>::1</host>" : "<enabled>false</enabled>") + "</proxy-" + p + ">"))
                 + "</config>";

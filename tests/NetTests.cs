@@ -30,7 +30,7 @@ namespace SecureIM.Tests
             int smtp = TestEnv.FreePort(), pop3 = TestEnv.FreePort(), imap = TestEnv.FreePort(), http = TestEnv.FreePort();
             string tag = Guid.NewGuid().ToString("N");
             using (MailServers servers = new MailServers("::1", smtp, pop3, "netbob@example.org", imap))
-            using (new ProgramRun("mailaegis", "<config><http-server><port>" + http + "</port></http-server>" + kdClient()
+            using (new ProgramRun("mailaegis", "<config><http-server><port>" + http + "</port></http-server>" + TestEnv.KDClientConfig()
                 + "<proxy-pop3><enabled>true</enabled><port>" + pop3 + "</port><host>::1</host></proxy-pop3>"
                 + "<proxy-imap><enabled>true</enabled><port>" + imap + "</port><host>::1</host></proxy-imap>"
                 + "<proxy-smtp><enabled>true</enabled><port>" + smtp + "</port><host>::1</host></proxy-smtp></config>"))
@@ -40,14 +40,14 @@ namespace SecureIM.Tests
                 Assert.Contains("body of hello " + tag, ProtoTests.pop3Retrieve(pop3, "netbob@example.org", "pw"));
                 // the mail mode's archive page signs in by HTTP basic authentication
                 string auth = "Authorization: Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:admin"));
-                Assert.True(ProtoEnv.WaitUntil(() => Regex.IsMatch(web(http, "/mailarchive", auth),
+                Assert.True(ProtoEnv.WaitUntil(() => Regex.IsMatch(web(http, "/mailarchive", null, auth),
                     "Sent Messages.* netbob@example.org hello " + tag + " .*Received Messages.* protoalice@example.org hello " + tag)));
 
                 string ids = string.Join("&", Regex.Matches(TestEnv.Web(http, "GET /mailarchive", null, null, auth),
                     "name=\"(recvid|sentid)\" value=\"(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value));
                 string removed = TestEnv.Web(http, "POST /removemail", null, ids, auth);
                 Assert.Contains("Location: /mailarchive", removed);
-                Assert.DoesNotContain("hello " + tag, web(http, "/mailarchive", auth));
+                Assert.DoesNotContain("hello " + tag, web(http, "/mailarchive", null, auth));
             }
         }
 
@@ -154,25 +154,10 @@ namespace SecureIM.Tests
             }
         }
 
-        private static string kdClient()
-        {
-            int kd = TestEnv.FreePort();
-            return "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + kd + "</primary-port><secondary-host>127.0.0.1</secondary-host>"
-                + "<secondary-port>" + kd + "</secondary-port><secure>false</secure><max-retry>1</max-retry>"
-                + "<connection-retry-interval>100</connection-retry-interval></kd-client><local-ip-address>127.0.0.1</local-ip-address>";
-        }
-
         /// <summary>One GET to the program's web UI: the reply's text, tags and spacing dropped.</summary>
-        private static string web(int port, string path, string header)
+        private static string web(int port, string path, string cookie, string header)
         {
-            using (TcpClient c = new TcpClient("127.0.0.1", port))
-            {
-                byte[] b = Encoding.UTF8.GetBytes("GET " + path + " HTTP/1.0\r\n" + header + "\r\n\r\n");
-                c.GetStream().Write(b, 0, b.Length);
-                c.GetStream().ReadTimeout = 60000;
-                string reply = new StreamReader(c.GetStream(), Encoding.UTF8).ReadToEnd();
-                return Regex.Replace(Regex.Replace(reply, "<[^>]*>|&nbsp;|&#160;", " "), "\\s+", " ");
-            }
+            return Regex.Replace(Regex.Replace(TestEnv.Web(port, "GET " + path, cookie, null, header), "<[^>]*>|&nbsp;|&#160;", " "), "\\s+", " ");
         }
 
         /// <summary>pyftpdlib on port 21 of an address of its own, sharing one file to netuser.</summary>
@@ -212,19 +197,19 @@ namespace SecureIM.Tests
             public FullMode(Ftp ftp, int msn, int yim)
             {
                 m_ftp = ftp;
-                m_run = new ProgramRun("", "<config><http-server><port>" + m_http + "</port></http-server>" + kdClient()
+                m_run = new ProgramRun("", "<config><http-server><port>" + m_http + "</port></http-server>" + TestEnv.KDClientConfig()
                     + "<proxyd-socks4><port>" + TestEnv.FreePort() + "</port><enabled>false</enabled></proxyd-socks4>"
                     + "<proxy-aim><enabled>false</enabled><port>" + TestEnv.FreePort() + "</port><host>127.0.0.1</host></proxy-aim>"
                     + "<proxy-msn><enabled>false</enabled><port>" + msn + "</port><host>127.0.0.1</host></proxy-msn>"
                     + "<proxy-yim><enabled>false</enabled><port>" + yim + "</port><host>127.0.0.1</host></proxy-yim>"
                     + "<proxy-ftp><enabled>true</enabled><port>" + m_port + "</port></proxy-ftp></config>");
-                m_cookie = Regex.Match(web(m_http, "/logincmd?userid=admin&password=admin", ""), "Set-Cookie: ([^;]*)").Groups[1].Value;
+                m_cookie = TestEnv.Login(m_http);
                 Page("/updateftpconfig?license=&ftp=" + ftp.Address);
             }
 
             public string Page(string path)
             {
-                return web(m_http, path, "Cookie: " + m_cookie);
+                return web(m_http, path, m_cookie, null);
             }
 
             /// <summary>The file through the FTP relay, in passive mode.</summary>

@@ -45,6 +45,14 @@ namespace SecureIM.Tests
                 + "<port>" + TestEnv.FreePort() + "</port><secure>false</secure><enabled>false</enabled></kdserver-peermgr>" + settings + "</config>");
         }
 
+        /// <summary>The KD client of the full mode in this process, to a port on loopback.</summary>
+        public static void PointKDClientAt(int port)
+        {
+            KDClientImpl kd = (KDClientImpl)ComponentRegistry.get("kd-client");
+            kd.closeConnection();
+            kd.configure("127.0.0.1", port, 1, 10, false);
+        }
+
         /// <summary>A proxy listener on a free port relaying to the given upstream.</summary>
         public static T Listen<T>(T listener, int upstreamPort) where T : ListenerImpl
         {
@@ -314,8 +322,7 @@ namespace SecureIM.Tests
             MailServers servers = new MailServers("127.0.0.1", smtpPort, pop3Port, "protobob@example.org");
             string maildir = servers.Maildir;
             ProgramRun kd = ProtoEnv.KDServer(kdPort);
-            KDClientImpl kdclient = (KDClientImpl)ComponentRegistry.get("kd-client");
-            kdclient.configure("127.0.0.1", kdPort, 2, 100, false);
+            ProtoEnv.PointKDClientAt(kdPort);
             SMTPListener smtp = (SMTPListener)ComponentRegistry.get("proxy-smtp");
             POP3Listener pop3 = (POP3Listener)ComponentRegistry.get("proxy-pop3");
             try
@@ -350,8 +357,7 @@ namespace SecureIM.Tests
             }
             finally
             {
-                kdclient.configure("127.0.0.1", TestEnv.FreePort(), 1, 10, false);
-                kdclient.closeConnection();
+                ProtoEnv.PointKDClientAt(TestEnv.FreePort());
                 kd.Dispose();
                 servers.Dispose();
             }

@@ -34,14 +34,6 @@ namespace SecureIM.Tests
             TestEnv.Init();
         }
 
-        /// <summary>The KD client the sniffed accounts are announced through, to a port on loopback.</summary>
-        private static void PointKDClientAt(int port)
-        {
-            KDClientImpl kd = (KDClientImpl)Lookup.cKDClient();
-            kd.closeConnection();
-            kd.configure("127.0.0.1", port, 1, 10, false);
-        }
-
         private static string Msg(string head, string text)
         {
             string body = "MIME-Version: 1.0\r\nContent-Type: text/plain; charset=UTF-8\r\n\r\n" + text;
@@ -147,7 +139,7 @@ namespace SecureIM.Tests
             kd.Start();
             try
             {
-                PointKDClientAt(((IPEndPoint)kd.LocalEndpoint).Port);
+                ProtoEnv.PointKDClientAt(((IPEndPoint)kd.LocalEndpoint).Port);
                 Lookup.cSniffFactory().setAIMSessionID(new dorsalin.util.SockAddress("127.0.0.1", bos), user);
                 // the client's FLAP sign-on frame to the BOS server
                 WithProxyOff(() => new SnifferImpl().handlePacket(
@@ -167,7 +159,7 @@ namespace SecureIM.Tests
             }
             finally
             {
-                PointKDClientAt(TestEnv.FreePort());
+                ProtoEnv.PointKDClientAt(TestEnv.FreePort());
                 kd.Stop();
             }
         }
@@ -196,7 +188,7 @@ namespace SecureIM.Tests
             // a KD server that would take keys for the accounts seen, were they announced
             int kdPort = TestEnv.FreePort();
             ProgramRun kd = ProtoEnv.KDServer(kdPort);
-            PointKDClientAt(kdPort);
+            ProtoEnv.PointKDClientAt(kdPort);
             try
             {
                 UiServer.Get("/conflogstatus?status=False&feature=proxy&tpl=admin_deployment", admin);
@@ -222,7 +214,7 @@ namespace SecureIM.Tests
                     try { a.logout(); } catch (Exception) { }
                 msn.stop();
                 passport.stop();
-                PointKDClientAt(TestEnv.FreePort());
+                ProtoEnv.PointKDClientAt(TestEnv.FreePort());
                 kd.Dispose();
                 UiServer.Get("/conflogstatus?status=True&feature=proxy&tpl=admin_deployment", admin);
                 LookupCapability.cArchive().setProperty(idxName, oldIdx);

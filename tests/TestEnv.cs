@@ -31,13 +31,10 @@ namespace SecureIM.Tests
 
         static TestEnv()
         {
-            int kd = FreePort();
             // DNSHostUpdate writes a hosts file of the location, never the machine's own.
             File.WriteAllText(Path.Combine(Location, "config.xml"), "<config><http-server><port>" + Http + "</port></http-server>"
-                + "<local-ip-address>127.0.0.1</local-ip-address><proxyd-socks4><port>" + FreePort() + "</port></proxyd-socks4>"
-                + "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + kd + "</primary-port><secondary-host>127.0.0.1</secondary-host>"
-                + "<secondary-port>" + kd + "</secondary-port><secure>false</secure><max-retry>1</max-retry>"
-                + "<connection-retry-interval>100</connection-retry-interval></kd-client><kd-clientstore><poll-time>50</poll-time></kd-clientstore>"
+                + KDClientConfig() + "<proxyd-socks4><port>" + FreePort() + "</port></proxyd-socks4>"
+                + "<kd-clientstore><poll-time>50</poll-time></kd-clientstore>"
                 + "<proxy-msn><enabled>false</enabled><port>" + MsnPort + "</port></proxy-msn><proxy-aim><enabled>false</enabled></proxy-aim>"
                 + "<proxy-yim><enabled>false</enabled><port>" + YimPort + "</port></proxy-yim>"
                 + "<proxy-smtp><enabled>true</enabled><port>" + FreePort() + "</port><host>127.0.0.1</host></proxy-smtp>"
@@ -48,6 +45,18 @@ namespace SecureIM.Tests
 
         public static void Init()
         {
+        }
+
+        /// <summary>
+        /// The settings of a run's KD client, towards a port where no KD server listens, and the
+        /// address its proxies hand out.
+        /// </summary>
+        public static string KDClientConfig()
+        {
+            int kd = FreePort();
+            return "<kd-client><primary-host>127.0.0.1</primary-host><primary-port>" + kd + "</primary-port><secondary-host>127.0.0.1</secondary-host>"
+                + "<secondary-port>" + kd + "</secondary-port><secure>false</secure><max-retry>1</max-retry>"
+                + "<connection-retry-interval>100</connection-retry-interval></kd-client><local-ip-address>127.0.0.1</local-ip-address>";
         }
 
         public static int FreePort()

@@ -26,7 +26,7 @@ namespace SecureIM.Tests
 
         public static Reply Get(string path, string cookie = null)
         {
-            return Send("GET " + path + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n") + "\r\n");
+            return parse(TestEnv.Web(Port, "GET " + path, cookie, null));
         }
 
         /// <summary>Posts the form fields (name, value, name, value, ...) url-encoded.</summary>
@@ -35,35 +35,23 @@ namespace SecureIM.Tests
             StringBuilder body = new StringBuilder();
             for (int i = 0; i < fields.Length; i += 2)
                 body.Append(i == 0 ? "" : "&").Append(fields[i]).Append('=').Append(Uri.EscapeDataString(fields[i + 1]));
-            return Send("POST " + path + " HTTP/1.0\r\n" + (cookie == null ? "" : "Cookie: " + cookie + "\r\n")
-                + "Content-Type: application/x-www-form-urlencoded\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body.ToString())
-                + "\r\n\r\n" + body);
+            return parse(TestEnv.Web(Port, "POST " + path, cookie, body.ToString()));
         }
 
-        private static Reply Send(string request)
+        private static Reply parse(string text)
         {
-            using (TcpClient client = new TcpClient("127.0.0.1", Port))
+            int end = text.IndexOf("\r\n\r\n");
+            Reply r = new Reply();
+            string[] lines = text.Substring(0, end < 0 ? text.Length : end).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            r.Status = lines[0];
+            foreach (string l in lines)
             {
-                NetworkStream s = client.GetStream();
-                byte[] req = Encoding.UTF8.GetBytes(request);
-                s.Write(req, 0, req.Length);
-                MemoryStream all = new MemoryStream();
-                s.ReadTimeout = 20000;
-                s.CopyTo(all);
-                string text = Encoding.UTF8.GetString(all.ToArray());
-                int end = text.IndexOf("\r\n\r\n");
-                Reply r = new Reply();
-                string[] lines = text.Substring(0, end < 0 ? text.Length : end).Split(new[] { "\r\n" }, StringSplitOptions.None);
-                r.Status = lines[0];
-                foreach (string l in lines)
-                {
-                    if (l.StartsWith("Location: ")) r.Location = l.Substring(10);
-                    if (l.StartsWith("Set-Cookie: ")) r.Cookie = l.Substring(12).Split(';')[0];
-                    if (l.StartsWith("Content-Type: ")) r.Type = l.Substring(14);
-                }
-                r.Body = end < 0 ? "" : text.Substring(end + 4);
-                return r;
+                if (l.StartsWith("Location: ")) r.Location = l.Substring(10);
+                if (l.StartsWith("Set-Cookie: ")) r.Cookie = l.Substring(12).Split(';')[0];
+                if (l.StartsWith("Content-Type: ")) r.Type = l.Substring(14);
             }
+            r.Body = end < 0 ? "" : text.Substring(end + 4);
+            return r;
         }
 
         public static string Login(string user, string password)
