@@ -10,7 +10,7 @@ namespace Org.Mentalis.Security.Certificates {
 		/// <summary>
 		/// Open the Crypto API certificate store for the current user.
 		/// </summary>
-		CurrentUser = 393216,
+		CurrentUser = 65536,
 		/// <summary>
 		/// Open the Crypto API certificate store for the local computer.
 		/// </summary>
@@ -26,7 +26,7 @@ namespace Org.Mentalis.Security.Certificates {
 		/// <summary>
 		/// Open the Crypto API certificate store for users. Valid only on remote computers.
 		/// </summary>
-		Users = 65536,
+		Users = 393216,
 		/// <summary>
 		/// Open the Crypto API certificate store for the current user with an active Group Policy.
 		/// </summary>
