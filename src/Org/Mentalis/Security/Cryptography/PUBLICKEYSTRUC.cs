@@ -11,6 +11,6 @@ namespace Org.Mentalis.Security.Cryptography {
 		public byte    bType;
 		public byte    bVersion;
 		public short   reserved;
-		public IntPtr  aiKeyAlg;
+		public int     aiKeyAlg;
     }
 }
