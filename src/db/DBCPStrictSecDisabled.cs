@@ -144,10 +144,10 @@ namespace dorsalin.db
             setEnabled(src.getEnabled());
         }
         public AppDBObject discardChanges() {
-            // Only the flag is reset: the writer buffer and the cached value are kept, so
-            // getEnabled still returns the discarded value until the next initWriter overwrites
-            // it.
+            // The flag and the read bits are reset, so getEnabled reads the stored value again and
+            // the next initWriter refills the writer from it.
             initWriterDone = false;
+            if (reader != null) fieldsRead.SetAll(false);
             return this;
         }
         /// <summary>
