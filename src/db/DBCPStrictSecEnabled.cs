@@ -144,10 +144,10 @@ namespace dorsalin.db
             setEnabled(src.getEnabled());
         }
         public AppDBObject discardChanges() {
-            // Only the flag is reset: the writer buffer and the cached value are kept, so
-            // getEnabled still returns the discarded value until the next initWriter overwrites
-            // it.
+            // The flag and the read marks are reset: the writer buffer and the cached value are
+            // kept, but the next getEnabled or initWriter takes the stored value again.
             initWriterDone = false;
+            if (reader != null) fieldsRead.SetAll(false);
             return this;
         }
         /// <summary>
