@@ -232,7 +232,8 @@ public class DBConversation0 : LogCapability, AppDBObject
 
     public AppDBObject discardChanges()
     {
-        // Cached edits are not reverted. Only the next write reseeds the writer.
+        // Cached values are dropped so getters reload them, and the next write reseeds the writer.
+        if (reader != null) fieldsRead.SetAll(false);
         initWriterDone = false;
         return this;
     }
