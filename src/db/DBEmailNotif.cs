@@ -295,7 +295,7 @@ namespace dorsalin.db
             initWriterDone = true;
             // A new record starts with blank padded strings and a frequency of 0, so every writer
             // field has a value before commit.
-            if (src.reader == null) {
+            if (src.reader == null && (src == this || !src.initWriterDone)) {
                 setServer("");
                 setFrom("");
                 setTo("");
@@ -316,9 +316,10 @@ namespace dorsalin.db
             setRules(src.getRules());
         }
         public AppDBObject discardChanges() {
-            // Only the flag is reset; cached fields keep the discarded values until the next
-            // initWriter overwrites them.
+            // The flag and the read bits are reset, so cached fields are read again on the next
+            // access.
             initWriterDone = false;
+            if (reader != null) fieldsRead.SetAll(false);
             return this;
         }
         /// <summary>
