@@ -117,11 +117,12 @@ namespace dorsalin.db
 			setEnabled(src.getEnabled());
 		}
 	/// <summary>
-	/// Only clears the flag so the next setter reloads the writer; values cached in this object
-	/// stay.
+	/// Clears the flag so the next setter reloads the writer, and drops values cached in this
+	/// object so the getters read them again.
 	/// </summary>
 	public AppDBObject discardChanges(){
 		initWriterDone=false;
+		if (reader != null) fieldsRead.SetAll(false);
 		return this;
 	}
 		/// <summary>
