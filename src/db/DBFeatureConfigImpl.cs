@@ -353,9 +353,12 @@ public abstract class DBFeatureConfigImpl : LookupCapability, DBFeatureConfig, S
     {
     if(!m_members) return;
     
-    // Uses the key as given, without the trim and lower-casing that addToList applies, so only
-    // matching keys are found.
-    string key = getKey(id);
+    // Normalises the key the same way addToList does, so stored entries are found.
+    string protocol = id.getProtocol().Trim().ToLower();
+    string userid = id.getUserid();
+    if(!protocol.Equals(Constants.PROTO_GROUP))
+      userid = userid.Trim().ToLower();
+    string key = getKey(protocol, userid);
     
     // return if not in cache
     FeatureListStatus flStatus = getFromCache(key);
