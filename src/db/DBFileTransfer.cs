@@ -425,9 +425,10 @@ namespace dorsalin.db
             setAllowed(src.getAllowed());
         }
         public AppDBObject discardChanges() {
-            // Only the flag is reset; cached fields keep the discarded values until the next
-            // initWriter overwrites them.
+            // The flag is reset, and a loaded entry drops its cached fields so getters read the
+            // stored values again.
             initWriterDone = false;
+            if (reader != null) { fieldsRead.SetAll(false); }
             return this;
         }
         /// <summary>
