@@ -31,7 +31,7 @@ namespace dorsalin.db
         
         /// <summary>
         /// Bit n is set once field n has been read from the reader or set locally; after that the
-        /// getter returns the cached value and never reads the reader again.
+        /// getter returns the cached value and does not read the reader again until discardChanges.
         /// </summary>
         private BitArray fieldsRead = new BitArray(FIELDCOUNT);
 
@@ -92,7 +92,7 @@ namespace dorsalin.db
 	    {	
 		    // The first call reads from the reader and caches; later calls, and any call after
 		    // setEnabled, return the cached value.
-		    if (fieldsRead.Get(0))
+		    if (fieldsRead.Get(0) || reader == null)
 			    return enabled;
 		
 		    fieldsRead.Set(0, true);
@@ -159,11 +159,11 @@ namespace dorsalin.db
 		    writer.setFieldCount(FIELDCOUNT);
 		    initWriterDone = true;
 
-		    // With no reader there is no stored record, so the writer is seeded with the default
-		    // false.
+		    // With no reader there is no stored record, so the writer is seeded with src's
+		    // cached value.
 		    if (src.reader == null)
 		    {
-			    setEnabled(false);
+			    setEnabled(src.enabled);
 			    return;
 		    }
 
@@ -179,7 +179,7 @@ namespace dorsalin.db
 	    /// </summary>
 	    /// <returns>returns this object.</returns>
 	    public AppDBObject discardChanges()
-	    {	initWriterDone = false; return this; }
+	    {	initWriterDone = false; fieldsRead.SetAll(false); return this; }
 	
 	    /// <summary>
 	    /// Commits all write cache into the database engine
