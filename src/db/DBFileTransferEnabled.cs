@@ -170,7 +170,7 @@ namespace dorsalin.db
 	    /// </summary>
 	    /// <returns>returns this object.</returns>
 	    public AppDBObject discardChanges()
-	    {	initWriterDone = false; return this; }
+	    {	initWriterDone = false; if (reader != null) fieldsRead.SetAll(false); return this; }
 	
 	    /// <summary>
 	    /// Commits all write cache into the database engine
