@@ -91,7 +91,7 @@ namespace dorsalin.db
 			    return protocol;
 		
 		    fieldsRead.Set(0, true);
-		    protocol = (String) reader.getString(0);
+		    protocol = reader == null ? "" : (String) reader.getString(0);
 		    
 		    return protocol;
 	    }
@@ -123,7 +123,7 @@ namespace dorsalin.db
 			    return userid;
 		
 		    fieldsRead.Set(1, true);
-		    userid = (String) reader.getString(1);
+		    userid = reader == null ? "" : (String) reader.getString(1);
 		    
 		    return userid;
 	    }
@@ -160,7 +160,7 @@ namespace dorsalin.db
 			    return enabled;
 		
 		    fieldsRead.Set(2, true);
-		    enabled = (bool) reader.getBoolean(2);
+		    enabled = reader != null && (bool) reader.getBoolean(2);
 		    
 		    return enabled;
 	    }
@@ -222,7 +222,7 @@ namespace dorsalin.db
 
 		    // A new member with no reader starts with an empty protocol, an empty userid and
 		    // transfer disabled.
-		    if (src.reader == null)
+		    if (src == this && reader == null)
 		    {
 			    setProtocol("");
 			    setUserid("");
@@ -230,8 +230,8 @@ namespace dorsalin.db
 			    return;
 		    }
 
-		    // When copying, src's values are read lazily through its own reader into this object's
-		    // writer.
+		    // When copying, src's values are read lazily (through its own reader when it has one)
+		    // into this object's writer.
 		    setProtocol(src.getProtocol());
 		    setUserid(src.getUserid());
 		    setEnabled(src.getEnabled());
@@ -244,7 +244,7 @@ namespace dorsalin.db
 	    /// </summary>
 	    /// <returns>returns this object.</returns>
 	    public AppDBObject discardChanges()
-	    {	initWriterDone = false; return this; }
+	    {	initWriterDone = false; fieldsRead.SetAll(false); return this; }
 	
 	    /// <summary>
 	    /// Commits all write cache into the database engine
