@@ -476,6 +476,7 @@ namespace dorsalin.db
 	    /// <returns></returns>
 	    public DBFileTransferOld copy(DBFileTransferOld src)
 	    {
+		    initWriterDone = false;
 		    initWriter(src);		
 		    return this;
 	    }
@@ -497,9 +498,9 @@ namespace dorsalin.db
 		    writer.setFieldCount(FIELDCOUNT);
 		    initWriterDone = true;
 
-		    // With no reader there is no stored record, so every field is written with empty or
-		    // zero defaults, so the writer never holds an unset field.
-		    if (src.reader == null)
+		    // With no reader and no values set on src there is nothing stored, so every field is
+		    // written with empty or zero defaults, so the writer never holds an unset field.
+		    if (src.reader == null && (src == this || !src.initWriterDone))
 		    {
 			    setProtocol("");
 			    setFrom("");
@@ -536,7 +537,7 @@ namespace dorsalin.db
 	    /// </summary>
 	    /// <returns>returns this object.</returns>
 	    public AppDBObject discardChanges()
-	    {	initWriterDone = false; return this; }
+	    {	initWriterDone = false; if (reader != null) fieldsRead.SetAll(false); return this; }
 	
 	    /// <summary>
 	    /// Commits all write cache into the database engine
