@@ -104,11 +104,11 @@ namespace dorsalin.db
 			// The flag is raised before the setters run, because each setter calls initWriter
 			// again and would otherwise recurse.
 			initWriterDone=true;
-			// With no reader there is nothing stored to copy, so every field starts empty.
+			// With no reader there is nothing stored to copy, so every field not yet set starts empty.
 			if (src.reader==null){
-				setProtocol("");
-				setUserid("");
-				setName("");
+				setProtocol(src.fieldsRead.Get(0)?src.@protocol:"");
+				setUserid(src.fieldsRead.Get(1)?src.@userid:"");
+				setName(src.fieldsRead.Get(2)?src.@name:"");
 				return;
 			}
 			setProtocol(src.getProtocol());
@@ -116,11 +116,12 @@ namespace dorsalin.db
 			setName(src.getName());
 		}
 	/// <summary>
-	/// Only clears the flag so the next setter reloads the writer from the stored values; cached
-	/// fields keep any value that was set.
+	/// Clears the flag so the next setter reloads the writer from the stored values; cached
+	/// fields are marked stale so they are read again.
 	/// </summary>
 	public AppDBObject discardChanges(){
 		initWriterDone=false;
+		if (reader != null) fieldsRead.SetAll(false);
 		return this;
 	}
 		/// <summary>
