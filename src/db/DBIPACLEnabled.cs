@@ -58,7 +58,7 @@ namespace dorsalin.db
                 return enabled;
             }
             fieldsRead [0] = true;
-            enabled = reader.getBoolean(0);
+            enabled = reader != null && reader.getBoolean(0);
             return enabled;
         }
 
@@ -133,8 +133,9 @@ namespace dorsalin.db
         /// </summary>
         public virtual AppDBObject discardChanges()
         {
-            // Only resets the writer flag. Cached values and fieldsRead are kept.
+            // Resets the writer flag and fieldsRead, so cached values are reloaded.
             initWriterDone = false;
+            fieldsRead.SetAll(false);
             return this;
         }
 
