@@ -73,9 +73,10 @@ namespace dorsalin.db
 				ptrStream.Close();
 				metaStream.Close();
 				
+				if (open() == null)
+					throw new System.Exception("db locked");
 				try
 				{
-					open();
 					upgradeIfNeedBe();
 					// The first long structure lands at offset 16 and becomes the root record.
 					createRef();
