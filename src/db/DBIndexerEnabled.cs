@@ -58,7 +58,7 @@ namespace dorsalin.db
                 return enabled;
             }
             fieldsRead [0] = true;
-            enabled = reader.getBoolean(0);
+            enabled = reader != null && reader.getBoolean(0);
             return enabled;
         }
 
@@ -139,9 +139,10 @@ namespace dorsalin.db
         /// </summary>
         public virtual AppDBObject discardChanges()
         {
-            // Only clears the writer-prepared flag. The cached field and fieldsRead stay as they
-            // are, so getEnabled still returns the discarded value.
+            // Clears the writer-prepared flag and fieldsRead, so getEnabled reloads the stored
+            // value instead of returning the discarded one.
             initWriterDone = false;
+            fieldsRead.SetAll(false);
             return this;
         }
 
