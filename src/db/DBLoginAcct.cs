@@ -230,8 +230,12 @@ namespace dorsalin.db
         /// </summary>
         public virtual AppDBObject discardChanges()
         {
-            // Resets only the writer flag. Cached fields and fieldsRead keep the discarded values.
+            // Resets the writer flag and, for an existing record, the read flags so fields are read again.
             initWriterDone = false;
+            if (reader != null)
+            {
+                fieldsRead.SetAll(false);
+            }
             return this;
         }
 
