@@ -130,8 +130,12 @@ namespace dorsalin.db
         /// </summary>
         public virtual AppDBObject discardChanges()
         {
-            // Only the writer flag is reset. The cached value remains.
+            // The writer flag is reset. For an existing record the cached value is dropped.
             initWriterDone = false;
+            if (reader != null)
+            {
+                fieldsRead.SetAll(false);
+            }
             return this;
         }
 
