@@ -238,6 +238,7 @@ namespace dorsalin.db
         public AppDBObject  discardChanges()
         {
             this.initWriterDone = false;
+            if (reader != null) this.fieldsRead.SetAll(false);
             return this;
         }
 
