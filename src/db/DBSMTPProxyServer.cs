@@ -171,11 +171,12 @@ namespace dorsalin.db{
 		}
 		
 		/// <summary>
-		/// Clearing the flag makes the next setter re-seed the writer from the record. Cached
-		/// members and read bits are left as they are.
+		/// Clearing the flag makes the next setter re-seed the writer from the record. For a stored
+		/// record the read bits are cleared so the getters load the stored values again.
 		/// </summary>
 		public AppDBObject discardChanges() {
 			initWriterDone = false;
+			if(reader!=null) fieldsRead.SetAll(false);
 			return this;
 		}
 		
