@@ -176,10 +176,11 @@ namespace dorsalin.db
 			// once instead of recursing.
 			initWriterDone	= true;
 
-			// With no reader there is no stored value, so the field defaults to false.
+			// With no reader there is no stored value, so the field takes the source's cached
+			// value if one was set, and defaults to false otherwise.
 			if (src.reader == null)
 			{
-			setEnabled(false);
+			setEnabled(src.fieldsRead[0] && src.enabled);
 				return;
 			}
 
