@@ -269,6 +269,7 @@ namespace dorsalin.db
 		public AppDBObject discardChanges()
 		{
 			initWriterDone	= false;
+			if (reader != null) fieldsRead.SetAll(false);
 			return this;
 		}
 
