@@ -176,8 +176,10 @@ namespace dorsalin.db
 		 */
 		public AppDBObject discardChanges()
 		{
-			// The next edit rebuilds the field array from the cached values or the reader.
+			// The next edit rebuilds the field array from the reader.
 			initWriterDone	= false;
+			if (reader != null)
+				fieldsRead.SetAll(false);
 			return this;
 		}
 
