@@ -228,6 +228,8 @@ namespace dorsalin.db
 		public AppDBObject discardChanges()
 		{
 			initWriterDone	= false;
+			if (reader != null)
+				fieldsRead.SetAll(false);
 			return this;
 		}
 
