@@ -176,6 +176,8 @@ namespace dorsalin.db
 		{
 			// The next edit rebuilds the field array from the cached values or the reader.
 			initWriterDone	= false;
+			if (reader != null)
+				fieldsRead.SetAll(false);
 			return this;
 		}
 
