@@ -174,11 +174,12 @@ public class HttpProxy : LogCapability, AppDBObject{
 	}
     }
     /// <summary>
-    /// Only lets the next change re-initialise the writer. Cached field values and fieldsRead stay
-    /// as they are.
+    /// Lets the next change re-initialise the writer, and clears fieldsRead so the getters load
+    /// each field from the reader again.
     /// </summary>
     public AppDBObject discardChanges(){
 	initWriterDone=false;
+	if (reader != null) fieldsRead.SetAll(false);
 	return this;
     }
     /// <summary>
