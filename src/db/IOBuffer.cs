@@ -38,7 +38,7 @@ public class IOBuffer : LogCapability {
     return ret;
   }
   public int getInt() { return Helper.toInt(getBytes(4)); }
-  public long getLong() { return Helper.toLong(getBytes(4)); }
+  public long getLong() { return Helper.toLong(getBytes(8)); }
   public byte[] getBytes(int size) {
     byte[] ba = new byte[size];
     int    toread=0;
