@@ -79,20 +79,20 @@ public partial class ConfigurationImpl : LogCapability, Configuration
 
 	/// <summary>
 	/// Children are written before the element's text, so an element that has both is not written
-	/// back in its original order. Attribute values and text are appended without XML escaping.
+	/// back in its original order. Attribute values and text are XML-escaped when appended.
 	/// </summary>
 	public void toXML(StringBuilder buf, bool newline) {
 		buf.Append("<" + m_name);
 		String[] attribNames   = getAttributeNames();
 		for (int x = 0; x < attribNames.Length; x++)
-			buf.Append(" " + attribNames[x] + "=\"" + getAttribute(attribNames[x]).getString() + "\"");
+			buf.Append(" " + attribNames[x] + "=\"" + System.Security.SecurityElement.Escape(getAttribute(attribNames[x]).getString()) + "\"");
 		buf.Append(">");
 		Configuration[] children   = getChildren();
 		foreach (var config in children) {
 			config.toXML(buf, newline);
 		}
 		if (m_value != null && m_value.Length > 0)
-			buf.Append(m_value);
+			buf.Append(System.Security.SecurityElement.Escape(m_value));
 		buf.Append("</" + m_name + ">");
 		// The newline follows each closing tag, so nested elements each end their own line.
 		if (newline)
