@@ -103,10 +103,11 @@ public partial class ServiceManager : LogCapability, Initializable, Startable, S
 
         public void reconfigure()
         {
-                // Reads plain "config.xml" without the arg prefix used at startup, and passes it
-                // directly instead of merging it over the defaults. Throws if start or initialize
-                // has not run, because node is null.
-                reconfigure(getConfiguration(this.location, "config.xml"));
+                // Reads "<arg>config.xml" as at startup and merges it over the defaults. Throws if
+                // start or initialize has not run, because node is null.
+                Configuration globalConfig = GlobalConfig.getConfiguration(arg);
+                globalConfig.overwriteConfig(getConfiguration(this.location, arg + "config.xml"));
+                reconfigure(globalConfig);
         }
 
         public void reconfigure(Configuration config)
