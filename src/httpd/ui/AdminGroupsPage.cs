@@ -76,7 +76,7 @@ namespace dorsalin.httpd.ui
                     buf.Append(".gif\" border=\"0\"></td>");
 
                     buf.Append("<td>");
-                    buf.Append(TypeConv.toString(name));
+                    buf.Append(System.Net.WebUtility.HtmlEncode(TypeConv.toString(name)));
                     buf.Append("</td>");
 
                     buf.Append("<td align=left>");
