@@ -119,7 +119,7 @@ namespace dorsalin.httpd.ui
                     buf.Append("<tr>");
                     buf.Append("<td><img src=\"/webui/" + TypeConv.toString(userEntry.getProtocol()) + ".gif\" border=\"0\"></td>");
                     buf.Append("<td>");
-                    buf.Append(TypeConv.toString(msgArchiveEntry.getIDOrFriendlyName(userEntry)));
+                    buf.Append(System.Web.HttpUtility.HtmlEncode(TypeConv.toString(msgArchiveEntry.getIDOrFriendlyName(userEntry))));
                     buf.Append("</td>");
                     buf.Append("<td>");
                     buf.Append(TypeConv.toString(htmlbtn("Remove", "/confremoveloglist?protocol=" + userEntry.getProtocol() + "&name=" + userEntry.getUserid() + "&feature=" + "security" + "&tpl=admin_securitypolicy")));
