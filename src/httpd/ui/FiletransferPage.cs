@@ -265,7 +265,7 @@ namespace dorsalin.httpd.ui
                     order = true;
                 }
             }
-            return "?tpl=" + tpl + "&sort=" + curr + "&order=" + order;
+            return "?tpl=" + HttpUtility.UrlEncode( tpl ) + "&sort=" + curr + "&order=" + order;
         }
 
         private String getSortOrderImg( String curr, String sort, bool order )
