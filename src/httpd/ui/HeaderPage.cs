@@ -120,8 +120,8 @@ namespace dorsalin.httpd.ui
                 for ( int i = 0; i < msns.Length; i++ )
                 {
                     buf.Append( TypeConv.toString( i > 0 ? "," : "" ) );
-                    buf.Append( "new Array(\"" + TypeConv.toString( msns[ i ].getName() ) +
-                                "\", \"" + TypeConv.toString( msns[ i ].getUserid() ) + "\")" );
+                    buf.Append( "new Array(\"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( msns[ i ].getName() ) ) +
+                                "\", \"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( msns[ i ].getUserid() ) ) + "\")" );
                 }
                 buf.Append( ");" );
 
@@ -129,8 +129,8 @@ namespace dorsalin.httpd.ui
                 for ( int j = 0; j < yahoos.Length; j++ )
                 {
                     buf.Append( TypeConv.toString( j > 0 ? "," : "" ) );
-                    buf.Append( "new Array(\"" + TypeConv.toString( yahoos[ j ].getName() ) +
-                                "\", \"" + TypeConv.toString( yahoos[ j ].getUserid() ) + "\")" );
+                    buf.Append( "new Array(\"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( yahoos[ j ].getName() ) ) +
+                                "\", \"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( yahoos[ j ].getUserid() ) ) + "\")" );
                 }
                 buf.Append( ");" );
 
@@ -138,8 +138,8 @@ namespace dorsalin.httpd.ui
                 for ( int k = 0; k < aols.Length; k++ )
                 {
                     buf.Append( TypeConv.toString( k > 0 ? "," : "" ) );
-                    buf.Append( "new Array(\"" + TypeConv.toString( aols[ k ].getName() ) +
-                                "\", \"" + TypeConv.toString( aols[ k ].getUserid() ) + "\")" );
+                    buf.Append( "new Array(\"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( aols[ k ].getName() ) ) +
+                                "\", \"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( aols[ k ].getUserid() ) ) + "\")" );
                 }
                 buf.Append( ");" );
 
@@ -149,8 +149,8 @@ namespace dorsalin.httpd.ui
                 for ( int m = 0; m < groups.Length; m++ )
                 {
                     buf.Append( TypeConv.toString( m > 0 ? "," : "" ) );
-                    buf.Append( "new Array(\"" + TypeConv.toString( groups[ m ] ) +
-                                "\", \"" + TypeConv.toString( groups[ m ] ) + "\")" );
+                    buf.Append( "new Array(\"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( groups[ m ] ) ) +
+                                "\", \"" + System.Web.HttpUtility.JavaScriptStringEncode( TypeConv.toString( groups[ m ] ) ) + "\")" );
                 }
                 buf.Append( ");" );
 
