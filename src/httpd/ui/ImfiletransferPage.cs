@@ -212,7 +212,7 @@ namespace dorsalin.httpd.ui
 		else
 		    buf.Append( "<td>" + TypeConv.toString( toName ) + "</td>" );
 
-		buf.Append( "<td>" + TypeConv.toString( fileTransfer.getFile() ) + "</td>" );
+		buf.Append( "<td>" + System.Net.WebUtility.HtmlEncode( TypeConv.toString( fileTransfer.getFile() ) ) + "</td>" );
 
 		buf.Append( "<td>" + TypeConv.toString( Helper.getFormattedDate( timeFormat, tf.getDate( fileTransfer.getTime() ) ) ) + "</td>" );
 
