@@ -72,6 +72,7 @@ namespace dorsalin.httpd.ui
 		    	vertxt.Append( "version.release=" + ver.release + "\r\n" );
 		    	vertxt.Append( "version.major=" + ver.major + "\r\n" );
 		    	vertxt.Append( "version.minor=" + ver.minor + "\r\n" );
+		    	buf.Append( "<pre>" + vertxt.ToString() + "</pre>" );
 
 		    	return;
 		}
