@@ -21,7 +21,7 @@ namespace dorsalin.httpd.ui
 			string helpTpl = tpl;
 			if (helpTpl == null || helpTpl.Length == 0)
 				helpTpl = "login";
-			string helpUri = "http://www.help-site.example/help.shtml?product=" + product.Trim() + "&version=" + ComponentRegistry.getVersion() + "&ctxt=" + helpTpl + "#" + helpTpl;
+			string helpUri = "http://www.help-site.example/help.shtml?product=" + product.Trim() + "&version=" + ComponentRegistry.getVersion() + "&ctxt=" + Uri.EscapeDataString(helpTpl) + "#" + Uri.EscapeDataString(helpTpl);
 			bool smtpEnabled = paramMap.get("smtpenabled").getBoolean();
 			bool pop3Enabled = paramMap.get("pop3enabled").getBoolean();
 			bool ftpEnabled = paramMap.get("ftpenabled").getBoolean();
