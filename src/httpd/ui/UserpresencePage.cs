@@ -181,7 +181,8 @@ private string removebtn(string text, string link)
     {
         string s = status.getStatus();
         string d = status.getDescription();
-        return ((d != null) && (d.Length > 0)) ? (s + ": <i>"+d+"</i>") : s;
+        s = System.Net.WebUtility.HtmlEncode(s);
+        return ((d != null) && (d.Length > 0)) ? (s + ": <i>"+System.Net.WebUtility.HtmlEncode(d)+"</i>") : s;
     }
 
     private string getContactsDisp(dorsalin.proxy.archive.MsgArchive archive, string protocol, string[] contact)
