@@ -46,12 +46,12 @@ namespace dorsalin.log
 
         public Boolean isDebugEnabled()
         {
-            return m_level.isGreaterOrEqual(Priority.DEBUG);
+            return Priority.DEBUG.isGreaterOrEqual(m_level);
         }
 
         public Boolean isInfoEnabled()
         {
-            return m_level.isGreaterOrEqual(Priority.INFO);
+            return Priority.INFO.isGreaterOrEqual(m_level);
         }
 
         public void setPriority(Priority p)
@@ -215,13 +215,13 @@ namespace dorsalin.log
         {
             if (p.isGreaterOrEqual(m_level))
             {
-                writeln(p, msg.ToString() + " " + ex.ToString());
+                writeln(p, msg.ToString() + " " + (ex == null ? "" : ex.ToString()));
             }
         }
 
         public void log(Priority p, String format, object o1, object o2, Exception ex)
         {
-            this.log(p, format, new object[] { o1, o2 }, ex);
+            this.log(p, (object)String.Format(format, o1, o2), ex);
         }
     }
 }
