@@ -164,6 +164,8 @@ namespace dorsalin.net
             catch (Exception e)
             {
                 log().error(e.ToString(), e);
+                closeListener();
+                m_end = true;
             }
             // Also reached when binding failed, so no accept thread is started.
             if (m_end)
