@@ -65,7 +65,7 @@ namespace dorsalin.net
 		
 		public void close()
 		{
-			if (isClosed())
+			if (socket == null && secureSocket == null)
 			{
 				return;
 			}
