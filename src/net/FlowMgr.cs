@@ -13,6 +13,7 @@ namespace dorsalin.net
 	public class FlowMgr : LookupCapability, Startable, Stopable, Configurable, Runnable
 	{
 		protected System.Threading.Thread m_thread;
+		private volatile bool m_running;
 
 		public virtual void start()
 		{
@@ -21,6 +22,7 @@ namespace dorsalin.net
 				return;
 			}
 
+			m_running = true;
 			m_thread = Helper.startThread("flowmgr", this);
 		}
 
@@ -28,6 +30,7 @@ namespace dorsalin.net
 		{
 			if (m_thread != null)
 			{
+				m_running = false;
 				m_thread = null;
 			}
 		}
@@ -94,7 +97,7 @@ namespace dorsalin.net
         {
             ArrayList socklist = new ArrayList();
 
-            while (true)
+            while (m_running)
             {
                 try
                 {
