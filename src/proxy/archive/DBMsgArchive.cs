@@ -888,7 +888,7 @@ namespace dorsalin.proxy.archive
         string key = keys[i];
         if (keys[i][0] == L0_protocol)
         {
-          if (keys[i].StartsWith(L0_protocol+":"+userid))
+          if (keys[i].StartsWith(L0_protocol+":"+userid+","))
             list.Add(m_map[key]);
           else if (keys[i].EndsWith(","+userid))
             list.Add(m_map[key]);
@@ -1558,8 +1558,12 @@ namespace dorsalin.proxy.archive
           list.add(id);
 
         list = (CollSet)m_memberOfGroupMap[id];
-        if (list != null)
-          list.add(group);
+        if (list == null)
+        {
+          list = new CollSet();
+          m_memberOfGroupMap[id] = list;
+        }
+        list.add(group);
       }
     }
 
