@@ -17,7 +17,7 @@ namespace dorsalin.proxy.ftp
                 m_flow.setServerGreetingOnConnect(upload);
         }
 
-        public virtual bool isServerGreetingOnConnect()
+        public override bool isServerGreetingOnConnect()
         {
             return m_upload;
         }
