@@ -260,6 +260,9 @@ namespace dorsalin.proxy.ftp
 
         private SockAddress changeServer(SockAddress addr)
         {
+            if (m_dataProxy != null)
+                m_dataProxy.stop();
+            m_cleanupDataProxy = false;
             m_dataProxy = new ListenerImpl(0, addr.host, addr.port, null);
             m_dataProxy.startForOneConnection();
             string host = dorsalin.framework.ComponentRegistry.getProxyIPAddress();
