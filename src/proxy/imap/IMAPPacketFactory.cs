@@ -148,12 +148,14 @@ public class IMAPPacketFactory : BasePacketFactory
         else if (line.StartsWith("from"))
         {
             // A From header with an angle-bracket address keeps only the text between the last '<'
-            // and the last '>'.
+            // and the last '>', or the end of the line when no '>' follows.
             int pos = line.LastIndexOf('<');
             if (pos>=0)
             {
                 pos++;
                 int pos2 = line.LastIndexOf('>');
+                if (pos2 < pos)
+                    pos2 = line.Length;
                 m_from = line.Substring(pos, pos2-pos).Trim();
             }
             else
