@@ -35,6 +35,7 @@ public class KDClientImpl : LookupCapability, KDClient, PDUHandler, Runnable, Co
     private bool                m_secure;
     private bool                m_loopDetected;
     private bool                m_kdSrvPeer = false;
+    private volatile bool       m_stopped = false;
 
     public void configure (Configuration conf)
     {
@@ -88,6 +89,7 @@ public class KDClientImpl : LookupCapability, KDClient, PDUHandler, Runnable, Co
         // Once a loop back to this same server is found, no reader thread is started.
         if (m_loopDetected)
             return;
+        m_stopped = false;
         m_readerThread = Helper.startThread ("kdclient", this);
         // stop only closes the connection and the thread reconnects, so it must not keep a
         // stopped program from exiting
@@ -96,6 +98,7 @@ public class KDClientImpl : LookupCapability, KDClient, PDUHandler, Runnable, Co
 
     public void stop()
     {
+        m_stopped = true;
         closeConnection();
     }
 
@@ -255,7 +258,7 @@ public class KDClientImpl : LookupCapability, KDClient, PDUHandler, Runnable, Co
     {
         while (true)
         {
-            if (m_loopDetected)
+            if (m_loopDetected || m_stopped)
                 return;
             try
             {
@@ -286,7 +289,7 @@ public class KDClientImpl : LookupCapability, KDClient, PDUHandler, Runnable, Co
 
     private bool readAndProcess()
     {
-        if (! initConnection (-1))
+        if (m_stopped || ! initConnection (-1))
         {
             return false;
         }
