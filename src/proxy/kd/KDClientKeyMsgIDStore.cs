@@ -178,7 +178,7 @@ public class KDClientKeyMsgIDStore : LogCapability, KDClientCallback, Configurab
 
     private String acctID (String protocol, String userid)
     {
-        return protocol + ":" + userid;
+        return protocol + ":" + userid.ToLower().Trim();
     }
 
     public String[][] localAccts()
