@@ -583,7 +583,7 @@ namespace dorsalin.proxy.msn
 			byte[] cont = Helper.fromBase64 (context);
 			if (cont == null || cont.Length < 20)
 				return null;
-			int size = (cont [0] & 0xff) + ((cont [1] & 0xff) >> 8) + ((cont [1] & 0xff) >> 16) + ((cont [1] & 0xff) >> 24);
+			int size = (cont [0] & 0xff) + ((cont [1] & 0xff) << 8) + ((cont [2] & 0xff) << 16) + ((cont [3] & 0xff) << 24);
 			if (size > cont.Length)
 				size = cont.Length;
 			if (size < 20)
