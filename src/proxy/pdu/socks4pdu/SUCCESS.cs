@@ -132,7 +132,7 @@ namespace dorsalin.proxy.pdu.socks4pdu
 
 		private byte[] delimBytes = null;
 
-		private byte[] VERSION = Helper.fromHex("04");
+		private byte[] VERSION = Helper.fromHex("00");
 		private byte[] CMDID = Helper.fromHex("5A");
 
 
