@@ -199,6 +199,7 @@ namespace dorsalin.proxy.pop3
 							{
 								p++;
 								int q = line.LastIndexOf('>');
+								if (q < p) q = line.Length;
 								m_from = line.Substring(p,q-p).Trim();
 							}
 							else 
