@@ -54,7 +54,7 @@ namespace dorsalin.util {
 		public static String readLineDelimLF(Buffer buf) {
 			byte[] a = getDelimitedBytes(buf, LFDELIM, true);
 			// Drops a CR left before the LF so CRLF lines and bare LF lines give the same text.
-			if (a.Length > 1 && a[a.Length-1] == CR) return Helper.toString(a, 0, a.Length-1);
+			if (a.Length > 0 && a[a.Length-1] == CR) return Helper.toString(a, 0, a.Length-1);
 			return Helper.toString(a);
 		}
 
