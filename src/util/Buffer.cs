@@ -153,7 +153,7 @@ public class Buffer {
     /// factory, growth flag and ceiling; this buffer is left unchanged.
     /// </summary>
     public Buffer compact() {
-        Buffer newbuf = Buffer.wrap(this.getRemaining());
+        Buffer newbuf = Buffer.wrap(this.data, this.m_position, remaining());
         newbuf.m_littleEndian = this.m_littleEndian;
         newbuf.pduFactory = this.pduFactory;
         newbuf.m_autoIncr = this.m_autoIncr;
