@@ -33,10 +33,9 @@ public class DoubleMap : LogCapability {
         lock(this) {
             Object o = primary[k];
             if (null != o) primary.Remove(k);
-            if (null == o) {
-                o = secondary[k];
-                if (null != o) secondary.Remove(k);
-            }
+            Object s = secondary[k];
+            if (null != s) secondary.Remove(k);
+            if (null == o) o = s;
             return o;
         }
     }
