@@ -543,7 +543,16 @@ private static void add(ArrayList list, string line, bool ignoreEmpty, bool trim
 	/// </summary>
 	public static SecureSocket newSecureSocket(string host, int port, LogCapability logger)
 	{
-                IPAddress[] ipes = dnsResolve(host);
+                IPAddress[] ipes;
+                try
+                {
+                        ipes = dnsResolve(host);
+                }
+                catch (Exception e)
+                {
+                        logger.log().debug("Could not resolve " + host + " - " + e.Message);
+                        return null;
+                }
                 for (int i = 0; i < ipes.Length; i++)
                 {
                         try
