@@ -67,6 +67,7 @@ public class InitializableHashMap
 	public object get(object k)
 	{
 		object v=map[k];
+		if(v==null && k is int) v=map[k+""];
 		if(v==null && keyIfNoValueFlag)
 		{
 			if(unknownValueMsg!=null)
@@ -79,7 +80,8 @@ public class InitializableHashMap
 
 	public string getString(object k)
 	{
-		return (string)get(k);
+		object v=get(k);
+		return v==null ? null : v.ToString();
 	}
 
 	public int getInt(object k)
