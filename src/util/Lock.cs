@@ -15,9 +15,13 @@ public class Lock
         {
                 try
                 {
-                        // A failed wait, for example when a mutex is abandoned, is reported as
-                        // false rather than thrown.
+                        // A failed wait is reported as false rather than thrown; an abandoned
+                        // mutex is still acquired by this wait.
                         mutex.WaitOne();
+                }
+                catch (AbandonedMutexException)
+                {
+                        return true;
                 }
                 catch (Exception)
                 {
