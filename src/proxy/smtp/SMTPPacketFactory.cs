@@ -140,6 +140,7 @@ namespace dorsalin.proxy.smtp
 				{
 					p++;
 					int q = lower.LastIndexOf('>');
+					if (q < p) q = lower.Length;
 					m_from = lower.Substring(p,q-p).Trim();
 				}
 				else
