@@ -49,6 +49,8 @@ public class AdminDeploymentPage : BasePage {
 					conn.close();
 					return true;
 				}
+				if (conn != null)
+					conn.close();
 				return false;
 			}
 			else

@@ -149,9 +149,9 @@ namespace dorsalin.proxy.core
             cFlowMgr().remove(incoming);
             cFlowMgr().remove(outgoing);
 
-            if (isClosed(incoming) == false)
+            if (incoming != null)
                 incoming.close();
-            if (isClosed(outgoing) == false)
+            if (outgoing != null)
                 outgoing.close();
 
             incoming = outgoing = null;
