@@ -154,7 +154,7 @@ namespace dorsalin.httpd.ui
 	private string getURIParam( string curr, string tpl, string idParam, string sort, bool order )
 	{
 	    order = curr.Equals( sort ) ? !order : defaultOrder( curr );
-	    return "?tpl=" + tpl + idParam + "&sort=" + curr + "&order=" + order;
+	    return "?tpl=" + Helper.urlParamEncode( tpl ) + idParam + "&sort=" + curr + "&order=" + order;
 	}
 
 	private string getSortOrderImg( string curr, string sort, bool order )

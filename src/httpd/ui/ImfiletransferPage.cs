@@ -260,7 +260,7 @@ namespace dorsalin.httpd.ui
 	    else if( sort.Equals( "upload" ) )
 		order = true;
 
-	    return "?tpl="+tpl+"&sort="+curr+"&order="+order;
+	    return "?tpl="+Helper.urlParamEncode(tpl)+"&sort="+curr+"&order="+order;
 	}
 
 	private string getSortOrderImg(string curr, string sort, bool order)

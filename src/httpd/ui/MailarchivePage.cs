@@ -334,7 +334,7 @@ namespace dorsalin.httpd.ui
 				order = true;
 			}
 			
-			return "?tpl=" + tpl + "&sort=" + curr + "&order=" + order;
+			return "?tpl=" + Helper.urlParamEncode(tpl) + "&sort=" + curr + "&order=" + order;
 		}
 		
 		private string getSortOrderImg(string curr, string sort, bool order)
