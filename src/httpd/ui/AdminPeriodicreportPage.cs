@@ -81,7 +81,7 @@ namespace dorsalin.httpd.ui
 				DBPeriodicReportNotifUser u = reportusers[i];
 				buf.Append("<tr>");
 					buf.Append("<td><img src=\"/webui/");buf.Append(WebUtility.HtmlEncode(TypeConv.toString(u.getProtocol())));buf.Append(".gif\" border=\"0\"></td>");
-				buf.Append("<td>");buf.Append(TypeConv.toString(archive.getIDAndFriendlyName(u.getProtocol(), u.getUserid(), false, true)));buf.Append("</td>");
+				buf.Append("<td>");buf.Append(WebUtility.HtmlEncode(TypeConv.toString(archive.getIDAndFriendlyName(u.getProtocol(), u.getUserid(), false, true))));buf.Append("</td>");
 				buf.Append("<td>");buf.Append(WebUtility.HtmlEncode(TypeConv.toString(u.getEmailTo())));buf.Append("</td>");
 				buf.Append("<td align=left><table cellpadding=\"1\"><tr><td>");
 					buf.Append(TypeConv.toString(htmlbtn("Remove", "/rmacctperiodicreport?id="+u.getID())));

@@ -77,9 +77,9 @@ namespace dorsalin.httpd.ui
                         + ".gif\" border=0>&nbsp;<font class=\"heading\">Conversation</font></a><br>" );
             buf.Append( "<table cellpadding=\"1\" cellspacing=\"1\">" );
             buf.Append( "<tr><td>Participants</td><td>:</td><td>" +
-                        TypeConv.toString( href( archive.getIDAndFriendlyName( protocol, from, false, true ), fromPresence )
+                        TypeConv.toString( href( HttpUtility.HtmlEncode( archive.getIDAndFriendlyName( protocol, from, false, true ) ), fromPresence )
                                            + ", " +
-                                           href( archive.getIDAndFriendlyName( protocol, to, false, true ), toPresence ) )
+                                           href( HttpUtility.HtmlEncode( archive.getIDAndFriendlyName( protocol, to, false, true ) ), toPresence ) )
                         + "</td></tr>" );
             buf.Append( "<tr><td>Archived Messages</td><td>:</td><td>" + TypeConv.toString( msgCnt )
                         + "</td></tr>" );

@@ -203,14 +203,14 @@ namespace dorsalin.httpd.ui
 		buf.Append( "<td align=\"center\" width=\"8%\">" + TypeConv.toString( type ) + "</td>" );
 
 		if( fromUserID > 0 )
-		    buf.Append( "<td><a href=\"/?tpl=userpresence&id=" + TypeConv.toString( fromUserID ) + "\">" + TypeConv.toString( fromName ) + "</a></td>" );
+		    buf.Append( "<td><a href=\"/?tpl=userpresence&id=" + TypeConv.toString( fromUserID ) + "\">" + System.Net.WebUtility.HtmlEncode( TypeConv.toString( fromName ) ) + "</a></td>" );
 		else
-		    buf.Append( "<td>" + TypeConv.toString( fromName ) + "</td>" );
+		    buf.Append( "<td>" + System.Net.WebUtility.HtmlEncode( TypeConv.toString( fromName ) ) + "</td>" );
 
 		if( toUserID > 0 )
-		    buf.Append( "<td><a href=\"/?tpl=userpresence&id=" + TypeConv.toString( toUserID ) + "\">" + TypeConv.toString( toName ) + "</a></td>" );
+		    buf.Append( "<td><a href=\"/?tpl=userpresence&id=" + TypeConv.toString( toUserID ) + "\">" + System.Net.WebUtility.HtmlEncode( TypeConv.toString( toName ) ) + "</a></td>" );
 		else
-		    buf.Append( "<td>" + TypeConv.toString( toName ) + "</td>" );
+		    buf.Append( "<td>" + System.Net.WebUtility.HtmlEncode( TypeConv.toString( toName ) ) + "</td>" );
 
 		buf.Append( "<td>" + System.Net.WebUtility.HtmlEncode( TypeConv.toString( fileTransfer.getFile() ) ) + "</td>" );
 

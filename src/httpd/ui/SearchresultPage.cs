@@ -188,10 +188,10 @@ public class SearchresultPage : BasePage
                 buf.Append("<td><a href=\"");
                 buf.Append(TypeConv.toString(link));
                 buf.Append("\">");
-                    buf.Append(TypeConv.toString(
+                    buf.Append(htmlEncode(TypeConv.toString(
                         ma.getIDAndFriendlyName(cr.getProtocol(),cr.getFrom(),false,false) + ", " +
                         ma.getIDAndFriendlyName(cr.getProtocol(),cr.getTo(),false,false)
-                        ));
+                        )));
                 buf.Append("</a></td>");
                 
                 buf.Append("<td>");

@@ -87,7 +87,7 @@ public class UserinfoPage : BasePage
                 buf.Append("<tr>");
                 buf.Append("<td align=\"center\"><img src=\"" + indicator   +"\" border=\"0\"></td>");
                 buf.Append("<td><img src=\"/webui/" +info.protocol+ ".gif\" border=\"0\"></td>");
-                buf.Append("<td><a href=\"/?tpl=userpresence&id=" +info.id+ "\">" + archive.getIDAndFriendlyName(info.protocol, info.buddy, false, true) +"</a></td>");
+                buf.Append("<td><a href=\"/?tpl=userpresence&id=" +info.id+ "\">" + System.Net.WebUtility.HtmlEncode(archive.getIDAndFriendlyName(info.protocol, info.buddy, false, true)) +"</a></td>");
                 buf.Append("<td>" + dorsalin.util.Helper.getFormattedDate(fmt, to.getDate(info.endTime)) +"</td>");
                 if (info.msgs > 0)
                 {

@@ -49,7 +49,7 @@ public class UserpresencePage : BasePage
         dorsalin.db.DBFeatureConfig presenceConfig=(dorsalin.db.DBFeatureConfig)dorsalin.framework.ComponentRegistry.get("presence-config");
         dorsalin.db.DBFeatureConfig socialNwConfig=(dorsalin.db.DBFeatureConfig)dorsalin.framework.ComponentRegistry.get("socialnetwork-config");
         buf.Append("<a href=\"/?tpl=userinfo\"><font class=\"heading\">Detailed User Information</font></a><br><br>");
-        buf.Append("<a href=\"/?tpl=userpresence&id="+presenceId+"\"><img src=\"/webui/" +protocol+ ".gif\" border=0>&nbsp;&nbsp;<font class=\"subheading\">"+archive.getIDAndFriendlyName(protocol, p.getBuddy(), true, true)+"</font></a><br>");
+        buf.Append("<a href=\"/?tpl=userpresence&id="+presenceId+"\"><img src=\"/webui/" +protocol+ ".gif\" border=0>&nbsp;&nbsp;<font class=\"subheading\">"+System.Net.WebUtility.HtmlEncode(archive.getIDAndFriendlyName(protocol, p.getBuddy(), true, true))+"</font></a><br>");
         buf.Append("<br>");
 
         // Contact/ContactOf
@@ -196,7 +196,7 @@ private string removebtn(string text, string link)
             if (id == 0)
                 buf.Append(uid);
             else
-                buf.Append("<a href=\"/?tpl=userpresence&id="+id+"\">" + archive.getIDAndFriendlyName(protocol, uid, false, false) +"</a>");
+                buf.Append("<a href=\"/?tpl=userpresence&id="+id+"\">" + System.Net.WebUtility.HtmlEncode(archive.getIDAndFriendlyName(protocol, uid, false, false)) +"</a>");
         }
         return buf.ToString();
     }
