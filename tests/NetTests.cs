@@ -21,8 +21,9 @@ namespace SecureIM.Tests
     {
         /// <summary>
         /// Mail sent through the SMTP relay and read through the POP3 and IMAP relays of the mail
-        /// mode, the SMTP and IMAP sessions idling a while; it shows in the mail archive, where
-        /// Remove takes it off and leads back to the archive.
+        /// mode, the SMTP and IMAP sessions idling a while, its From header missing the closing
+        /// '>'; it shows in the mail archive, where Remove takes it off and leads back to the
+        /// archive.
         /// </summary>
         [Fact]
         public void MailSentAndReadThroughTheMailModeShowsInItsMailArchive()
@@ -35,7 +36,7 @@ namespace SecureIM.Tests
                 + "<proxy-imap><enabled>true</enabled><port>" + imap + "</port><host>::1</host></proxy-imap>"
                 + "<proxy-smtp><enabled>true</enabled><port>" + smtp + "</port><host>::1</host></proxy-smtp></config>"))
             {
-                ProtoTests.sendMail(smtp, "netbob@example.org", "hello " + tag, 6000);
+                ProtoTests.sendMail(smtp, "netbob@example.org", "hello " + tag, 6000, "Alice <protoalice@example.org");
                 Assert.Contains("body of hello " + tag, imapFetch(imap, "netbob@example.org", "pw", 6000));
                 Assert.Contains("body of hello " + tag, ProtoTests.pop3Retrieve(pop3, "netbob@example.org", "pw"));
                 // the mail mode's archive page signs in by HTTP basic authentication
@@ -220,8 +221,8 @@ namespace SecureIM.Tests
 
             /// <summary>
             /// One session through the FTP relay, in passive mode: it signs in, idles pauseMillis,
-            /// and with pauseMillis lists the folder first; then it downloads the file and
-            /// uploads upload, when given, under another name.
+            /// and with pauseMillis asks for a data port that it leaves unused and lists the folder
+            /// first; then it downloads the file and uploads upload, when given, under another name.
             /// </summary>
             public byte[] Session(int pauseMillis, byte[] upload)
             {
@@ -256,7 +257,11 @@ namespace SecureIM.Tests
                     }
                     Thread.Sleep(pauseMillis);
                     if (pauseMillis > 0)
+                    {
+                        w.WriteLine("PASV");
+                        reply("227");
                         Assert.Contains(m_ftp.File, Encoding.ASCII.GetString(transfer("LIST", null)));
+                    }
                     byte[] file = transfer("RETR " + m_ftp.File, null);
                     if (upload != null)
                         transfer("STOR up-" + m_ftp.File, upload);

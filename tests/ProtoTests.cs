@@ -447,12 +447,13 @@ namespace SecureIM.Tests
             c.GetStream().ReadTimeout = 20000;
             for (int got = 0; got < 8; )
                 got += c.GetStream().Read(r, got, 8 - got);
+            Assert.Equal(0, r[0]);
             Assert.Equal(expected, r[1]);
             return c;
         }
 
         /// <summary>A mail through SMTP at port; the session idles pauseMillis after its greeting.</summary>
-        internal static void sendMail(int port, string to, string subject, int pauseMillis = 0)
+        internal static void sendMail(int port, string to, string subject, int pauseMillis = 0, string from = "Alice <protoalice@example.org>")
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
@@ -467,7 +468,7 @@ namespace SecureIM.Tests
                     w.WriteLine(cmd[0]);
                     reply(cmd[1]);
                 }
-                w.WriteLine("From: Alice <protoalice@example.org>\r\nTo: " + to + "\r\nSubject: " + subject + "\r\n\r\nbody of " + subject + "\r\n..dot line\r\n.");
+                w.WriteLine("From: " + from + "\r\nTo: " + to + "\r\nSubject: " + subject + "\r\n\r\nbody of " + subject + "\r\n..dot line\r\n.");
                 reply("250");
                 w.WriteLine("QUIT");
                 reply("221");

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Xunit;
@@ -16,7 +17,10 @@ namespace SecureIM.Tests
         public void FullModeServesLoginAcceptsAdminAndShowsAnAdminPage()
         {
             int http = TestEnv.FreePort();
-            using (ProgramRun run = new ProgramRun("", AimTests.config("aim", TestEnv.FreePort(), http)))
+            // another program holds the AIM relay's port
+            TcpListener busy = new TcpListener(IPAddress.Any, 0);
+            busy.Start();
+            using (ProgramRun run = new ProgramRun("", AimTests.config("aim", ((IPEndPoint)busy.LocalEndpoint).Port, http)))
             {
                 Assert.Contains("Please Login", TestEnv.Web(http, "GET /", null, null));
                 Assert.DoesNotContain("Set-Cookie", TestEnv.Web(http, "POST /logincmd", null, "userid=admin&password=wrong"));
@@ -29,6 +33,7 @@ namespace SecureIM.Tests
                 Assert.True(run.Stop(), run.Output);
                 Assert.Contains("stopped", run.Output);
             }
+            busy.Stop();
         }
 
         [Fact]

@@ -231,6 +231,9 @@ namespace SecureIM.Tests
             UiServer.Reply ctt = UiServer.Get("/msnalias.ctt", Admin);
             Assert.Equal("text/xml", ctt.Type);
             Assert.Contains("<contact>uifriend@x.com</contact>", ctt.Body);
+
+            UiServer.Get("/addfriendlyname?protocol=msn&participant=UiQuote%40x.com&participantname=Bob+%22Boss%22", Admin);
+            Assert.Contains("new Array(\"Bob \\\"Boss\\\"\", \"uiquote@x.com\")", UiServer.Get("/?tpl=admin_groups", Admin).Body);
         }
 
         [Fact]
@@ -239,6 +242,7 @@ namespace SecureIM.Tests
             UiServer.Get("/contentblockrule?protocol=aim&group=uigroup&name=uipolicy&value=uipolicyword", Admin);
             UiServer.Get("/confaddloglist?feature=permission&tpl=admin_permission&protocol=yim&alias=false&participant=uipolicyuser&always=false", Admin);
             UiServer.Get("/addfriendlyname?protocol=aim&participant=uipolicyaim&participantname=PolicyName", Admin);
+            UiServer.Get("/addfriendlyname?protocol=aim&participant=uipolicyamp&participantname=Tom+%26+Jerry", Admin);
             UiServer.Reply export = UiServer.Get("/policy.xml", Admin);
             Assert.Equal("text/xml", export.Type);
             Assert.Contains("uipolicyword", export.Body);
