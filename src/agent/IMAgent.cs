@@ -1,119 +1,121 @@
-using System;
+namespace dorsalin.agent {
+	using System.Collections;
 
-namespace dorsalin.agent
-{
-	public class BuddyInfo {
-		public string		buddyID;
-		public string		friendlyName;
-		public string		status;
-
-		public BuddyInfo(string buddyID,string friendlyName,string status) {
-			this.buddyID = buddyID; 
-			this.friendlyName = friendlyName;
-			this.status = status;
-		}
-
-		public override string ToString() {
-			return buddyID+", "+friendlyName+", "+status;
-		}
-	}
-
-
-
-	/// <summary>
-	/// Builds the agent type name from the protocol, with "msn" giving dorsalin.agent.msn.MSNAgent,
-	/// and calls its parameterless constructor.
-	/// </summary>
-	public class IMAgentFactory {
-		public static IMAgent createAgent(string protocol) {
-			try {
-				string impl = "dorsalin.agent." + protocol.ToLower() + "." + protocol.ToUpper() + "Agent";
-				Type t = Type.GetType(impl);
-				return (IMAgent) t.GetConstructor(new Type[]{}).Invoke(new object[]{});
-			} catch (Exception) {
-				return null;
-			}
-		}
+	/**
+	 * This interface describes the API for an agent. The agent is the external
+	 * entity that represents the client applications that our proxy will be
+	 * interacting with. The agent's responsibility is similar to that of a device
+	 * driver, i.e., to marshal and demarshal some other protocol into the simple
+	 * API provided by the agent interface. The communication between the proxy and
+	 * the agent is via IMCallback. The setCallback method is for the proxy only; it
+	 * must not be called by the agent. It is assumed that the callback
+	 * implementation is robust enough to handle cases where the callback methods
+	 * are called during the agent constructor and destructor. This is because the
+	 * agent must notify the proxy of an event that has occurred in the external
+	 * protocol. In fact, some IM protocols indiscriminately send IM events to the
+	 * client, so the agent must buffer these events until it is ready to send
+	 * them.
+	 */
+	public interface IMAgent {
+		// Takes a user ID, but doesn't attempt to log in
+		IMAgent setUserID(string userid);
 
 		/// <summary>
-		/// Builds a full agent only to test support, so every check pays the cost of construction.
+		/// Returns an IMAgent, so setup calls can be chained before login().
 		/// </summary>
-		public static bool isProtocolSupported(string protocol) {
-			return (createAgent(protocol) != null);
-		}
-	}
+		IMAgent setPassword(string password);
 
-		
-	public class IMDefaultCallback : log.LogCapability, IMCallback {
-		protected IMAgent m_agent;
-		
-		public IMDefaultCallback(IMAgent agent) {
-			m_agent = agent;
-		}
-
-		public IMAgent getAgent() { return m_agent; }
-
-		public void buddyInfo(string buddy, string friendlyName, string status) {
-			log().info("BuddyInfo: "+ friendlyName + "(" + buddy + ") -> " + status);
-		}
-
-		public void loginSuccessful() {
-			log().info("LoginSuccessful");
-		}
-
-		public void loginFailed(string reason) {
-			log().info("Login Failed: " + reason);
-		}
-
-		public virtual void gotIM(string from, string type, string msg) {
-			if (type != null)
-				log().info("Got IM " + from + ": " + "(" + type + ") " + msg);
-			else
-				log().info("Got IM " + from + ": " + msg);
-		}
-
-		public void slowDown() {
-			log().info("SLOW Down");
-		}
-
-		public void shutdownByServer(string reason) {
-			log().info("shutdownByServer: " + reason);
-		}
-
-		public void buddyStatus(string buddy, string status) {
-			log().info("buddyStatus: " + buddy + ", " + status);
-		}
-
-		public void buddyFriendlyName(string buddy, string friendlyName) {
-			log().info("buddyFriendlyName: " + buddy + ", " + friendlyName);
-		}
-
-		public void group(string group) {
-			log().info("group: " + group);
-		}
-
-		public void buddyTyping(string buddy) {
-			log().info("typing: " + buddy);
-		}
-		
-		public void groupMember(string group, string buddy) {
-			log().info("groupMember: " + group + ":" + buddy);
-		}
+		string getUserID();
 
 		/// <summary>
-		/// Joins the members with commas and no spaces; an empty array logs an empty list.
+		/// Protocol name this agent speaks; pair it with getUserID to identify an account.
 		/// </summary>
-		public void groupMembers(string group, string[] buddy) {
-			System.Text.StringBuilder p = new System.Text.StringBuilder();
-			for (int i = 0; i < buddy.Length; i ++) {
-				if (i != 0) p.Append(",");
-				p.Append(buddy[i]);
-			}
-			log().info("groupMembers: " + group + ":" + p.ToString());
-		}
+		string getProtocol();
 
-		public void addedAsBuddy(string buddyID) {
-			log().info("addAsBuddy: " + buddyID);
-		}
+		// Blocking call which logs in using the userid and password
+		IMAgent login();
+
+		// callback is a object implementing the IMCallback interface which will be
+		// called to notify an application/proxy of events affecting its sub-agents.
+		IMAgent setCallback(IMCallback callback);
+
+		/// <summary>
+		/// Returns the callback set by the proxy; the agent uses it to report events and must not
+		/// replace it.
+		/// </summary>
+		IMCallback getCallback();
+
+		// logout is the only way to terminate a session.
+		// It is necessary to call logout to prevent memory leaks because internally
+		// this class has a reference to the callback, which itself has a reference
+		// to this class.
+		IMAgent logout();
+
+		// For both of the following methods, "to" should NOT be the agent's name.
+		// If the user calls sendIMMsg("user1@host.example", "foo"), then the proxy
+		// will get the message. If the msg is "start," then the agent's name will
+		// be treated as the window name. That is, if "to" is the user agent's, then
+		// the msg is considered associated with the window of the last sender. On
+		// the other hand, if it's "foo" instead, then the proxy will get a buddyTy-
+		// ping message for "user1@host.example".
+		IMAgent sendIMMsg(string to, string msg);
+
+		/// <summary>
+		/// Batch form of sendIMMsg; the same rules for "to" apply to every message in the list.
+		/// </summary>
+		IMAgent sendIMMsgs(string to, ArrayList msg);
+
+		/// <summary>
+		/// Returns the agent like the other commands, so it can be chained.
+		/// </summary>
+		IMAgent sendPing();
+
+		/// <summary>
+		/// Ends the chat with one buddy only; the session stays up until logout().
+		/// </summary>
+		IMAgent endChat(string buddyid);
+
+		/// <summary>
+		/// Pairs with getStatus; status is an IMStatus value, not a free string.
+		/// </summary>
+		IMAgent setStatus(IMStatus status);
+
+		IMStatus getStatus();
+
+		/// <summary>
+		/// Checks membership only; addBuddy or acceptBuddy change the list.
+		/// </summary>
+		bool isBuddy(string userid);
+
+		IMAgent addBuddy(string userid);
+
+		IMAgent removeBuddy(string userid);
+
+		/// <summary>
+		/// Answers an addedAsBuddy callback; removeBuddy is the refusal.
+		/// </summary>
+		IMAgent acceptBuddy(string userid);
+
+		// A proxy can solicit friendly name info through this API. When the friendly names are known
+		// then the buddyInfo callback method is called. In case the friendly name is not known the
+		// buddyInfo callback method is still called but then the buddy argument includes the ID of the
+		// buddy and the friendlyName is an empty string
+
+		// Each string is a buddy already on the client's buddy list.
+		IMAgent getFriendlyNameForBuddy(string[] buddyList);
+		
+		/// <summary>
+		/// Host half of the login endpoint, read back by getLoginHost.
+		/// </summary>
+		IMAgent setLoginHost(string host);
+		
+		/// <summary>
+		/// Port half of the login endpoint, read back by getLoginPort.
+		/// </summary>
+		IMAgent setLoginPort(int port);
+		
+		string getLoginHost();
+		
+		int getLoginPort();
 	}
 }
