@@ -221,7 +221,8 @@ namespace dorsalin.log
 
         public void log(Priority p, String format, object o1, object o2, Exception ex)
         {
-            this.log(p, (object)String.Format(format, o1, o2), ex);
+            if (p.isGreaterOrEqual(m_level))
+                this.log(p, (object)String.Format(format, o1, o2), ex);
         }
     }
 }
