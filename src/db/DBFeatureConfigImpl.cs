@@ -472,11 +472,6 @@ public abstract class DBFeatureConfigImpl : LookupCapability, DBFeatureConfig, S
     return AccountID.getKey(protocol, userid);
     }
   
-  private string getKey(AccountID id)
-    {
-    return id.getKey();
-    }
-  
   private AccountID getAcctFromKey(string key)
     {
     return AccountID.instFromKey(key);
