@@ -221,8 +221,8 @@ namespace SecureIM.Tests
 
             /// <summary>
             /// One session through the FTP relay, in passive mode: it signs in, idles pauseMillis,
-            /// and with pauseMillis asks for a data port that it leaves unused and lists the folder
-            /// first; then it downloads the file and uploads upload, when given, under another name.
+            /// and with pauseMillis asks for a data port that it leaves unused, is refused a data
+            /// connection to another host, and lists the folder first; then it downloads the file and uploads upload, when given, under another name.
             /// </summary>
             public byte[] Session(int pauseMillis, byte[] upload)
             {
@@ -260,6 +260,8 @@ namespace SecureIM.Tests
                     {
                         w.WriteLine("PASV");
                         reply("227");
+                        w.WriteLine("PORT 127,0,0,2,4,1");
+                        reply("500");
                         Assert.Contains(m_ftp.File, Encoding.ASCII.GetString(transfer("LIST", null)));
                     }
                     byte[] file = transfer("RETR " + m_ftp.File, null);

@@ -129,8 +129,18 @@ namespace dorsalin.proxy.ftp
                 // PORT
                 if (sLine.StartsWith("PORT"))
                 {
-                    sLine = "PORT " + changeServer(getArg(sLine));
-                    lpdu.setLine(sLine);
+                    string arg = getArg(sLine);
+                    // the data connection goes back to the client's own address only
+                    if (!arg.StartsWith(m_remoteAddr.Replace('.', ',') + ","))
+                    {
+                        lpdu.setLine("500 Illegal PORT command.");
+                        forwardPDU.set(false);
+                    }
+                    else
+                    {
+                        sLine = "PORT " + changeServer(arg);
+                        lpdu.setLine(sLine);
+                    }
                 }
             }
             else
