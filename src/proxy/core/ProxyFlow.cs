@@ -466,9 +466,11 @@ namespace dorsalin.proxy.core
         private bool isStale()
         {
             if (m_staleCounter >= 0)
+            {
+                m_staleCounter--;
                 return false;
+            }
 
-            m_staleCounter--;
             return true;
         }
     }
