@@ -452,7 +452,7 @@ namespace SecureIM.Tests
             return c;
         }
 
-        /// <summary>A mail through SMTP at port; the session idles pauseMillis after its greeting.</summary>
+        /// <summary>A mail of some 70 KB through SMTP at port; the session idles pauseMillis after its greeting.</summary>
         internal static void sendMail(int port, string to, string subject, int pauseMillis = 0, string from = "Alice <protoalice@example.org>")
         {
             using (TcpClient c = new TcpClient("127.0.0.1", port))
@@ -468,7 +468,8 @@ namespace SecureIM.Tests
                     w.WriteLine(cmd[0]);
                     reply(cmd[1]);
                 }
-                w.WriteLine("From: " + from + "\r\nTo: " + to + "\r\nSubject: " + subject + "\r\n\r\nbody of " + subject + "\r\n..dot line\r\n.");
+                w.WriteLine("From: " + from + "\r\nTo: " + to + "\r\nSubject: " + subject + "\r\n\r\nbody of " + subject + "\r\n..dot line\r\n"
+                    + string.Concat(System.Linq.Enumerable.Repeat(new string('x', 70) + "\r\n", 1000)) + ".");
                 reply("250");
                 w.WriteLine("QUIT");
                 reply("221");

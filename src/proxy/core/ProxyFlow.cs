@@ -328,7 +328,7 @@ namespace dorsalin.proxy.core
                 return true;
             }
 
-            Buffer output = Buffer.allocate().setAutoIncrEnabled(true);
+            Buffer output = Buffer.allocate().setAutoIncrEnabled(true).setMaxSize(0);
             if (isDebugEnabled())
                 this.log().debug(node.description
                     + " Received " + bytesRead + " bytes");
@@ -351,7 +351,7 @@ namespace dorsalin.proxy.core
             while (pktFactory.hasPendingPackets())
             {
                 PDU pdu = pktFactory.getPendingPacket(forwardPDU);
-                output = Buffer.allocate().setAutoIncrEnabled(true);
+                output = Buffer.allocate().setAutoIncrEnabled(true).setMaxSize(0);
                 pdu.write(output);
                 output = output.flip();
                 if (forwardPDU.get())
