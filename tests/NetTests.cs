@@ -164,7 +164,7 @@ namespace SecureIM.Tests
         /// <summary>pyftpdlib on port 21 of an address of its own, sharing one file to netuser.</summary>
         private class Ftp : IDisposable
         {
-            public readonly string Address, Dir = TestEnv.NewFolder("ftp"), File = "data-" + Guid.NewGuid().ToString("N") + ".bin";
+            public readonly string Address, Dir = TestEnv.NewFolder("ftp"), File = "data " + Guid.NewGuid().ToString("N") + ".bin";
             public readonly byte[] Data = new byte[300000];
             private Process m_server;
 

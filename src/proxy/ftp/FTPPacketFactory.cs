@@ -42,7 +42,7 @@ namespace dorsalin.proxy.ftp
 
         private string getArg(string line)
         {
-            string[] tokens = dorsalin.util.Helper.split(line);
+            string[] tokens = line.Split(new char[] { ' ' }, 2);
             if (tokens.Length > 1)
                 return tokens[1];
             return null;
