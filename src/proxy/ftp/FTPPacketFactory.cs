@@ -211,6 +211,9 @@ namespace dorsalin.proxy.ftp
                         {
                             db.close();
                         }
+                        // a multi-line 226 reply records the transfer once
+                        m_download = null;
+                        m_upload = null;
                     }
                 }
             }
