@@ -610,7 +610,7 @@ namespace dorsalin.proxy.msn
 				if (ftFilter)
 				{
 					String ext = Helper.getFileExtension (filename).ToLower ();
-					allowed = bannedFileEx.IndexOf (ext) < 0;
+					allowed = ext.Length == 0 || bannedFileEx.IndexOf (ext) < 0;
 				}
 			}            
 
@@ -657,7 +657,7 @@ namespace dorsalin.proxy.msn
 				if (ftFilter)
 				{
 					String ext = Helper.getFileExtension (appFile).ToLower ();
-					allowed = bannedFileEx.IndexOf (ext) < 0;
+					allowed = ext.Length == 0 || bannedFileEx.IndexOf (ext) < 0;
 				}
 			}
 
