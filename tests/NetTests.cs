@@ -222,7 +222,8 @@ namespace SecureIM.Tests
             /// <summary>
             /// One session through the FTP relay, in passive mode: it signs in, idles pauseMillis,
             /// and with pauseMillis asks for a data port that it leaves unused, is refused a data
-            /// connection to another host, and lists the folder first; then it downloads the file and uploads upload, when given, under another name.
+            /// connection to another host, and lists the folder first; then it downloads the file
+            /// and uploads upload, when given, under another name.
             /// </summary>
             public byte[] Session(int pauseMillis, byte[] upload)
             {
